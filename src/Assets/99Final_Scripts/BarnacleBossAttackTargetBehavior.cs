@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class BarnacleBossAttackTargetBehavior : MonoBehaviour
+{
+    void Start()
+    {
+        
+    }
+
+    void Update()
+    {
+        
+    }
+}

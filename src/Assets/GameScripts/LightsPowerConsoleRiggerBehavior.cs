@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class LightsPowerConsoleRiggerBehavior : SubInteriorRigger {
+
+    public override void RigMyInstantiatedObject() {
+        base.RigMyInstantiatedObject();
+        rigged = true;
+    }
+}

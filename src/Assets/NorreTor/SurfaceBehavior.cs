@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class SurfaceBehavior : MonoBehaviour
+{
+	void Start() {
+        GameControllerBehavior.canEarnDiseaseCheevo = true;
+	}
+}

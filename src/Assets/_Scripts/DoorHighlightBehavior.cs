@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class DoorHighlightBehavior : MonoBehaviour
+{
+    void Start()
+    {
+
+    }
+
+    void Update()
+    {
+    }
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class GoldPanelBehavior : MonoBehaviour
+{
+    public AudioSource lootSound;
+
+    public void LootSound()
+    {
+        lootSound.Play();
+    }
+}

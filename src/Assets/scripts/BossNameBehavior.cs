@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class BossNameBehavior : MonoBehaviour {
+    public string name_t;
+
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class TorpedoTubeControllerRiggerBehavior : SubInteriorRigger
+{
+    public override void RigMyInstantiatedObject()
+    {
+        base.RigMyInstantiatedObject();
+
+        rigged = true;
+    }
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+    public class ExteriorEnemyKillSelf : MonoBehaviour
+    {
+        void Start()
+        {
+
+        }
+
+        void Update()
+        {
+
+        }
+    }

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class ForcedAStarDirection : MonoBehaviour {
+
+    public AStar.Action direction;
+    
+}

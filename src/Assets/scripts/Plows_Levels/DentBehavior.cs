@@ -1,0 +1,104 @@
+using UnityEngine;
+using UnityEngine.Networking;
+
+public partial class DentBehavior : NetworkBehaviour, IDamageable {
+
+	[SyncVar]
+	public int health = 2;
+
+	public bool canHit;
+
+	private int randomSpawnObject;
+
+	public NetworkInstanceId myNetId;
+
+	public int damageToSub = 2;
+	private bool destroyed;
+
+	[SyncVar]
+	public bool shakeOnStart = false;
+
+	// Use this for initialization
+	void Start () {
+
+		if (shakeOnStart) {
+			GameControllerBehavior.exteriorCameraFollower.ShakeGentle ();
+			GameControllerBehavior.interiorCameraFollower.ShakeGentle ();
+
+			AudioSource mySrc = GetComponent<AudioSource> ();
+			if (mySrc != null) {
+				mySrc.Play ();
+			}
+		}
+
+		canHit = true;
+		myNetId = GetComponent<NetworkIdentity> ().netId;
+
+		if (isServer) {
+			GameControllerBehavior.subStats.subHealth -= damageToSub;
+			GameControllerBehavior.subStats.subHealthCheat -= damageToSub;
+		}
+
+		minScale = new Vector3 (0.2f, 0.2f, 1.0f);
+	}
+	
+	// Update is called once per frame
+	void Update () {
+		if (health < 1) {
+			if (!destroyed) {
+				destroyed = true;
+				if (isServer) {
+					GameControllerBehavior.subStats.subHealth += damageToSub;
+					GameControllerBehavior.subStats.subHealthCheat += damageToSub;
+					if (GameControllerBehavior.xpHandler != null) {
+						GameControllerBehavior.xpHandler.AddRepair ();
+					}
+					NetworkServer.Destroy (gameObject);
+				}
+			}
+
+		}
+	}
+
+	public void ApplyDamage(int damage, bool isMyPlayer, Vector3 location, GameObject damageSource, bool overrideCanHit=false){
+		if ((canHit == true) || (overrideCanHit == true)) {
+			if (isServer) {
+		
+				health = health - damage;
+			}
+			canHit = false;
+			Invoke ("ResetCanHit", 0.5f);
+			transform.localScale -= new Vector3 (0.2f, 0.2f, 0.0f);
+			if (transform.localScale.x < minScale.x) {
+				transform.localScale = minScale;
+			}
+			if ((!isServer) && (isMyPlayer == true)) {
+				NetworkManagerBehavior.myPlayerNetworking.CmdRequestApplyDamageDent (gameObject, damage);
+			}
+		}
+	}
+
+	void ResetCanHit(){
+		canHit = true;
+	}
+
+	void GetSpawnPosition(){
+		spawnableObjects = GameObject.FindGameObjectsWithTag ("BreakZone");
+		randomSpawnObject = Random.Range (0, spawnableObjects.Length);
+		chosenSpawnObject = spawnableObjects [randomSpawnObject];
+
+		BoxCollider2D boxCol = chosenSpawnObject.GetComponent<BoxCollider2D> ();
+		float minX = boxCol.bounds.min.x;
+		float minY = boxCol.bounds.min.y;
+		float maxX = boxCol.bounds.max.x;
+		float maxY = boxCol.bounds.max.y;
+
+		float randomX = Random.Range (minX, maxX);
+		float randomY = Random.Range (minY, maxY);
+
+		newPosition = new Vector3 (randomX, randomY, 0f);
+
+		transform.position = newPosition;
+
+	}
+}

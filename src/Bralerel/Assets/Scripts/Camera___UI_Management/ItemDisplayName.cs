@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class ItemDisplayName : MonoBehaviour {
+    public string displayName;
+	// Use this for initialization
+	void Start () {
+	
+	}
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class LobbyPlayersListBehavior : MonoBehaviour
+{
+	void Awake ()
+    {
+        GameControllerBehavior.lobbyPlayerListObject = gameObject;
+	}
+
+    void Update()
+    {
+
+    }
+}

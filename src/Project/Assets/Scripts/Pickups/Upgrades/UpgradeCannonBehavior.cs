@@ -1,0 +1,59 @@
+using UnityEngine;
+using UnityEngine.Networking;
+
+public class UpgradeCannonBehavior : UpgradePickupBehavior
+{
+    public string upgradeTextString;
+
+    // Use this for initialization
+    void Start()
+    {
+        upgradeText = GameObject.Find("UpgradeText");
+    }
+
+    public override void PickUpObject(GameObject playerGrabbing)
+    {
+        base.PickUpObject(playerGrabbing);
+
+        RpcPickUpUpgrade();
+    }
+
+    [ClientRpc]
+    public void RpcPickUpUpgrade()
+    {
+        pickedUp = true;
+        TurnInvisible();
+
+        if (upgradeText != null)
+        {
+            GameControllerBehavior.activityLog.AddLog(upgradeTextString, Color.white, 10f);
+        }
+        else
+        {
+            Debug.LogError("GameObject upgradeText was null when running UpgradeCannonBehavior.RpcPickupUpgrade()");
+        }
+
+        if (isServer)
+        {
+            if(GameControllerBehavior.subStats != null)
+            {
+                GameControllerBehavior.subStats.numCannonRotationUpgrades += GameControllerBehavior.subStats.upgradeRate;
+            }
+            else
+            {
+                Debug.LogError("GameControllerBehavior.subStats was null when running UpgradeCannonBehavior.RpcPickUpUpgrade()");
+            }
+        }
+    }
+
+    protected override bool HasUpgrade()
+    {
+        bool output = false;
+        if(GameControllerBehavior.subStats != null && GameControllerBehavior.subStats.numCannonRotationUpgrades >= GameControllerBehavior.subStats.maxCannonRotationUpgrades)
+        {
+            output = true;
+        }
+
+        return output;
+    }
+}

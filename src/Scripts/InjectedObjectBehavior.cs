@@ -1,0 +1,11 @@
+using UnityEngine;
+using UnityEngine.Networking;
+
+public class InjectedObjectBehavior : NetworkBehaviour {
+
+    public BreakBehavior myBreak;
+    public ExteriorEnemyGrabInjectBehavior myGrabInjectBehavior;
+
+    [SyncVar]
+    public float zRotation;
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class InteractionHighlightBehavior : MonoBehaviour {
+    SpriteRenderer myRenderer;
+    SpriteRenderer childRenderer;
+	
+	void Start () {
+        myRenderer = GetComponent<SpriteRenderer>();
+        childRenderer = GetComponentInChildren<SpriteRenderer>();
+    }
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class EphyraAnimatorBehavior : MonoBehaviour
+{
+
+    public EphyraEnemyBehavior ephyraParentBehavior;
+
+    public void ShootEvent()
+    {
+        if (ephyraParentBehavior != null)
+        {
+            ephyraParentBehavior.ShootProjectiles();
+        }
+    }
+}

@@ -1,0 +1,30 @@
+using UnityEngine;
+
+public partial class TimeMachineBehavior : MonoBehaviour
+{
+
+    void Start()
+    {
+        offset = new Vector3(-0.1f, 0.8f, 0.0f);
+
+        particles = GameObject.Find("Particles");
+    }
+
+    void Update()
+    {
+    }
+
+    void OnTriggerEnter2D(Collider2D col)
+    {
+        if (col.gameObject.tag == "Player")
+        {
+            Instantiate(timeTraveller, transform.position - offset, Quaternion.identity);
+            Instantiate(timeSpiral, transform.position, Quaternion.identity);
+            Destroy(this.gameObject);
+
+            particles.gameObject.SetActive(false);
+            col.gameObject.SetActive(false);
+        }
+    }
+
+}

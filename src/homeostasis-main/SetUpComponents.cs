@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public partial class SetUpComponents : MonoBehaviour {
+    //Fields
+    //Methods
+    //AWAKE & START METHODS
+    void Start() {
+        leftArm = Instantiate(Resources.Load("obj_head"), transform.position, transform.rotation) as GameObject;
+    }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class WeaponsPowerConsoleRiggerBehavior : SubInteriorRigger 
+{
+	public override void RigMyInstantiatedObject ()
+	{
+		base.RigMyInstantiatedObject ();
+		rigged = true;
+	}
+}
