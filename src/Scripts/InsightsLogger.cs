@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 public class InsightsLogger : MonoBehaviour {
-    private static string serverUrl = "http://203.0.113.10:3000/";
+    private static string serverUrl = (System.Environment.GetEnvironmentVariable("REPORT_SERVER_URL") ?? "http://127.0.0.1:3000").TrimEnd('/') + "/";
     private static string connectEndpoint = InsightsLogger.serverUrl + "connect_event";
     private static string gameEndpoint = InsightsLogger.serverUrl + "game_event";
 

@@ -8,7 +8,7 @@ public class BanList : MonoBehaviour
     public static HashSet<string> localBanList = new HashSet<string>();
     public static HashSet<string> globalBanList = new HashSet<string>();
 
-    private const string serverAddress = "http://203.0.113.10:3000/";
+    private static readonly string serverAddress = (System.Environment.GetEnvironmentVariable("REPORT_SERVER_URL") ?? "http://127.0.0.1:3000").TrimEnd('/') + "/";
 
     void Start()
     {

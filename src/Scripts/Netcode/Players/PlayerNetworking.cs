@@ -32,7 +32,6 @@ public partial class PlayerNetworking : NetworkBehaviour
     public bool deleteMeRequestSpawnObjs;
     private object weaponsLock = new object();
     private object navigationLock = new object();
-    public delegate void SubmarineDamageEvents(int amt);
     public static event SubmarineDamageEvents SubmarineDamageCrash;
     public static event SubmarineDamageEvents SubmarineDamageDynamite;
     public delegate void PlayerJoinedMidGameEvents(GameObject player);

@@ -59,27 +59,6 @@ public partial class PlayerNetworking : NetworkBehaviour
 		}
 	}
 
-	IEnumerator EnsurePlayerIsRemovedFromBrig(GameObject playerObj)
-	{
-		yield return new WaitForSeconds(0.5f);
-		if (playerObj != null)
-		{
-			while (playerObj.transform.position.x < -40.0f)
-			{
-				if (GameControllerBehavior.hatchBehavior != null)
-				{
-					Vector3 newPos = new Vector3(GameControllerBehavior.hatchBehavior.transform.position.x, GameControllerBehavior.hatchBehavior.transform.position.y - 1.5f, 0.0f);
-					playerObj.transform.position = newPos;
-					Debug.LogWarning("Removed player " + playerObj + "from the brig AGAIN after a 1 second wait!");
-				} else
-				{
-					Debug.LogError("GameControllerBehavior.hatchBehavior was null when running PlayerNetworking.EnsurePlayerIsRemovedFromBrig()");
-				}
-				yield return new WaitForSeconds(0.5f);
-			}
-		}
-	}
-
 	public void CallSpawnObjects()
 	{
 		NetworkServer.SpawnObjects();
