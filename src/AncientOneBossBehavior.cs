@@ -11,6 +11,15 @@ public partial class AncientOneBossBehavior : NetworkBehaviour, IDamageable
     public Animator doorAnimator;
     public Transform caveEntrancePoint;
     public Sprite[] stoneSprites;
+    public GameObject spawnPointsParent;
+    public GameObject doorwayCavePrefab;
+    public GameObject ancientScholarsPortalPrefab;
+    public GameObject lunarGuardianPortalPrefab;
+    public GameObject poofInEnemyPrefab;
+    public GameObject obeliskPrefab;
+    public GameObject stonePrefab;
+    public GameObject[] spawnableEnemies;
+    public GameObject[] obeliskSpawnPoints;
 
     [Header("Settings")]
     public int maxEnemiesSpawnedPerSweep = 3;
@@ -34,6 +43,7 @@ public partial class AncientOneBossBehavior : NetworkBehaviour, IDamageable
     private List<AncientObeliskBehavior.ObeliskType> currentHitObelisks = new List<AncientObeliskBehavior.ObeliskType>();
 
     private bool isServerOrig;
+    private GameObject instantiatedTimeTraveler;
 
     private List<GameObject> spawnedEnemies = new List<GameObject>();
     private List<Vector3> possibleEnemySpawnPoints = new List<Vector3>();

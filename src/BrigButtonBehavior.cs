@@ -5,6 +5,7 @@ public partial class BrigButtonBehavior : MonoBehaviour
 {
 	public Text countdownText;
 	public float countDown;
+	public GameObject myPlayer;
 	Button myButton;
 	int numTimesBrigged = 0;
     

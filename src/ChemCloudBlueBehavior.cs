@@ -4,6 +4,8 @@ using UnityEngine;
  * Blue chem clouds are for slowing players down, and don't actually damage anything.
  **/
 public partial class ChemCloudBlueBehavior : MonoBehaviour{
+  private GameObject player;
+  private GameObject enemy;
 
 
   public float chemSpeedFactor;

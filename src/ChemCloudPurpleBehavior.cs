@@ -2,6 +2,8 @@ using UnityEngine;
 using UnityEngine.Networking;
 
 public partial class ChemCloudPurpleBehavior : MonoBehaviour {
+  private GameObject player;
+  public GameObject[] barnacleEnemies;
 
   private MouthBehavior mouthScript;
   private DrownBehavior drownScript;

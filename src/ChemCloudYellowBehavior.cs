@@ -4,6 +4,8 @@ using UnityEngine;
  * Yellow chem cloud is a speed boost, increases player and enemy speed
  **/
 public partial class ChemCloudYellowBehavior : MonoBehaviour {
+  private GameObject player;
+  private GameObject enemy;
 
   public float chemSpeedFactor;
   public float chemEnemySpeedFactor;

@@ -4,6 +4,7 @@ using UnityEngine;
  * Oneshot smoke particles created when a chemistry flask bursts.
  */
 public partial class ChemistryExplosionParticles : MonoBehaviour {
+  public GameObject particles;
 
   public Sprite sprite;
   private float time_spent;

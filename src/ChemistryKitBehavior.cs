@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 
 public class ChemistryKitBehavior : WeaponParent {
+  public GameObject flaskThrown;
 
   // Possible colors the chemistry kit can fill up with during the refill timer.
   // One is picked at random on each refill. The activation state is determined

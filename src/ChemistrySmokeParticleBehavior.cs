@@ -4,6 +4,8 @@ using UnityEngine;
  * One smoke effect particle behaviour instantiated from ChemistryExplosionParticles.
  */
 public partial class ChemistrySmokeParticleBehavior : MonoBehaviour {
+  private Vector3 tempScale;
+  private Vector2? direction;
 
   public Sprite sprite;
   private SpriteRenderer sr;

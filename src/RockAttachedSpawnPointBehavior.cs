@@ -13,6 +13,7 @@ public class RockAttachedSpawnPointBehavior : MonoBehaviour {
     private float chunkYScale = 1f;
     public SpriteRenderer myTempSprite;
     public bool inUse;
+    public GameObject inUseBy;
 
     private bool isServerOrig;
 

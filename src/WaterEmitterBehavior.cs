@@ -9,6 +9,7 @@ public partial class WaterEmitterBehavior : MonoBehaviour {
     private float timeSinceLastDrop;
     [Range(0.0f, 4.0f)]
     public float maxSpeed;
+    public GameObject WaterDropPrefab;
  
     // Update is called once per frame
     void Update () {

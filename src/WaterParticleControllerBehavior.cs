@@ -5,6 +5,7 @@ using UnityEngine;
 public partial class WaterParticleControllerBehavior : MonoBehaviour {
 
     public int totalParticleCount; 
+    private Stack<GameObject> availableParticles;
 
     // Use this for initialization
     void Start () {

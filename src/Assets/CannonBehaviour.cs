@@ -75,6 +75,20 @@ public partial class CannonBehaviour : NetworkBehaviour, IExteriorWeapon
     private float angle0;
     [SyncVar]
     public int indexOfWeaponPoint;
+    [SyncVar(hook = "SetTorpedoController")]
+    public GameObject syncTorpedoController;
+    [SyncVar(hook = "SetPowerConsole")]
+    public GameObject syncPowerConsole;
+    [SyncVar(hook = "SetMyConsole")]
+    public GameObject syncMyConsole;
+    private NetworkInstanceId ___syncTorpedoControllerNetId;
+    private NetworkInstanceId ___syncPowerConsoleNetId;
+    private NetworkInstanceId ___syncMyConsoleNetId;
+    private GameObject submarine;
+    private GameObject bulletPath;
+    private Vector3 rotateVector;
+    public GameObject torpedo;
+    public GameObject harpoonPrefab;
     public float xDif0 = 5.3f;
     public float yDif0 = -3.3f;
 
@@ -153,7 +167,7 @@ public partial class CannonBehaviour : NetworkBehaviour, IExteriorWeapon
     {
         if(go != null)
         {
-            syncTorpedoController = go;
+            NetworksyncTorpedoController = go;
             TorpedoTubeController tempTTubeController = go.GetComponent<TorpedoTubeController>();
             if (tempTTubeController != null)
             {
@@ -168,7 +182,7 @@ public partial class CannonBehaviour : NetworkBehaviour, IExteriorWeapon
     {
         if (go != null)
         {
-            syncPowerConsole = go;
+            NetworksyncPowerConsole = go;
             WeaponsPowerConsoleBehavior tempWpcBehavior = go.GetComponent<WeaponsPowerConsoleBehavior>();
             if (tempWpcBehavior != null)
             {
@@ -183,7 +197,7 @@ public partial class CannonBehaviour : NetworkBehaviour, IExteriorWeapon
     {
         if (go != null)
         {
-            syncMyConsole = go;
+            NetworksyncMyConsole = go;
             WeaponsConsoleBehavior tempWcBehavior = go.GetComponent<WeaponsConsoleBehavior>();
             if (tempWcBehavior != null)
             {
@@ -337,7 +351,7 @@ public partial class CannonBehaviour : NetworkBehaviour, IExteriorWeapon
         {
             if (GameControllerBehavior.ExteriorWeaponPoints != null && indexOfWeaponPoint >= 0 && indexOfWeaponPoint < GameControllerBehavior.ExteriorWeaponPoints.Count && GameControllerBehavior.ExteriorWeaponPoints[indexOfWeaponPoint] != null)
             {
-                GameObject weaponPoint = GameControllerBehavior.ExteriorWeaponPoints[indexOfWeaponPoint];
+                GameObject weaponPoint = (GameObject)GameControllerBehavior.ExteriorWeaponPoints[indexOfWeaponPoint];
                 this.transform.position = weaponPoint.transform.position;
             }
         }
@@ -1034,5 +1048,282 @@ public partial class CannonBehaviour : NetworkBehaviour, IExteriorWeapon
         }
 
         indexOfWeaponPoint = weapInd;
+    }
+
+    private void UNetVersion()
+    {
+    }
+
+    public float NetworkAngularAccel
+    {
+        get
+        {
+            return AngularAccel;
+        }
+        set
+        {
+            SetSyncVar(value, ref AngularAccel, 1u);
+        }
+    }
+
+    public float NetworkdivideAmount
+    {
+        get
+        {
+            return divideAmount;
+        }
+        set
+        {
+            SetSyncVar(value, ref divideAmount, 2u);
+        }
+    }
+
+    public float Networkr
+    {
+        get
+        {
+            return r;
+        }
+        set
+        {
+            SetSyncVar(value, ref r, 4u);
+        }
+    }
+
+    public float Networkangle0
+    {
+        get
+        {
+            return angle0;
+        }
+        set
+        {
+            SetSyncVar(value, ref angle0, 8u);
+        }
+    }
+
+    public int NetworkindexOfWeaponPoint
+    {
+        get
+        {
+            return indexOfWeaponPoint;
+        }
+        set
+        {
+            SetSyncVar(value, ref indexOfWeaponPoint, 16u);
+        }
+    }
+
+    public GameObject NetworksyncTorpedoController
+    {
+        get
+        {
+            return syncTorpedoController;
+        }
+        set
+        {
+            if (NetworkServer.localClientActive && !base.syncVarHookGuard)
+            {
+                base.syncVarHookGuard = true;
+                SetTorpedoController(value);
+                base.syncVarHookGuard = false;
+            }
+            SetSyncVarGameObject(value, ref syncTorpedoController, 32u, ref ___syncTorpedoControllerNetId);
+        }
+    }
+
+    public GameObject NetworksyncPowerConsole
+    {
+        get
+        {
+            return syncPowerConsole;
+        }
+        set
+        {
+            if (NetworkServer.localClientActive && !base.syncVarHookGuard)
+            {
+                base.syncVarHookGuard = true;
+                SetPowerConsole(value);
+                base.syncVarHookGuard = false;
+            }
+            SetSyncVarGameObject(value, ref syncPowerConsole, 64u, ref ___syncPowerConsoleNetId);
+        }
+    }
+
+    public GameObject NetworksyncMyConsole
+    {
+        get
+        {
+            return syncMyConsole;
+        }
+        set
+        {
+            if (NetworkServer.localClientActive && !base.syncVarHookGuard)
+            {
+                base.syncVarHookGuard = true;
+                SetMyConsole(value);
+                base.syncVarHookGuard = false;
+            }
+            SetSyncVarGameObject(value, ref syncMyConsole, 128u, ref ___syncMyConsoleNetId);
+        }
+    }
+
+    public override bool OnSerialize(NetworkWriter writer, bool forceAll)
+    {
+        if (forceAll)
+        {
+            writer.Write(AngularAccel);
+            writer.Write(divideAmount);
+            writer.Write(r);
+            writer.Write(angle0);
+            writer.WritePackedUInt32((uint)indexOfWeaponPoint);
+            writer.Write(syncTorpedoController);
+            writer.Write(syncPowerConsole);
+            writer.Write(syncMyConsole);
+            return true;
+        }
+        bool flag = false;
+        if ((syncVarDirtyBits & 1u) != 0)
+        {
+            if (!flag)
+            {
+                writer.WritePackedUInt32(syncVarDirtyBits);
+                flag = true;
+            }
+            writer.Write(AngularAccel);
+        }
+        if ((syncVarDirtyBits & 2u) != 0)
+        {
+            if (!flag)
+            {
+                writer.WritePackedUInt32(syncVarDirtyBits);
+                flag = true;
+            }
+            writer.Write(divideAmount);
+        }
+        if ((syncVarDirtyBits & 4u) != 0)
+        {
+            if (!flag)
+            {
+                writer.WritePackedUInt32(syncVarDirtyBits);
+                flag = true;
+            }
+            writer.Write(r);
+        }
+        if ((syncVarDirtyBits & 8u) != 0)
+        {
+            if (!flag)
+            {
+                writer.WritePackedUInt32(syncVarDirtyBits);
+                flag = true;
+            }
+            writer.Write(angle0);
+        }
+        if ((syncVarDirtyBits & 16u) != 0)
+        {
+            if (!flag)
+            {
+                writer.WritePackedUInt32(syncVarDirtyBits);
+                flag = true;
+            }
+            writer.WritePackedUInt32((uint)indexOfWeaponPoint);
+        }
+        if ((syncVarDirtyBits & 32u) != 0)
+        {
+            if (!flag)
+            {
+                writer.WritePackedUInt32(syncVarDirtyBits);
+                flag = true;
+            }
+            writer.Write(syncTorpedoController);
+        }
+        if ((syncVarDirtyBits & 64u) != 0)
+        {
+            if (!flag)
+            {
+                writer.WritePackedUInt32(syncVarDirtyBits);
+                flag = true;
+            }
+            writer.Write(syncPowerConsole);
+        }
+        if ((syncVarDirtyBits & 128u) != 0)
+        {
+            if (!flag)
+            {
+                writer.WritePackedUInt32(syncVarDirtyBits);
+                flag = true;
+            }
+            writer.Write(syncMyConsole);
+        }
+        if (!flag)
+        {
+            writer.WritePackedUInt32(syncVarDirtyBits);
+        }
+        return flag;
+    }
+
+    public override void OnDeserialize(NetworkReader reader, bool initialState)
+    {
+        if (initialState)
+        {
+            AngularAccel = reader.ReadSingle();
+            divideAmount = reader.ReadSingle();
+            r = reader.ReadSingle();
+            angle0 = reader.ReadSingle();
+            indexOfWeaponPoint = (int)reader.ReadPackedUInt32();
+            ___syncTorpedoControllerNetId = reader.ReadNetworkId();
+            ___syncPowerConsoleNetId = reader.ReadNetworkId();
+            ___syncMyConsoleNetId = reader.ReadNetworkId();
+            return;
+        }
+        int num = (int)reader.ReadPackedUInt32();
+        if ((num & 1) != 0)
+        {
+            AngularAccel = reader.ReadSingle();
+        }
+        if ((num & 2) != 0)
+        {
+            divideAmount = reader.ReadSingle();
+        }
+        if ((num & 4) != 0)
+        {
+            r = reader.ReadSingle();
+        }
+        if ((num & 8) != 0)
+        {
+            angle0 = reader.ReadSingle();
+        }
+        if ((num & 16) != 0)
+        {
+            indexOfWeaponPoint = (int)reader.ReadPackedUInt32();
+        }
+        if ((num & 32) != 0)
+        {
+            SetTorpedoController(reader.ReadGameObject());
+        }
+        if ((num & 64) != 0)
+        {
+            SetPowerConsole(reader.ReadGameObject());
+        }
+        if ((num & 128) != 0)
+        {
+            SetMyConsole(reader.ReadGameObject());
+        }
+    }
+
+    public override void PreStartClient()
+    {
+        if (!___syncTorpedoControllerNetId.IsEmpty())
+        {
+            NetworksyncTorpedoController = ClientScene.FindLocalObject(___syncTorpedoControllerNetId);
+        }
+        if (!___syncPowerConsoleNetId.IsEmpty())
+        {
+            NetworksyncPowerConsole = ClientScene.FindLocalObject(___syncPowerConsoleNetId);
+        }
+        if (!___syncMyConsoleNetId.IsEmpty())
+        {
+            NetworksyncMyConsole = ClientScene.FindLocalObject(___syncMyConsoleNetId);
+        }
     }
 }

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using UnityEngine.Networking;
 
 public partial class CavePopulatorBehavior : MonoBehaviour {
 
@@ -31,6 +32,18 @@ public partial class CavePopulatorBehavior : MonoBehaviour {
 
     List<GameObject> instantiatedEnemies = new List<GameObject>();
     List<GameObject> instantiatedTreasure = new List<GameObject>();
+
+    public GameObject[] atlanticEnemies, arcticEnemies, stormyEnemies, darkEnemies, barnacleEnemies, volcanicEnemies, jellyEnemies, gigerEnemies, prehistoricEnemies, finalEnemies, mudGiantEnemies;
+    public GameObject[] atlanticDeco, arcticDeco, stormyDeco, darkDeco, barnacleDeco, volcanicDeco, jellyDeco, gigerDeco, prehistoricDeco, finalDeco, mudGiantDeco;
+    public GameObject[] batteryPrefabs, potionBarrelPrefabs, barrelPrefabs, fuelBarrelPrefabs, rubblePrefabs, awakenedModeRubblePrefabs, goldPrefabs, treasureChestPrefabs, upgradeCrate;
+    public GameObject mudGiantHeart;
+
+    GameObject[] enemies;
+    GameObject[] decorations;
+    GameObject chosenEnemy;
+    GameObject chosenTreasure;
+    List<GameObject> reactiveTreasureSpawns;
+    List<GameObject> allSpawnedDecorations;
 
     private void Awake()
     {

@@ -19,6 +19,8 @@ public partial class HealthController : NetworkBehaviour, IDamageable, IMainScen
 	private MoveCharacter moveCharacter;
 	private HandleWeapons handleWeapons;
 	private Camera myCamera;
+	private GameObject healthText;
+	public GameObject mySwipeGraphic;
 
 	public bool cursed = false;
 	private Animator screenDamageAnim;
@@ -455,6 +457,69 @@ public partial class HealthController : NetworkBehaviour, IDamageable, IMainScen
 		if (!isLocalPlayer) {
 			maxHealth = newMaxHealth;
 		}
+	}
+
+	private static int kCmdCmdSetDead;
+	private static int kCmdCmdUpdateMaxHealth;
+
+	public void CallCmdSetDead(bool isDead) {
+		if (!NetworkClient.active) {
+			Debug.LogError("Command function CmdSetDead called on server.");
+			return;
+		}
+		if (isServer) {
+			CmdSetDead(isDead);
+			return;
+		}
+		NetworkWriter networkWriter = new NetworkWriter();
+		networkWriter.Write((short)0);
+		networkWriter.Write((short)5);
+		networkWriter.WritePackedUInt32((uint)kCmdCmdSetDead);
+		networkWriter.Write(GetComponent<NetworkIdentity>().netId);
+		networkWriter.Write(isDead);
+		SendCommandInternal(networkWriter, 0, "CmdSetDead");
+	}
+
+	public void CallCmdUpdateMaxHealth(int newMaxHealth) {
+		if (!NetworkClient.active) {
+			Debug.LogError("Command function CmdUpdateMaxHealth called on server.");
+			return;
+		}
+		if (isServer) {
+			CmdUpdateMaxHealth(newMaxHealth);
+			return;
+		}
+		NetworkWriter networkWriter = new NetworkWriter();
+		networkWriter.Write((short)0);
+		networkWriter.Write((short)5);
+		networkWriter.WritePackedUInt32((uint)kCmdCmdUpdateMaxHealth);
+		networkWriter.Write(GetComponent<NetworkIdentity>().netId);
+		networkWriter.WritePackedUInt32((uint)newMaxHealth);
+		SendCommandInternal(networkWriter, 0, "CmdUpdateMaxHealth");
+	}
+
+	protected static void InvokeCmdCmdSetDead(NetworkBehaviour obj, NetworkReader reader) {
+		if (!NetworkServer.active) {
+			Debug.LogError("Command CmdSetDead called on client.");
+			return;
+		}
+		((HealthController)obj).CmdSetDead(reader.ReadBoolean());
+	}
+
+	protected static void InvokeCmdCmdUpdateMaxHealth(NetworkBehaviour obj, NetworkReader reader) {
+		if (!NetworkServer.active) {
+			Debug.LogError("Command CmdUpdateMaxHealth called on client.");
+			return;
+		}
+		((HealthController)obj).CmdUpdateMaxHealth((int)reader.ReadPackedUInt32());
+	}
+
+	static HealthController() {
+		kCmdCmdSetDead = 1394640618;
+		NetworkBehaviour.RegisterCommandDelegate(typeof(HealthController), kCmdCmdSetDead, InvokeCmdCmdSetDead);
+		kCmdCmdUpdateMaxHealth = 1094326742;
+		NetworkBehaviour.RegisterCommandDelegate(typeof(HealthController), kCmdCmdUpdateMaxHealth, InvokeCmdCmdUpdateMaxHealth);
+		NetworkCRC.RegisterBehaviour("HealthController", 0);
 	}
 
 

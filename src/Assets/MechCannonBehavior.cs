@@ -15,6 +15,12 @@ public partial class MechCannonBehavior : NetworkBehaviour {
 	public int maxSimultaneousInteriorEnemies = 2;
 
 	private bool spawnedBoss;
+	public GameObject rotatingCannon;
+	public GameObject endpoint;
+	public GameObject bossProjectile;
+	public GameObject[] enemies;
+	private GameObject mostRecentBossProjectile;
+	private List<GameObject> spawnedEnemies;
 
 	// Use this for initialization
 	void Awake () {

@@ -33,6 +33,8 @@ public partial class PlayerIdentification : NetworkBehaviour {
 
     public CSteamID mySteamID;
 
+    public GameObject objCameraIsViewing;
+
     [SyncVar(hook = "ShowSeaSickFace")]
     public bool seaSick;
     [SyncVar(hook = "ShowHypothermiaFace")]

@@ -11,6 +11,8 @@ public partial class PlayerNetworkTransform : NetworkBehaviour
     public Rigidbody2D rb;
     public int framesNotMoved = 0;
     [SerializeField] private float syncAngularVel;
+    [SerializeField] private Vector2 syncVel;
+    private Vector3 previousPos;
 
     [Header("Adjustable settings")]
     public float snapDistance = 1f;

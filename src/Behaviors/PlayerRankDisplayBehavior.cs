@@ -7,6 +7,7 @@ public partial class PlayerRankDisplayBehavior : MonoBehaviour, UnityEngine.Even
     public Text myText;
     private int myRank;
     public Image myImage;
+    public GameObject playerOwner;
     private bool isMyPlayer = false;
     private int mySubRank = 1;
     private bool pointerOverMe = false;

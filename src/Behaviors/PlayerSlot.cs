@@ -13,6 +13,10 @@ public partial class PlayerSlot : MonoBehaviour
     public Sprite[] slotSprites;
     public Sprite[] botTypeSprites;
     public Text playerText;
+    public GameObject myPlayer;
+    public GameObject myBotTypeButton;
+    public GameObject myBotTypePanel;
+    public GameObject botPrefab;
 
     public int buttonIndex = -1;
 

@@ -2,6 +2,8 @@ using UnityEngine;
 
 public partial class FlintlockSmokeParticleBehavior : MonoBehaviour
 {
+    private Vector3 tempScale;
+    private Vector2 direction;
 
     public Sprite smoke1;
     public Sprite smoke2;

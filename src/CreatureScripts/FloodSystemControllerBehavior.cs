@@ -5,6 +5,7 @@ public class FloodSystemControllerBehavior : MonoBehaviour
 {
     public List<PuddleBehavior> puddles;
     public List<BreakBehavior> breaks;
+    public List<GameObject> spawnedWaterEffects = new List<GameObject>();
     public AudioSource myDrainSound;
     public AudioSource myFloodSound;
     private float drainVolume;

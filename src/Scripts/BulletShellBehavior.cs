@@ -12,6 +12,7 @@ public partial class BulletShellBehavior : MonoBehaviour {
 	public float minPitch = 0.8f;
 	public float maxPitch = 0.9f;
 	public float avgVolume = 0.9f;
+	private Vector3 velocity;
 	private float angularVelocity;
 	private AudioSource bulletSound;
 

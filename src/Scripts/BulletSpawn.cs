@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 public partial class BulletSpawn : MonoBehaviour {
+	public GameObject bulletPrefab;
 
 	public void SpawnUIBullet(){
 		GameObject bulletGO = Instantiate (bulletPrefab);

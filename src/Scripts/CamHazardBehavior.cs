@@ -8,6 +8,9 @@ public partial class CamHazardBehavior : NetworkBehaviour {
 	public ExteriorEnemyTriggerChecker myTriggerChecker;
 	public Animator camHazardAnimator;
 	public AudioSource alarmSound;
+	public Transform centerPoint;
+	public GameObject detachedPrefab;
+	public GameObject biterPrefab;
 	[Header ("Adjustable properties")]
 	public float maxPullForceTowardCenter;
 	public float distanceForMaxForce = 10.0f;

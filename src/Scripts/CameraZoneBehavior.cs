@@ -22,6 +22,7 @@ public partial class CameraZoneBehavior : MonoBehaviour {
 	public float avgCheckRate = 0.2f;
     public CameraSizes desiredCameraSize = CameraSizes.BIG;
 	private int playerLayer;
+	private GameObject myPlayer;
 	private bool playerInBounds = false;
 	private bool playerInBoundsPrev = false;
 

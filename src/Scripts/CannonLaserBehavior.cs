@@ -3,6 +3,7 @@ using UnityEngine;
 public partial class CannonLaserBehavior : MonoBehaviour {
     public CannonBehaviour myCannon;
     WeaponsPowerConsoleBehavior myPowerConsole;
+    public GameObject laserLight;
 
     void LateUpdate(){
         if (GameControllerBehavior.subStats != null && GameControllerBehavior.subStats.laserMod)

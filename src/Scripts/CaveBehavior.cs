@@ -57,6 +57,38 @@ public partial class CaveBehavior : NetworkBehaviour
 
 	private bool scheduleLoadCave;
 
+	public GameObject holdCavePosition;
+
+	public GameObject leaveCavePosition;
+
+	public GameObject entranceLight;
+
+	public GameObject objectToSpawnOnLeaveCave;
+
+	public int NetworkwaterType
+	{
+		get
+		{
+			return waterType;
+		}
+		set
+		{
+			SetSyncVar(value, ref waterType, 1u);
+		}
+	}
+
+	public float NetworkzRotation
+	{
+		get
+		{
+			return zRotation;
+		}
+		set
+		{
+			SetSyncVar(value, ref zRotation, 2u);
+		}
+	}
+
 	private void Start()
 	{
 		NetworkManagerBehavior.OnGameEnd += DeleteCaveEndGame;

@@ -10,6 +10,7 @@ public partial class CaveSpawnPointBehavior : MonoBehaviour
     private bool hasSearchedForPreExistingCave = false;
     private bool hasIteratedForPreExistingCave = false;
     private bool foundAnotherCave = false;
+    private GameObject previousCaveFound;
     #endregion
 
     #region assignedInEditor

@@ -20,6 +20,9 @@ public partial class Channel4NetworkTransform : NetworkBehaviour
     int framesInSamePos = 0;
     [SerializeField]
     float syncAngularVel = 0 ;
+    [SerializeField]
+    Vector2 syncVel;
+    Vector3 previousPos;
 
     //True if this object needs to have its physics settings lerped, even when it's not being updated by a RPC
     //Useful for reducing jarring changes in complex movements such as a leaping slime

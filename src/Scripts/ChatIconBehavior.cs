@@ -6,6 +6,7 @@ public partial class ChatIconBehavior : MonoBehaviour
     public Transform playerTransform;
 
     private float xScale = 0;
+    private Vector3 myLocalScale;
 
     void Awake()
     {

@@ -5,6 +5,14 @@ using UnityEngine.Networking;
 
 public partial class HoldPlayerNetworkedBehavior : NetworkBehaviour {
     private bool isServerOrig;
+    [SyncVar]
+    public GameObject objToHold;
+    private NetworkInstanceId ___objToHoldNetId;
+
+    public GameObject NetworkobjToHold {
+        get { return objToHold; }
+        set { SetSyncVarGameObject(value, ref objToHold, 1u, ref ___objToHoldNetId); }
+    }
 
     public bool holdThis = true;
     private bool fadedOut = false;

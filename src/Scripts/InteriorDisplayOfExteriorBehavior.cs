@@ -4,6 +4,8 @@ public partial class InteriorDisplayOfExteriorBehavior : MonoBehaviour {
     private Renderer myRenderer;
     public SortingLayer mySortingLayer;
     private float originalXScale;
+    public Vector3 subLeftPos;
+    public Vector3 subRightPos;
 
 	// Use this for initialization
 	void Start () {

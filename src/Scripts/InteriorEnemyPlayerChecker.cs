@@ -9,6 +9,7 @@ public partial class InteriorEnemyPlayerChecker : MonoBehaviour {
 
     [Header("Watch for debugging - DO NOT CHANGE IN INSPECTOR")]
     public bool playerInTrigger;
+    public GameObject collidingCrewMember;
 
     [Range(0.01f, 1f)]
     public float checkRate = 0.15f;

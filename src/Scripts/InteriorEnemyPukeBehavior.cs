@@ -4,6 +4,9 @@ public partial class InteriorEnemyPukeBehavior : MonoBehaviour {
     public Animator myAnimator;
     public bool pukeAtIntervals;
     public float pukeIntervalTime;
+    public GameObject pukedObject;
+    public Transform spawner;
+    public Vector3 pukeScale = new Vector3(1, 1, 1);
 
 	// Use this for initialization
 	void Start () {

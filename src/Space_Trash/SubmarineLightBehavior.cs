@@ -10,6 +10,7 @@ public partial class SubmarineLightBehavior : MonoBehaviour
 	[Range(0.015f, 0.5f)]public float lerpSpeed;
 	SpriteRenderer myRenderer;
 	SubStats subStats;
+	Vector3 originalScale;
 
     public Sprite subUnlitSprite;//new sprites for main sub rig for flickering lights
     public Sprite subLitSprite;

@@ -2,6 +2,8 @@ using UnityEngine;
 
 public partial class SubmarineSafeZoneBehavior : MonoBehaviour
 {
+    public static GameObject submarineSafeZone;
+
     void Start()
     {
         submarineSafeZone = gameObject;

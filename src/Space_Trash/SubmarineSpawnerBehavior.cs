@@ -5,6 +5,7 @@ using System.Collections;
 public partial class SubmarineSpawnerBehavior : NetworkBehaviour
 {
     bool isServerOrig;
+    public GameObject[] submarinePrefabs;
 
     void Start()
     {

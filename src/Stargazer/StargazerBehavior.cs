@@ -253,5 +253,24 @@ public class StargazerBehavior : NetworkBehaviour
     #region playerBeingEaten
     [SyncVar(hook = "HandlePlayerBeingEaten")]
     public GameObject playerBeingEaten;
+    private NetworkInstanceId ___playerBeingEatenNetId;
+
+    public GameObject NetworkplayerBeingEaten
+    {
+        get
+        {
+            return playerBeingEaten;
+        }
+        set
+        {
+            if (NetworkServer.localClientActive && !syncVarHookGuard)
+            {
+                syncVarHookGuard = true;
+                HandlePlayerBeingEaten(value);
+                syncVarHookGuard = false;
+            }
+            SetSyncVarGameObject(value, ref playerBeingEaten, 4u, ref ___playerBeingEatenNetId);
+        }
+    }
     #endregion
 }

@@ -71,6 +71,12 @@ public partial class StatsCanvasBehavior : MonoBehaviour
     Obituary ob3;
     Obituary ob4;
     public string[] randomTitles;
+    public GameObject obituary1;
+    public GameObject obituary2;
+    public GameObject obituary3;
+    public GameObject obituary4;
+    public GameObject curtains;
+    public GameObject myRestartCanvas;
 
 
     private void Awake()

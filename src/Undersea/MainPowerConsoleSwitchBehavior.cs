@@ -52,6 +52,17 @@ public class MainPowerConsoleSwitchBehavior : Console {
 	private bool setOneThird;
 	private bool setTwoThirds;
 
+	public GameObject exteriorEMPPrefab;
+	public GameObject meltdownHazardPrefab;
+	private static int kRpcRpcDisablePower;
+	private static int kRpcRpcEnablePower;
+	private static int kRpcRpcEMP;
+	private static int kRpcRpcPurgeAtomique;
+	private static int kRpcRpcSetLightsOff;
+	private static int kRpcRpcSetLightsOneThird;
+	private static int kRpcRpcSetLightsTwoThirds;
+	private static int kRpcRpcSetLightsFull;
+
 	void Awake () {
 		meltdownTimer = atomiqueMeltdownFillTime + atomiqueMeltdownAlarmTime;
 	}
@@ -859,6 +870,453 @@ public class MainPowerConsoleSwitchBehavior : Console {
 					purgeParticles.Play ();
 				}
 			}
+		}
+	}
+
+	private void UNetVersion()
+	{
+	}
+
+	public bool NetworkcanInteract
+	{
+		get
+		{
+			return canInteract;
+		}
+		set
+		{
+			SetSyncVar(value, ref canInteract, 4u);
+		}
+	}
+
+	public int NetworkswitchState
+	{
+		get
+		{
+			return switchState;
+		}
+		set
+		{
+			if (NetworkServer.localClientActive && !base.syncVarHookGuard)
+			{
+				base.syncVarHookGuard = true;
+				SetSwitchSprite(value);
+				base.syncVarHookGuard = false;
+			}
+			SetSyncVar(value, ref switchState, 8u);
+		}
+	}
+
+	public float NetworksyncMeltdownTimer
+	{
+		get
+		{
+			return syncMeltdownTimer;
+		}
+		set
+		{
+			SetSyncVar(value, ref syncMeltdownTimer, 16u);
+		}
+	}
+
+	public bool NetworkEMPCharged
+	{
+		get
+		{
+			return EMPCharged;
+		}
+		set
+		{
+			SetSyncVar(value, ref EMPCharged, 32u);
+		}
+	}
+
+	public bool NetworkmeltdownAlarm
+	{
+		get
+		{
+			return meltdownAlarm;
+		}
+		set
+		{
+			if (NetworkServer.localClientActive && !base.syncVarHookGuard)
+			{
+				base.syncVarHookGuard = true;
+				SetMeltdownAlarm(value);
+				base.syncVarHookGuard = false;
+			}
+			SetSyncVar(value, ref meltdownAlarm, 64u);
+		}
+	}
+
+	public bool NetworkisPurging
+	{
+		get
+		{
+			return isPurging;
+		}
+		set
+		{
+			if (NetworkServer.localClientActive && !base.syncVarHookGuard)
+			{
+				base.syncVarHookGuard = true;
+				SetIsPurging(value);
+				base.syncVarHookGuard = false;
+			}
+			SetSyncVar(value, ref isPurging, 128u);
+		}
+	}
+
+	protected static void InvokeRpcRpcDisablePower(NetworkBehaviour obj, NetworkReader reader)
+	{
+		if (!NetworkClient.active)
+		{
+			Debug.LogError("RPC RpcDisablePower called on server.");
+		}
+		else
+		{
+			((MainPowerConsoleSwitchBehavior)obj).RpcDisablePower();
+		}
+	}
+
+	protected static void InvokeRpcRpcEnablePower(NetworkBehaviour obj, NetworkReader reader)
+	{
+		if (!NetworkClient.active)
+		{
+			Debug.LogError("RPC RpcEnablePower called on server.");
+		}
+		else
+		{
+			((MainPowerConsoleSwitchBehavior)obj).RpcEnablePower();
+		}
+	}
+
+	protected static void InvokeRpcRpcEMP(NetworkBehaviour obj, NetworkReader reader)
+	{
+		if (!NetworkClient.active)
+		{
+			Debug.LogError("RPC RpcEMP called on server.");
+		}
+		else
+		{
+			((MainPowerConsoleSwitchBehavior)obj).RpcEMP(reader.ReadBoolean());
+		}
+	}
+
+	protected static void InvokeRpcRpcPurgeAtomique(NetworkBehaviour obj, NetworkReader reader)
+	{
+		if (!NetworkClient.active)
+		{
+			Debug.LogError("RPC RpcPurgeAtomique called on server.");
+		}
+		else
+		{
+			((MainPowerConsoleSwitchBehavior)obj).RpcPurgeAtomique();
+		}
+	}
+
+	protected static void InvokeRpcRpcSetLightsOff(NetworkBehaviour obj, NetworkReader reader)
+	{
+		if (!NetworkClient.active)
+		{
+			Debug.LogError("RPC RpcSetLightsOff called on server.");
+		}
+		else
+		{
+			((MainPowerConsoleSwitchBehavior)obj).RpcSetLightsOff();
+		}
+	}
+
+	protected static void InvokeRpcRpcSetLightsOneThird(NetworkBehaviour obj, NetworkReader reader)
+	{
+		if (!NetworkClient.active)
+		{
+			Debug.LogError("RPC RpcSetLightsOneThird called on server.");
+		}
+		else
+		{
+			((MainPowerConsoleSwitchBehavior)obj).RpcSetLightsOneThird();
+		}
+	}
+
+	protected static void InvokeRpcRpcSetLightsTwoThirds(NetworkBehaviour obj, NetworkReader reader)
+	{
+		if (!NetworkClient.active)
+		{
+			Debug.LogError("RPC RpcSetLightsTwoThirds called on server.");
+		}
+		else
+		{
+			((MainPowerConsoleSwitchBehavior)obj).RpcSetLightsTwoThirds();
+		}
+	}
+
+	protected static void InvokeRpcRpcSetLightsFull(NetworkBehaviour obj, NetworkReader reader)
+	{
+		if (!NetworkClient.active)
+		{
+			Debug.LogError("RPC RpcSetLightsFull called on server.");
+		}
+		else
+		{
+			((MainPowerConsoleSwitchBehavior)obj).RpcSetLightsFull();
+		}
+	}
+
+	public void CallRpcDisablePower()
+	{
+		if (!NetworkServer.active)
+		{
+			Debug.LogError("RPC Function RpcDisablePower called on client.");
+			return;
+		}
+		NetworkWriter networkWriter = new NetworkWriter();
+		networkWriter.Write((short)0);
+		networkWriter.Write((short)2);
+		networkWriter.WritePackedUInt32((uint)kRpcRpcDisablePower);
+		networkWriter.Write(GetComponent<NetworkIdentity>().netId);
+		SendRPCInternal(networkWriter, 0, "RpcDisablePower");
+	}
+
+	public void CallRpcEnablePower()
+	{
+		if (!NetworkServer.active)
+		{
+			Debug.LogError("RPC Function RpcEnablePower called on client.");
+			return;
+		}
+		NetworkWriter networkWriter = new NetworkWriter();
+		networkWriter.Write((short)0);
+		networkWriter.Write((short)2);
+		networkWriter.WritePackedUInt32((uint)kRpcRpcEnablePower);
+		networkWriter.Write(GetComponent<NetworkIdentity>().netId);
+		SendRPCInternal(networkWriter, 0, "RpcEnablePower");
+	}
+
+	public void CallRpcEMP(bool originatesFromSelf)
+	{
+		if (!NetworkServer.active)
+		{
+			Debug.LogError("RPC Function RpcEMP called on client.");
+			return;
+		}
+		NetworkWriter networkWriter = new NetworkWriter();
+		networkWriter.Write((short)0);
+		networkWriter.Write((short)2);
+		networkWriter.WritePackedUInt32((uint)kRpcRpcEMP);
+		networkWriter.Write(GetComponent<NetworkIdentity>().netId);
+		networkWriter.Write(originatesFromSelf);
+		SendRPCInternal(networkWriter, 0, "RpcEMP");
+	}
+
+	public void CallRpcPurgeAtomique()
+	{
+		if (!NetworkServer.active)
+		{
+			Debug.LogError("RPC Function RpcPurgeAtomique called on client.");
+			return;
+		}
+		NetworkWriter networkWriter = new NetworkWriter();
+		networkWriter.Write((short)0);
+		networkWriter.Write((short)2);
+		networkWriter.WritePackedUInt32((uint)kRpcRpcPurgeAtomique);
+		networkWriter.Write(GetComponent<NetworkIdentity>().netId);
+		SendRPCInternal(networkWriter, 0, "RpcPurgeAtomique");
+	}
+
+	public void CallRpcSetLightsOff()
+	{
+		if (!NetworkServer.active)
+		{
+			Debug.LogError("RPC Function RpcSetLightsOff called on client.");
+			return;
+		}
+		NetworkWriter networkWriter = new NetworkWriter();
+		networkWriter.Write((short)0);
+		networkWriter.Write((short)2);
+		networkWriter.WritePackedUInt32((uint)kRpcRpcSetLightsOff);
+		networkWriter.Write(GetComponent<NetworkIdentity>().netId);
+		SendRPCInternal(networkWriter, 0, "RpcSetLightsOff");
+	}
+
+	public void CallRpcSetLightsOneThird()
+	{
+		if (!NetworkServer.active)
+		{
+			Debug.LogError("RPC Function RpcSetLightsOneThird called on client.");
+			return;
+		}
+		NetworkWriter networkWriter = new NetworkWriter();
+		networkWriter.Write((short)0);
+		networkWriter.Write((short)2);
+		networkWriter.WritePackedUInt32((uint)kRpcRpcSetLightsOneThird);
+		networkWriter.Write(GetComponent<NetworkIdentity>().netId);
+		SendRPCInternal(networkWriter, 0, "RpcSetLightsOneThird");
+	}
+
+	public void CallRpcSetLightsTwoThirds()
+	{
+		if (!NetworkServer.active)
+		{
+			Debug.LogError("RPC Function RpcSetLightsTwoThirds called on client.");
+			return;
+		}
+		NetworkWriter networkWriter = new NetworkWriter();
+		networkWriter.Write((short)0);
+		networkWriter.Write((short)2);
+		networkWriter.WritePackedUInt32((uint)kRpcRpcSetLightsTwoThirds);
+		networkWriter.Write(GetComponent<NetworkIdentity>().netId);
+		SendRPCInternal(networkWriter, 0, "RpcSetLightsTwoThirds");
+	}
+
+	public void CallRpcSetLightsFull()
+	{
+		if (!NetworkServer.active)
+		{
+			Debug.LogError("RPC Function RpcSetLightsFull called on client.");
+			return;
+		}
+		NetworkWriter networkWriter = new NetworkWriter();
+		networkWriter.Write((short)0);
+		networkWriter.Write((short)2);
+		networkWriter.WritePackedUInt32((uint)kRpcRpcSetLightsFull);
+		networkWriter.Write(GetComponent<NetworkIdentity>().netId);
+		SendRPCInternal(networkWriter, 0, "RpcSetLightsFull");
+	}
+
+	static MainPowerConsoleSwitchBehavior()
+	{
+		kRpcRpcDisablePower = 1236417939;
+		NetworkBehaviour.RegisterRpcDelegate(typeof(MainPowerConsoleSwitchBehavior), kRpcRpcDisablePower, InvokeRpcRpcDisablePower);
+		kRpcRpcEnablePower = -1538198185;
+		NetworkBehaviour.RegisterRpcDelegate(typeof(MainPowerConsoleSwitchBehavior), kRpcRpcEnablePower, InvokeRpcRpcEnablePower);
+		kRpcRpcEMP = 1671253135;
+		NetworkBehaviour.RegisterRpcDelegate(typeof(MainPowerConsoleSwitchBehavior), kRpcRpcEMP, InvokeRpcRpcEMP);
+		kRpcRpcPurgeAtomique = -1688854588;
+		NetworkBehaviour.RegisterRpcDelegate(typeof(MainPowerConsoleSwitchBehavior), kRpcRpcPurgeAtomique, InvokeRpcRpcPurgeAtomique);
+		kRpcRpcSetLightsOff = 2092489901;
+		NetworkBehaviour.RegisterRpcDelegate(typeof(MainPowerConsoleSwitchBehavior), kRpcRpcSetLightsOff, InvokeRpcRpcSetLightsOff);
+		kRpcRpcSetLightsOneThird = -59049987;
+		NetworkBehaviour.RegisterRpcDelegate(typeof(MainPowerConsoleSwitchBehavior), kRpcRpcSetLightsOneThird, InvokeRpcRpcSetLightsOneThird);
+		kRpcRpcSetLightsTwoThirds = 837784255;
+		NetworkBehaviour.RegisterRpcDelegate(typeof(MainPowerConsoleSwitchBehavior), kRpcRpcSetLightsTwoThirds, InvokeRpcRpcSetLightsTwoThirds);
+		kRpcRpcSetLightsFull = -1483071650;
+		NetworkBehaviour.RegisterRpcDelegate(typeof(MainPowerConsoleSwitchBehavior), kRpcRpcSetLightsFull, InvokeRpcRpcSetLightsFull);
+		NetworkCRC.RegisterBehaviour("MainPowerConsoleSwitchBehavior", 0);
+	}
+
+	public override bool OnSerialize(NetworkWriter writer, bool forceAll)
+	{
+		bool result = base.OnSerialize(writer, forceAll);
+		if (forceAll)
+		{
+			writer.Write(canInteract);
+			writer.WritePackedUInt32((uint)switchState);
+			writer.Write(syncMeltdownTimer);
+			writer.Write(EMPCharged);
+			writer.Write(meltdownAlarm);
+			writer.Write(isPurging);
+			return true;
+		}
+		bool flag = false;
+		if ((syncVarDirtyBits & 4u) != 0)
+		{
+			if (!flag)
+			{
+				writer.WritePackedUInt32(syncVarDirtyBits);
+				flag = true;
+			}
+			writer.Write(canInteract);
+		}
+		if ((syncVarDirtyBits & 8u) != 0)
+		{
+			if (!flag)
+			{
+				writer.WritePackedUInt32(syncVarDirtyBits);
+				flag = true;
+			}
+			writer.WritePackedUInt32((uint)switchState);
+		}
+		if ((syncVarDirtyBits & 16u) != 0)
+		{
+			if (!flag)
+			{
+				writer.WritePackedUInt32(syncVarDirtyBits);
+				flag = true;
+			}
+			writer.Write(syncMeltdownTimer);
+		}
+		if ((syncVarDirtyBits & 32u) != 0)
+		{
+			if (!flag)
+			{
+				writer.WritePackedUInt32(syncVarDirtyBits);
+				flag = true;
+			}
+			writer.Write(EMPCharged);
+		}
+		if ((syncVarDirtyBits & 64u) != 0)
+		{
+			if (!flag)
+			{
+				writer.WritePackedUInt32(syncVarDirtyBits);
+				flag = true;
+			}
+			writer.Write(meltdownAlarm);
+		}
+		if ((syncVarDirtyBits & 128u) != 0)
+		{
+			if (!flag)
+			{
+				writer.WritePackedUInt32(syncVarDirtyBits);
+				flag = true;
+			}
+			writer.Write(isPurging);
+		}
+		if (!flag)
+		{
+			writer.WritePackedUInt32(syncVarDirtyBits);
+		}
+		return flag || result;
+	}
+
+	public override void OnDeserialize(NetworkReader reader, bool initialState)
+	{
+		base.OnDeserialize(reader, initialState);
+		if (initialState)
+		{
+			canInteract = reader.ReadBoolean();
+			switchState = (int)reader.ReadPackedUInt32();
+			syncMeltdownTimer = reader.ReadSingle();
+			EMPCharged = reader.ReadBoolean();
+			meltdownAlarm = reader.ReadBoolean();
+			isPurging = reader.ReadBoolean();
+			return;
+		}
+		int num = (int)reader.ReadPackedUInt32();
+		if ((num & 4) != 0)
+		{
+			canInteract = reader.ReadBoolean();
+		}
+		if ((num & 8) != 0)
+		{
+			SetSwitchSprite((int)reader.ReadPackedUInt32());
+		}
+		if ((num & 16) != 0)
+		{
+			syncMeltdownTimer = reader.ReadSingle();
+		}
+		if ((num & 32) != 0)
+		{
+			EMPCharged = reader.ReadBoolean();
+		}
+		if ((num & 64) != 0)
+		{
+			SetMeltdownAlarm(reader.ReadBoolean());
+		}
+		if ((num & 128) != 0)
+		{
+			SetIsPurging(reader.ReadBoolean());
 		}
 	}
 }

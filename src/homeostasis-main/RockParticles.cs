@@ -4,6 +4,7 @@ using System.Collections;
 public partial class RockParticles : MonoBehaviour {
     //Fields
     public Queue blastRocks;
+    public GameObject blastRock;
     public int numParticles = 100;
     //Methods
     //AWAKE & START METHODS
@@ -40,6 +41,7 @@ public partial class RockParticles : MonoBehaviour {
     }
     public partial class RockData
     {
+        public GameObject rock;
         public BlastRockBehaviour behavior;
         public Rigidbody2D rb;
         public RockData(GameObject rock, BlastRockBehaviour behavior, Rigidbody2D rb)

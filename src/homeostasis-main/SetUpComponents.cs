@@ -2,6 +2,7 @@ using UnityEngine;
 
 public partial class SetUpComponents : MonoBehaviour {
     //Fields
+    private GameObject leftArm;
     //Methods
     //AWAKE & START METHODS
     void Start() {

@@ -12,6 +12,23 @@ public partial class SkeletonBehavior : NetworkBehaviour {
     public float reviveTimer = 5f;
     public bool waitedBeforeCanRevive;
     [SyncVar] public bool isBot;
+    public GameObject myPlayer;
+    public GameObject playerId;
+    public GameObject myId;
+    public GameObject revivingPlayer;
+    public GameObject upperLeft;
+    public GameObject lowerRight;
+    public GameObject ReviveWheel;
+    GameObject instantiatedReviveWheel;
+
+    public bool NetworkbeingRevived {
+        get { return beingRevived; }
+        set { SetSyncVar(value, ref beingRevived, 1u); }
+    }
+    public bool NetworkisBot {
+        get { return isBot; }
+        set { SetSyncVar(value, ref isBot, 2u); }
+    }
     bool isServerOriginal;
 
     public bool parametersSet = false;

@@ -9,6 +9,9 @@ public partial class SlotBehavior : MonoBehaviour {
     public float x0;
     public float xActive;
     SlotBehavior otherSlotBehavior;
+    public GameObject otherSlot;
+    public GameObject IconArea;
+    Vector3 positionVector;
     //Methods
     //START, AWAKE, FIXEDUPDATE METHODS
     public void Start(){

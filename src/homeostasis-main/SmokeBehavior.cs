@@ -1,6 +1,7 @@
 using UnityEngine;
 
 public partial class SmokeBehavior : MonoBehaviour {
+    Vector3 tempScale;
     //Fields
     public Sprite smoke1;
     public Sprite smoke2;

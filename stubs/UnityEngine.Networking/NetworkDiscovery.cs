@@ -1,6 +1,15 @@
 // Stand-in for UnityEngine.Networking.NetworkDiscovery (UNET): LAN broadcast of a string. Its state is kept; no other machine exists, so nothing is ever heard.
+using System.Collections.Generic;
+
 namespace UnityEngine.Networking
 {
+    public struct NetworkBroadcastResult
+    {
+        public string serverAddress;
+
+        public byte[] broadcastData;
+    }
+
     public class NetworkDiscovery : MonoBehaviour
     {
         private const int kMaxBroadcastMsgSize = 1024;
@@ -18,6 +27,14 @@ namespace UnityEngine.Networking
         private bool m_IsServer;
 
         private bool m_IsClient;
+
+        private Dictionary<string, NetworkBroadcastResult> m_BroadcastsReceived = new Dictionary<string, NetworkBroadcastResult>();
+
+        // Broadcasts heard by a client, by sender address; the data is the sender's string as UTF-16 bytes, as UNET sends it.
+        public Dictionary<string, NetworkBroadcastResult> broadcastsReceived
+        {
+            get { return m_BroadcastsReceived; }
+        }
 
         public bool running
         {

@@ -4,4 +4,6 @@ using UnityEngine.Networking;
 public class BadEndingSpaceBehavior : MonoBehaviour
 {
     public Transform[] playerSpots;
+    public GameObject caveUpperLeft;
+    public GameObject caveLowerRight;
 }

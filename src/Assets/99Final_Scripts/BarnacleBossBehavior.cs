@@ -130,4 +130,39 @@ public class BarnacleBossBehavior : NetworkBehaviour, IMoveSpeedEffects
 
         return list;
     }
+
+    private static int kRpcRpcSetSpawnerTrigger;
+
+    protected static void InvokeRpcRpcSetSpawnerTrigger(NetworkBehaviour obj, NetworkReader reader)
+    {
+        if (!NetworkClient.active)
+        {
+            Debug.LogError("RPC RpcSetSpawnerTrigger called on server.");
+            return;
+        }
+        ((BarnacleBossBehavior)obj).RpcSetSpawnerTrigger((int)reader.ReadPackedUInt32());
+    }
+
+    public void CallRpcSetSpawnerTrigger(int arrayPosOfSpawner)
+    {
+        if (!NetworkServer.active)
+        {
+            Debug.LogError("RPC Function RpcSetSpawnerTrigger called on client.");
+            return;
+        }
+        NetworkWriter networkWriter = new NetworkWriter();
+        networkWriter.Write((short)0);
+        networkWriter.Write((short)2);
+        networkWriter.WritePackedUInt32((uint)kRpcRpcSetSpawnerTrigger);
+        networkWriter.Write(GetComponent<NetworkIdentity>().netId);
+        networkWriter.WritePackedUInt32((uint)arrayPosOfSpawner);
+        SendRPCInternal(networkWriter, 0, "RpcSetSpawnerTrigger");
+    }
+
+    static BarnacleBossBehavior()
+    {
+        kRpcRpcSetSpawnerTrigger = 1836719047;
+        NetworkBehaviour.RegisterRpcDelegate(typeof(BarnacleBossBehavior), kRpcRpcSetSpawnerTrigger, InvokeRpcRpcSetSpawnerTrigger);
+        NetworkCRC.RegisterBehaviour("BarnacleBossBehavior", 0);
+    }
 }

@@ -2,6 +2,8 @@ using UnityEngine;
 
 public partial class BarnacleBossSpawnerBehavior : MonoBehaviour, IMoveSpeedEffects
 {
+    private GameObject attackTarget;
+    public GameObject barnacleMinePrefab;
     [Header("Self-rigging properties")]
     private Animator myAnim;
     public BarnacleBossSubCheckerBehavior mySubChecker;

@@ -16,6 +16,10 @@ public abstract partial class BasicParticle : MonoBehaviour, IParticle
     public float disappearRate;
 
     private SpriteRenderer sr;
+    public Vector2 velocity;
+    private Vector2 force;
+    private Vector3 pos;
+    private Vector2 scale;
     protected abstract void InitializeParticle();
     protected abstract void AddParticleToFactory();
 

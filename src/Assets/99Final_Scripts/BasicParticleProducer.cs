@@ -58,6 +58,10 @@ public abstract partial class BasicParticleProducer : MonoBehaviour
     [Header("Whether or not to produce particles at this time")]
     public bool produceParticles = true;
 
+    private GameObject parent;
+
+    protected abstract BasicParticle GetParticle(Vector3 position);
+
     protected BasicParticleProducer()
     {
         

@@ -2,6 +2,7 @@ using UnityEngine;
 
 public partial class BasicSpawnNetworkedObjects : MonoBehaviour
 {
+    public GameObject[] objectsToSpawn;
     public float timeToDie = 5.0f;
 
     private void Start()

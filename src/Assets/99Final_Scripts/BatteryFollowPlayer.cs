@@ -7,6 +7,9 @@ public partial class BatteryFollowPlayer : NetworkBehaviour
 {
     [Header("Watch for debugging")]
     public bool sentToDestroy = false;
+    [SyncVar(hook = "SetPlayerToFollow")]
+    public GameObject playerToFollow;
+    private GameObject lastPlayerToFollow;
 
     public override void OnStartClient()
     {

@@ -9,6 +9,7 @@ public partial class LeviathanBehavior : NetworkBehaviour {
     public ExteriorEnemyHealth myHealth;
     public Rigidbody2D myRB;
     public Transform RenderersTransform;
+    public GameObject leaviathanFowardPrefab;
 
     [Header("Control Options")]
     public float percentHealthToPerformSpecial = .75f;

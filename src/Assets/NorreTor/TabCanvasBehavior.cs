@@ -13,6 +13,20 @@ public partial class TabCanvasBehavior : MonoBehaviour
     public InputField passwordInputField;
 
     public KickPopupBehavior kickPopupBehav;
+    public GameObject kickPopup;
+    public GameObject passwordPanel;
+
+    public GameObject textPrefab;
+    public GameObject brigButtonPrefab;
+    public GameObject kickButtonPrefab;
+    public GameObject muteButtonPrefab;
+    public GameObject namesPanel;
+    public GameObject loadoutPanel;
+    public GameObject healthPanel;
+    public GameObject pingPanel;
+    public GameObject brigPanel;
+    public GameObject kickPanel;
+    public GameObject mutePanel;
 
     void Start()
     {
@@ -97,6 +111,9 @@ public partial class TabCanvasBehavior : MonoBehaviour
     public partial class TabCanvasPlayerListing
     {
         public TabCanvasBehavior tabCanvas;
+        public GameObject playerObj;
+
+        private GameObject nameTextObj, itemTextObj, healthTextObj, pingTextObj, brigIcon, muteIcon, kickIcon;
 
         public string playerName, playerSteamName, PlayerItem1, PlayerItem2;
         public int playerHealth, playerMaxHealth, ping;

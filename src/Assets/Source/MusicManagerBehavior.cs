@@ -24,6 +24,11 @@ public class MusicManagerBehavior : NetworkBehaviour {
     public static event MusicManagerEvents OnCivMusic;
     public static event MusicManagerEvents OnLairMusic;
     public static event MusicManagerEvents OnTrashCrabMusic;
+    private static int kRpcRpcChangeMusicToSea;
+    private static int kRpcRpcChangeMusictoCave;
+    private static int kRpcRpcChangeMusicToBoss;
+    private static int kRpcRpcChangeMusicToGameOver;
+    private static int kRpcRpcChangeMusicToBossKilled;
 	
 
     public enum LastMusicEvent { SEA, CAVE, BOSS, GAMEOVER, BOSSKILLED, NONE};
@@ -514,4 +519,164 @@ public class MusicManagerBehavior : NetworkBehaviour {
         musicPlayer.volume = Mathf.Lerp(musicPlayer.volume, 1, .1f);
     }
     
+
+    private void UNetVersion()
+    {
+    }
+
+    protected static void InvokeRpcRpcChangeMusicToSea(NetworkBehaviour obj, NetworkReader reader)
+    {
+        if (!NetworkClient.active)
+        {
+            Debug.LogError("RPC RpcChangeMusicToSea called on server.");
+        }
+        else
+        {
+            ((MusicManagerBehavior)obj).RpcChangeMusicToSea((int)reader.ReadPackedUInt32());
+        }
+    }
+
+    protected static void InvokeRpcRpcChangeMusictoCave(NetworkBehaviour obj, NetworkReader reader)
+    {
+        if (!NetworkClient.active)
+        {
+            Debug.LogError("RPC RpcChangeMusictoCave called on server.");
+        }
+        else
+        {
+            ((MusicManagerBehavior)obj).RpcChangeMusictoCave((int)reader.ReadPackedUInt32(), (int)reader.ReadPackedUInt32());
+        }
+    }
+
+    protected static void InvokeRpcRpcChangeMusicToBoss(NetworkBehaviour obj, NetworkReader reader)
+    {
+        if (!NetworkClient.active)
+        {
+            Debug.LogError("RPC RpcChangeMusicToBoss called on server.");
+        }
+        else
+        {
+            ((MusicManagerBehavior)obj).RpcChangeMusicToBoss((int)reader.ReadPackedUInt32());
+        }
+    }
+
+    protected static void InvokeRpcRpcChangeMusicToGameOver(NetworkBehaviour obj, NetworkReader reader)
+    {
+        if (!NetworkClient.active)
+        {
+            Debug.LogError("RPC RpcChangeMusicToGameOver called on server.");
+        }
+        else
+        {
+            ((MusicManagerBehavior)obj).RpcChangeMusicToGameOver((int)reader.ReadPackedUInt32());
+        }
+    }
+
+    protected static void InvokeRpcRpcChangeMusicToBossKilled(NetworkBehaviour obj, NetworkReader reader)
+    {
+        if (!NetworkClient.active)
+        {
+            Debug.LogError("RPC RpcChangeMusicToBossKilled called on server.");
+        }
+        else
+        {
+            ((MusicManagerBehavior)obj).RpcChangeMusicToBossKilled((int)reader.ReadPackedUInt32());
+        }
+    }
+
+    public void CallRpcChangeMusicToSea(int waterLayer)
+    {
+        if (!NetworkServer.active)
+        {
+            Debug.LogError("RPC Function RpcChangeMusicToSea called on client.");
+            return;
+        }
+        NetworkWriter networkWriter = new NetworkWriter();
+        networkWriter.Write((short)0);
+        networkWriter.Write((short)2);
+        networkWriter.WritePackedUInt32((uint)kRpcRpcChangeMusicToSea);
+        networkWriter.Write(GetComponent<NetworkIdentity>().netId);
+        networkWriter.WritePackedUInt32((uint)waterLayer);
+        SendRPCInternal(networkWriter, 0, "RpcChangeMusicToSea");
+    }
+
+    public void CallRpcChangeMusictoCave(int waterLayer, int caveType)
+    {
+        if (!NetworkServer.active)
+        {
+            Debug.LogError("RPC Function RpcChangeMusictoCave called on client.");
+            return;
+        }
+        NetworkWriter networkWriter = new NetworkWriter();
+        networkWriter.Write((short)0);
+        networkWriter.Write((short)2);
+        networkWriter.WritePackedUInt32((uint)kRpcRpcChangeMusictoCave);
+        networkWriter.Write(GetComponent<NetworkIdentity>().netId);
+        networkWriter.WritePackedUInt32((uint)waterLayer);
+        networkWriter.WritePackedUInt32((uint)caveType);
+        SendRPCInternal(networkWriter, 0, "RpcChangeMusictoCave");
+    }
+
+    public void CallRpcChangeMusicToBoss(int waterLayer)
+    {
+        if (!NetworkServer.active)
+        {
+            Debug.LogError("RPC Function RpcChangeMusicToBoss called on client.");
+            return;
+        }
+        NetworkWriter networkWriter = new NetworkWriter();
+        networkWriter.Write((short)0);
+        networkWriter.Write((short)2);
+        networkWriter.WritePackedUInt32((uint)kRpcRpcChangeMusicToBoss);
+        networkWriter.Write(GetComponent<NetworkIdentity>().netId);
+        networkWriter.WritePackedUInt32((uint)waterLayer);
+        SendRPCInternal(networkWriter, 0, "RpcChangeMusicToBoss");
+    }
+
+    public void CallRpcChangeMusicToGameOver(int waterLayer)
+    {
+        if (!NetworkServer.active)
+        {
+            Debug.LogError("RPC Function RpcChangeMusicToGameOver called on client.");
+            return;
+        }
+        NetworkWriter networkWriter = new NetworkWriter();
+        networkWriter.Write((short)0);
+        networkWriter.Write((short)2);
+        networkWriter.WritePackedUInt32((uint)kRpcRpcChangeMusicToGameOver);
+        networkWriter.Write(GetComponent<NetworkIdentity>().netId);
+        networkWriter.WritePackedUInt32((uint)waterLayer);
+        SendRPCInternal(networkWriter, 0, "RpcChangeMusicToGameOver");
+    }
+
+    public void CallRpcChangeMusicToBossKilled(int waterLayer)
+    {
+        if (!NetworkServer.active)
+        {
+            Debug.LogError("RPC Function RpcChangeMusicToBossKilled called on client.");
+            return;
+        }
+        NetworkWriter networkWriter = new NetworkWriter();
+        networkWriter.Write((short)0);
+        networkWriter.Write((short)2);
+        networkWriter.WritePackedUInt32((uint)kRpcRpcChangeMusicToBossKilled);
+        networkWriter.Write(GetComponent<NetworkIdentity>().netId);
+        networkWriter.WritePackedUInt32((uint)waterLayer);
+        SendRPCInternal(networkWriter, 0, "RpcChangeMusicToBossKilled");
+    }
+
+    static MusicManagerBehavior()
+    {
+        kRpcRpcChangeMusicToSea = -441353071;
+        NetworkBehaviour.RegisterRpcDelegate(typeof(MusicManagerBehavior), kRpcRpcChangeMusicToSea, InvokeRpcRpcChangeMusicToSea);
+        kRpcRpcChangeMusictoCave = 1023940119;
+        NetworkBehaviour.RegisterRpcDelegate(typeof(MusicManagerBehavior), kRpcRpcChangeMusictoCave, InvokeRpcRpcChangeMusictoCave);
+        kRpcRpcChangeMusicToBoss = 19208282;
+        NetworkBehaviour.RegisterRpcDelegate(typeof(MusicManagerBehavior), kRpcRpcChangeMusicToBoss, InvokeRpcRpcChangeMusicToBoss);
+        kRpcRpcChangeMusicToGameOver = -216234520;
+        NetworkBehaviour.RegisterRpcDelegate(typeof(MusicManagerBehavior), kRpcRpcChangeMusicToGameOver, InvokeRpcRpcChangeMusicToGameOver);
+        kRpcRpcChangeMusicToBossKilled = 1237109893;
+        NetworkBehaviour.RegisterRpcDelegate(typeof(MusicManagerBehavior), kRpcRpcChangeMusicToBossKilled, InvokeRpcRpcChangeMusicToBossKilled);
+        NetworkCRC.RegisterBehaviour("MusicManagerBehavior", 0);
+    }
 }

@@ -12,6 +12,8 @@ public partial class SubInteriorRigger : MonoBehaviour
     public Collider2D[] collisions;
     public bool foundMyObject;
     public bool spawnMyPrefab = true;
+    public GameObject myPrefab;
+    public GameObject myInstantiatedObject;
 
     public virtual void Awake()
     {

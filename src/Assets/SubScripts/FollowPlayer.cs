@@ -27,6 +27,17 @@ public partial class FollowPlayer : MonoBehaviour
 
     private MoveCharacter myMoveCharacter;
     public bool spectatorMode;
+    public GameObject player;
+    public GameObject objectFollowing;
+    public GameObject skeleton;
+    GameObject camObj;
+    GameObject submarine;
+    GameObject UpperLeftChunk, LowerRightChunk;
+    GameObject dimUL, dimLR, civUL, civLR;
+    public GameObject caveUL, caveLR;
+    GameObject dinnerSceneCenter;
+    Vector2 positionVector;
+    Vector2 tempPosition;
 
     public bool inCave { get { return this.transform.position.y > 70 && this.transform.position.y < 165; } } // NOTE, TECHNICALLY CAN BE INTERPRETED AS THE INTERIOR OF THE INITIAL SHIP, THOUGH CALLED CAVE HERE
 

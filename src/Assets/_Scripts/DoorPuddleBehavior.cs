@@ -3,6 +3,9 @@ using UnityEngine;
 public partial class DoorPuddleBehavior : MonoBehaviour {
 
     public DoorBehaviorScript myDoor;
+    public GameObject leftPuddle;
+    public GameObject rightPuddle;
+    public GameObject myDoorRigger;
 
     PolygonCollider2D myCollider;
     SpriteRenderer myRenderer;

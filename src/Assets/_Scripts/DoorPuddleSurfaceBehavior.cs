@@ -12,6 +12,9 @@ public partial class DoorPuddleSurfaceBehavior : MonoBehaviour {
     PolygonCollider2D myPuddleCollider;
     DoorPuddleBehavior myPuddleBehavior;
     PuddleTriggerBehavior myPuddleTriggerBehavior;
+    GameObject myPuddle;
+    Vector2 upperLeftColliderPoint;
+    Vector2 bottomRightColliderPoint;
 
     public float chanceToSpawnDrop;
 

@@ -4,6 +4,8 @@ using UnityEngine;
 
 public partial class GigerFogBehavior : MonoBehaviour
 {
+    public GameObject fogPrefab;
+    private GameObject[] fog;
     private ExteriorLevelGeneratorBehavior extBehav;
     private bool spawnedFog;
     public int numFogs = 25;

@@ -2,6 +2,8 @@ using UnityEngine;
 
 public partial class GoreBodyBehavior : MonoBehaviour, IParticle
 {
+    private Vector3 addedForce;
+    private Vector2 tempScale;
     public Sprite s1;
     public Sprite s2;
     public Sprite s3;

@@ -4,6 +4,8 @@ using UnityEngine.Networking;
 
 public partial class GoreExplosionBehavior : NetworkBehaviour
 {
+    public Vector2 ULPoint;
+    public Vector2 BRPoint;
     [SyncVar]
     public int goreAmount = 10; //please set lower than 35 for performance
 

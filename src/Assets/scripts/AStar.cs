@@ -48,6 +48,12 @@ public partial class AStar : MonoBehaviour {
     }
 
 	public AStarGrid subGrid;
+	private Vector2 topLeftSub;
+	private Vector2 bottomRightSub;
+	private Vector2 topLeftCave;
+	private Vector2 bottomRightCave;
+	private Vector2 topLeftCiv;
+	private Vector2 bottomRightCiv;
 	public AStarGrid caveGrid;
 	public AStarGrid civGrid;
 
@@ -226,6 +232,8 @@ public partial class AStar : MonoBehaviour {
 	}
 
 	private partial class GridState {
+        public Vector2 start;
+        public Vector2 end;
         public AStarGrid grid;
 		public Action[,] retPolicy;
         public PathfindingCallback callback;
@@ -307,6 +315,8 @@ public partial class AStar : MonoBehaviour {
 
 	public partial class AStarGrid {
 		public GridSquare[,] grid;
+		public Vector2 upperLeft;
+		public Vector2 lowerRight;
 		public const float gridXDimension = 0.25f;
 		public const float gridYDimension = 0.25f;
 		private float maxX;
@@ -334,7 +344,9 @@ public partial class AStar : MonoBehaviour {
 			Block,
 			Ladder,
 			LadderSide,
-			ForcedAction
+			ForcedAction,
+			BehindDoor,
+			None
 		};
 		
 		public GridSquare GetSquare(Vector2 position) {
@@ -352,6 +364,7 @@ public partial class AStar : MonoBehaviour {
 
 		public partial class GridSquare {
 			public byte type;
+			public Vector2 position;
 			public float distToFloor;
 			public Action ForcedAction;
 			public int xIndex;

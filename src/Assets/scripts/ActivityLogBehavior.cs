@@ -4,6 +4,7 @@ using UnityEngine.UI;
 
 public partial class ActivityLogBehavior : MonoBehaviour {
 	public float timeToDisplay = 10f;
+	public GameObject activityTextPrefab;
 	public void Awake() {
 		GameControllerBehavior.activityLog = this;
 	}

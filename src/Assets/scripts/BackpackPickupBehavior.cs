@@ -3,6 +3,7 @@ using UnityEngine.Networking;
 
 public class BackpackPickupBehavior : PickupParent 
 {
+	public GameObject skeletonChildObj;
 	[SyncVar(hook = "ShowOrHideSkeleton")]
 	public bool showDeadBody = true;
 

@@ -9,6 +9,7 @@ public partial class BatteryInsertedBehavior : NetworkBehaviour {
     
     [Header("Properties which MUST be rigged")]
     public SpriteRenderer pulsatingLight;
+    public GameObject ElectricParticleSystem;
 
     [Header("Adjustable settings")]
     public float chargeTime = 90f;
@@ -123,4 +124,85 @@ public partial class BatteryInsertedBehavior : NetworkBehaviour {
         }
     }
 	
+
+    private void UNetVersion()
+    {
+    }
+
+    public uint NetworkpowerConsoleNetID
+    {
+        get
+        {
+            return powerConsoleNetID;
+        }
+        set
+        {
+            SetSyncVar(value, ref powerConsoleNetID, 1u);
+        }
+    }
+
+    public PowerConsole.BatteryType NetworkbatteryType
+    {
+        get
+        {
+            return batteryType;
+        }
+        set
+        {
+            SetSyncVar(value, ref batteryType, 2u);
+        }
+    }
+
+    public override bool OnSerialize(NetworkWriter writer, bool forceAll)
+    {
+        if (forceAll)
+        {
+            writer.WritePackedUInt32(powerConsoleNetID);
+            writer.Write((int)batteryType);
+            return true;
+        }
+        bool flag = false;
+        if ((syncVarDirtyBits & 1u) != 0)
+        {
+            if (!flag)
+            {
+                writer.WritePackedUInt32(syncVarDirtyBits);
+                flag = true;
+            }
+            writer.WritePackedUInt32(powerConsoleNetID);
+        }
+        if ((syncVarDirtyBits & 2u) != 0)
+        {
+            if (!flag)
+            {
+                writer.WritePackedUInt32(syncVarDirtyBits);
+                flag = true;
+            }
+            writer.Write((int)batteryType);
+        }
+        if (!flag)
+        {
+            writer.WritePackedUInt32(syncVarDirtyBits);
+        }
+        return flag;
+    }
+
+    public override void OnDeserialize(NetworkReader reader, bool initialState)
+    {
+        if (initialState)
+        {
+            powerConsoleNetID = reader.ReadPackedUInt32();
+            batteryType = (PowerConsole.BatteryType)reader.ReadInt32();
+            return;
+        }
+        int num = (int)reader.ReadPackedUInt32();
+        if ((num & 1) != 0)
+        {
+            powerConsoleNetID = reader.ReadPackedUInt32();
+        }
+        if ((num & 2) != 0)
+        {
+            batteryType = (PowerConsole.BatteryType)reader.ReadInt32();
+        }
+    }
 }

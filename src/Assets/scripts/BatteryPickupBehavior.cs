@@ -3,6 +3,8 @@ using UnityEngine.Networking;
 
 public class BatteryPickupBehavior : PickupParent {
 
+    public GameObject batteryFollowerPrefab;
+
     public override void PickUpObject(GameObject playerPickingUp) {
         base.PickUpObject(playerPickingUp);
         // We'll need to tell the new battery that it's only for the player

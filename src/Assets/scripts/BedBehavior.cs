@@ -77,7 +77,7 @@ public class BedBehavior : Console {
         }
 
         if(db.barnacleInfected) {
-            mb.CancelInvoke("Barnacle");
+            mb.CancelInvoke("BarnacleSpawn");
             db.barnacleInfected = false;
             db.barnacleOverlay.enabled = false;
         }

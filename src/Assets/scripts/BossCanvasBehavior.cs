@@ -7,6 +7,9 @@ public partial class BossCanvasBehavior : MonoBehaviour {
     public LairGuardianBossBehavior interiorBossHealthBehavior;
     public float myBossHealth, myMaxBossHealth;
     public Animator myAnim;
+    public GameObject myBoss;
+    public GameObject healthBar;
+    public Vector3 healthScale;
 
 	// Use this for initialization
 	void Start () {

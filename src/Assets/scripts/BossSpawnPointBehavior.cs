@@ -1,6 +1,7 @@
 using UnityEngine;
 
 public partial class BossSpawnPointBehavior : MonoBehaviour {
+	public GameObject[] myRocks;
 
 	// Use this for initialization
 	void Start () {

@@ -3,6 +3,8 @@ using UnityEngine.Networking;
 
 public partial class BotCrateBehavior : NetworkBehaviour, IDamageable
 {
+	public GameObject brokenCratePrefab;
+	public GameObject botPrefab;
 	[SyncVar]
 	public int health = 3;
 	bool canHit = true;
@@ -116,5 +118,51 @@ public partial class BotCrateBehavior : NetworkBehaviour, IDamageable
 	void ResetCanHit()
 	{
 		this.canHit = true;
+	}
+
+	public int Networkhealth
+	{
+		get
+		{
+			return health;
+		}
+		set
+		{
+			SetSyncVar(value, ref health, 1u);
+		}
+	}
+
+	private static int kRpcRpcHitBotCrate;
+
+	protected static void InvokeRpcRpcHitBotCrate(NetworkBehaviour obj, NetworkReader reader)
+	{
+		if (!NetworkClient.active)
+		{
+			Debug.LogError("RPC RpcHitBotCrate called on server.");
+			return;
+		}
+		((BotCrateBehavior)obj).RpcHitBotCrate();
+	}
+
+	public void CallRpcHitBotCrate()
+	{
+		if (!NetworkServer.active)
+		{
+			Debug.LogError("RPC Function RpcHitBotCrate called on client.");
+			return;
+		}
+		NetworkWriter networkWriter = new NetworkWriter();
+		networkWriter.Write((short)0);
+		networkWriter.Write((short)2);
+		networkWriter.WritePackedUInt32((uint)kRpcRpcHitBotCrate);
+		networkWriter.Write(GetComponent<NetworkIdentity>().netId);
+		SendRPCInternal(networkWriter, 0, "RpcHitBotCrate");
+	}
+
+	static BotCrateBehavior()
+	{
+		kRpcRpcHitBotCrate = 1098590580;
+		RegisterRpcDelegate(typeof(BotCrateBehavior), kRpcRpcHitBotCrate, InvokeRpcRpcHitBotCrate);
+		NetworkCRC.RegisterBehaviour("BotCrateBehavior", 0);
 	}
 }

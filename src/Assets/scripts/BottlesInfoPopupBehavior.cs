@@ -4,6 +4,8 @@ using UnityEngine.UI;
 public partial class BottlesInfoPopupBehavior : MonoBehaviour
 {
 	public Text relicDescription;
+	public GameObject messageBottlePrefab;
+	public GameObject listingObject;
 
 
     void Start()

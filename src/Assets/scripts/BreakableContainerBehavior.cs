@@ -3,6 +3,9 @@ using UnityEngine.Networking;
 
 public partial class BreakableContainerBehavior : NetworkBehaviour, IDamageable
 {
+	public GameObject[] potentialUpgrades;
+	public GameObject chainParticles;
+	public GameObject crateParticles;
 	public Sprite health3Sprite;
 	public Sprite health2Sprite;
 	public Sprite health1Sprite;

@@ -49,4 +49,39 @@ public partial class BreathElixirBehavior : PickupParent
 		// Visual feedback
 		GameControllerBehavior.activityLog.AddLog("Breath Boosted!", Color.white, 10);
 	}
+
+	private static int kRpcRpcPickUpElixir;
+
+	protected static void InvokeRpcRpcPickUpElixir(NetworkBehaviour obj, NetworkReader reader)
+	{
+		if (!NetworkClient.active)
+		{
+			Debug.LogError("RPC RpcPickUpElixir called on server.");
+			return;
+		}
+		((BreathElixirBehavior)obj).RpcPickUpElixir(reader.ReadGameObject());
+	}
+
+	public void CallRpcPickUpElixir(GameObject playerPickingUp)
+	{
+		if (!NetworkServer.active)
+		{
+			Debug.LogError("RPC Function RpcPickUpElixir called on client.");
+			return;
+		}
+		NetworkWriter networkWriter = new NetworkWriter();
+		networkWriter.Write((short)0);
+		networkWriter.Write((short)2);
+		networkWriter.WritePackedUInt32((uint)kRpcRpcPickUpElixir);
+		networkWriter.Write(GetComponent<NetworkIdentity>().netId);
+		networkWriter.Write(playerPickingUp);
+		SendRPCInternal(networkWriter, 0, "RpcPickUpElixir");
+	}
+
+	static BreathElixirBehavior()
+	{
+		kRpcRpcPickUpElixir = 1439456190;
+		RegisterRpcDelegate(typeof(BreathElixirBehavior), kRpcRpcPickUpElixir, InvokeRpcRpcPickUpElixir);
+		NetworkCRC.RegisterBehaviour("BreathElixirBehavior", 0);
+	}
 }

@@ -6,6 +6,8 @@ public partial class BrigBehavior : NetworkBehaviour
 {
 	public List<BriggedPlayer> playersInBrig;
 	public bool testAllPlayersToBrig = false;
+	public GameObject ULPoint;
+	public GameObject BRPoint;
 
 
 	// INIT
@@ -98,6 +100,7 @@ public partial class BrigBehavior : NetworkBehaviour
 	/// </summary>
 	public partial class BriggedPlayer
 	{
+		public GameObject playerObj;
 		public float timer;
 	}
 }

@@ -21,6 +21,9 @@ public partial class CameraPositionScript : MonoBehaviour {
     private float interpConst = 28;
 
     private float shakeAmount = 2f;
+    private GameObject myCamera;
+    private Vector3 cameraPos;
+    private Vector3 initialLocalPosition;
 
     // Use this for initialization
     void Start () {

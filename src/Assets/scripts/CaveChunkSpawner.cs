@@ -11,6 +11,12 @@ public partial class CaveChunkSpawner : MonoBehaviour
     private BoxCollider2D myCollider;
     public static bool claustraphobic;
     public bool chunkMade;
+    public GameObject[] myChunks, myCChunks, myOChunks, myDownChunks, myUpChunks;
+    public GameObject myChunk;
+    private GameObject chosenChunk, chosenDownChunk, chosenUpChunk;
+    private GameObject chosenLayerOneSpawn, chosenLayerTwoSpawn;
+    private GameObject[] layerOneSpawns, layerTwoSpawns;
+    private GameObject CaveGenerationAdvisor;
 
     private void Start()
     {

@@ -49,6 +49,13 @@ public partial class CaveGenerationAdvisorBehavior : MonoBehaviour
     public static int totalChunkCount = 0;
     public static int syncChunkNumber = 0;
 
+    public static List<GameObject> spawnedChunks;
+    public GameObject fourCave, fiveCave, sixCave;
+    public GameObject chosenLayerOneSpawn, chosenLayerTwoSpawn;
+    private GameObject[] layerOneSpawns, layerTwoSpawns;
+    private GameObject spawnLayer2;
+    private GameObject[] allLadders, allPillars, allGround, allGroundAngle;
+
     private void Awake()
     {
         if (spawnedChunks == null)

@@ -17,6 +17,10 @@ using UnityEngine;
         public float randomEnemyChance = 0.5f;
         public bool touchDamage = true;
         public int numberOfEnemiesToSpawn = 1;
+        public GameObject explosionPrefab;
+        public GameObject enemyToSpawnOnDeath;
+        public GameObject rareEnemyToSpawnOnDeath;
+        public GameObject spawnObject;
 
         void Start()
         {

@@ -16,6 +16,7 @@ using UnityEngine;
         public Animator myAnimator;
         public ExteriorEnemyStopperBehavior stopperBehavior;
         public bool registerToSpawnedHazardsList = false;
+        public GameObject objectToCreateOnDestroy;
         [Header("Properties to watch for debugging")]
         public NetworkInstanceId enemyNetID;
         private bool isServerOriginal;

@@ -15,6 +15,9 @@ public partial class ExteriorEnemyRammingBehavior : MonoBehaviour
     public float massWhenCollidingWithSub = 30f;
     public float speedThresholdForHit = 2000f;
 
+    private GameObject submarine;
+    private Vector3 originalHeadPosition;
+
     void Start()
     {
         myRB = GetComponent<Rigidbody2D>();

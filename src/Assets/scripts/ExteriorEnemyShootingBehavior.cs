@@ -17,6 +17,9 @@ public partial class ExteriorEnemyShootingBehavior : MonoBehaviour, IMoveSpeedEf
 	public ExteriorEnemyNetworking myEnemyNetworking;
 	public ExteriorEnemyTriggerChecker subChecker;
 	public ExteriorEnemyBitingBehavior optionalBitingBehaviorToCheck;
+	public GameObject projectilePrefab;
+	public GameObject projectileSpawnPoint;
+	public GameObject targetPoint;
 
 	public bool canShoot;
 	public bool isShooting;

@@ -2,6 +2,9 @@ using UnityEngine;
 
 public partial class ExteriorEnemySpawnerBehavior : MonoBehaviour 
 {
+    public GameObject enemyToSpawnOnDeath;
+    public GameObject rareEnemyToSpawnOnDeath;
+    public GameObject spawnObject;
     [Header("Adjustable Settings")]
     public bool randomSpawnEnemyOnDeath = true;
     public float randomEnemyChance = 1;

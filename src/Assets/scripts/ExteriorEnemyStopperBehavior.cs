@@ -10,6 +10,11 @@ public partial class ExteriorEnemyStopperBehavior : MonoBehaviour, IMoveSpeedEff
     public Collider2D colliderToListenOn;
     public SpriteRenderer[] spritesToDisableOnStop;
     public bool dieOnRelease;
+    public GameObject objectToStickTo;
+    public GameObject objectToCreateOnStop;
+    public GameObject breakPrefab;
+
+    private GameObject instantiatedStopObject;
 
 	[Header("Properties to watch for debugging")]
 	public Collider2D[] colliders;

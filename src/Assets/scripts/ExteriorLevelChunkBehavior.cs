@@ -69,4 +69,28 @@ public class ExteriorLevelChunkBehavior : NetworkBehaviour
             }
         }
     }
+
+    public float NetworksyncXscale
+    {
+        get
+        {
+            return syncXscale;
+        }
+        set
+        {
+            SetSyncVar(value, ref syncXscale, 1u);
+        }
+    }
+
+    public float NetworksyncYScale
+    {
+        get
+        {
+            return syncYScale;
+        }
+        set
+        {
+            SetSyncVar(value, ref syncYScale, 2u);
+        }
+    }
 }

@@ -2,6 +2,8 @@ using UnityEngine;
 
 public partial class ExteriorRenderTextureCamBehavior : MonoBehaviour 
 {
+	public GameObject objectToFollow;
+
 	void Start()
 	{
 	}

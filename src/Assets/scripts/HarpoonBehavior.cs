@@ -2,6 +2,9 @@ using UnityEngine;
 
 public partial class HarpoonBehavior : MonoBehaviour
 {
+    public GameObject myFollowerPrefab;
+    private GameObject myFollower;
+    private GameObject parentObj;
     [Header("Needs to be Rigged")]
     public SpriteRenderer mySpriteRenderer;
     public AudioSource impactSound;

@@ -70,4 +70,38 @@ public class HarpoonModPickupBehavior : UpgradePickupBehavior
             }
         }
     }
+
+    private static int kRpcRpcPickUpUpgrade;
+
+    protected static void InvokeRpcRpcPickUpUpgrade(NetworkBehaviour obj, NetworkReader reader)
+    {
+        if (!NetworkClient.active)
+        {
+            Debug.LogError("RPC RpcPickUpUpgrade called on server.");
+            return;
+        }
+        ((HarpoonModPickupBehavior)obj).RpcPickUpUpgrade();
+    }
+
+    public void CallRpcPickUpUpgrade()
+    {
+        if (!NetworkServer.active)
+        {
+            Debug.LogError("RPC Function RpcPickUpUpgrade called on client.");
+            return;
+        }
+        NetworkWriter networkWriter = new NetworkWriter();
+        networkWriter.Write((short)0);
+        networkWriter.Write((short)2);
+        networkWriter.WritePackedUInt32((uint)kRpcRpcPickUpUpgrade);
+        networkWriter.Write(GetComponent<NetworkIdentity>().netId);
+        SendRPCInternal(networkWriter, 0, "RpcPickUpUpgrade");
+    }
+
+    static HarpoonModPickupBehavior()
+    {
+        kRpcRpcPickUpUpgrade = 1520595710;
+        RegisterRpcDelegate(typeof(HarpoonModPickupBehavior), kRpcRpcPickUpUpgrade, InvokeRpcRpcPickUpUpgrade);
+        NetworkCRC.RegisterBehaviour("HarpoonModPickupBehavior", 0);
+    }
 }

@@ -53,4 +53,38 @@ public class HazardousFuelPickup : UpgradePickupBehavior
             }
         }
     }
+
+    private static int kRpcRpcPickUpUpgrade;
+
+    protected static void InvokeRpcRpcPickUpUpgrade(NetworkBehaviour obj, NetworkReader reader)
+    {
+        if (!NetworkClient.active)
+        {
+            Debug.LogError("RPC RpcPickUpUpgrade called on server.");
+            return;
+        }
+        ((HazardousFuelPickup)obj).RpcPickUpUpgrade();
+    }
+
+    public void CallRpcPickUpUpgrade()
+    {
+        if (!NetworkServer.active)
+        {
+            Debug.LogError("RPC Function RpcPickUpUpgrade called on client.");
+            return;
+        }
+        NetworkWriter networkWriter = new NetworkWriter();
+        networkWriter.Write((short)0);
+        networkWriter.Write((short)2);
+        networkWriter.WritePackedUInt32((uint)kRpcRpcPickUpUpgrade);
+        networkWriter.Write(GetComponent<NetworkIdentity>().netId);
+        SendRPCInternal(networkWriter, 0, "RpcPickUpUpgrade");
+    }
+
+    static HazardousFuelPickup()
+    {
+        kRpcRpcPickUpUpgrade = 1490114540;
+        RegisterRpcDelegate(typeof(HazardousFuelPickup), kRpcRpcPickUpUpgrade, InvokeRpcRpcPickUpUpgrade);
+        NetworkCRC.RegisterBehaviour("HazardousFuelPickup", 0);
+    }
 }

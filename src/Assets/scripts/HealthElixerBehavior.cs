@@ -55,4 +55,39 @@ public class HealthElixerBehavior : PickupParent
         GameControllerBehavior.activityLog.AddLog("Max Health Boosted!", Color.white, 10f);
     }
 
+    private static int kRpcRpcPickUpElixir;
+
+    protected static void InvokeRpcRpcPickUpElixir(NetworkBehaviour obj, NetworkReader reader)
+    {
+        if (!NetworkClient.active)
+        {
+            Debug.LogError("RPC RpcPickUpElixir called on server.");
+            return;
+        }
+        ((HealthElixerBehavior)obj).RpcPickUpElixir(reader.ReadGameObject());
+    }
+
+    public void CallRpcPickUpElixir(GameObject playerPickingUp)
+    {
+        if (!NetworkServer.active)
+        {
+            Debug.LogError("RPC Function RpcPickUpElixir called on client.");
+            return;
+        }
+        NetworkWriter networkWriter = new NetworkWriter();
+        networkWriter.Write((short)0);
+        networkWriter.Write((short)2);
+        networkWriter.WritePackedUInt32((uint)kRpcRpcPickUpElixir);
+        networkWriter.Write(GetComponent<NetworkIdentity>().netId);
+        networkWriter.Write(playerPickingUp);
+        SendRPCInternal(networkWriter, 0, "RpcPickUpElixir");
+    }
+
+    static HealthElixerBehavior()
+    {
+        kRpcRpcPickUpElixir = -1263587414;
+        RegisterRpcDelegate(typeof(HealthElixerBehavior), kRpcRpcPickUpElixir, InvokeRpcRpcPickUpElixir);
+        NetworkCRC.RegisterBehaviour("HealthElixerBehavior", 0);
+    }
+
 }

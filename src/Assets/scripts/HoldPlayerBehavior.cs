@@ -40,6 +40,8 @@ public partial class HoldPlayerBehavior : MonoBehaviour
 
     bool sentRequestForGrabSelf;
 
+    public GameObject playerToHold;
+
     public float hitTimer;
 
     void LateUpdate()

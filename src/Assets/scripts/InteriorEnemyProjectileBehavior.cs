@@ -18,6 +18,15 @@ public class InteriorEnemyProjectileBehavior : NetworkBehaviour {
     public bool ancientAffliction;
     [SyncVar] public Vector3 starterScale;
 
+    public Vector3 NetworkstarterScale {
+        get {
+            return starterScale;
+        }
+        set {
+            SetSyncVar(value, ref starterScale, 1u);
+        }
+    }
+
     private Rigidbody2D myRigidBody;
     private bool canHitEnemy;
     

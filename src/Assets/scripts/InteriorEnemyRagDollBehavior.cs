@@ -26,6 +26,30 @@ public partial class InteriorEnemyRagDollBehavior : NetworkBehaviour, IDamageabl
     [SyncVar] public Vector3 initialScale = new Vector3(1, 1, 1);
     private Rigidbody2D[] rbs;
     private float vibrateAmount;
+    public GameObject livingBody;
+    public GameObject revivalLight;
+    private GameObject instantiatedReviveLight;
+    private GameObject revivedBy;
+    private GameObject myBody;
+    private Vector3 mySize;
+
+    public int Networkhealth
+    {
+        get { return health; }
+        set { SetSyncVar(value, ref health, 1u); }
+    }
+
+    public Vector2 NetworkinitialVelocity
+    {
+        get { return initialVelocity; }
+        set { SetSyncVar(value, ref initialVelocity, 4u); }
+    }
+
+    public Vector3 NetworkinitialScale
+    {
+        get { return initialScale; }
+        set { SetSyncVar(value, ref initialScale, 8u); }
+    }
 
     public class SyncListXYRotation : SyncListStruct<XYRotHolder>
     {
@@ -151,6 +175,11 @@ public partial class InteriorEnemyRagDollBehavior : NetworkBehaviour, IDamageabl
                 childTransforms[i].localRotation = Quaternion.Euler(0, 0, SyncListxyRot[i].rot);
             }
         }
+    }
+
+    void SyncListCallback(SyncList<XYRotHolder>.Operation op, int index)
+    {
+        MatchAllChildGOPositionsAndRotations();
     }
 
     void SleepAllRBs(bool sleep)

@@ -6,6 +6,11 @@ public partial class InteriorEnemyShootingBehavior : MonoBehaviour {
 	public Animator myAnimator;
 	public CircleCollider2D myMouth;
 	public bool reverseDirection;
+	public GameObject myParent;
+	public GameObject projectile;
+	public GameObject myTarget;
+	Vector3 projectileLeft;
+	Vector3 projectileRight;
 
 	public bool canShoot = true;
 	float targetUpdateTime;

@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Runtime.InteropServices;
 using UnityEngine;
 using UnityEngine.Networking;
 
@@ -11,6 +12,8 @@ public partial class InteriorEnemySwimBehavior : NetworkBehaviour {
 
     public bool attackDoors;
     public bool targetSub;
+    public GameObject breakObj;
+    public GameObject targetSubTentacle;
 
     //Attack
     public bool dealContactDamage;
@@ -19,6 +22,8 @@ public partial class InteriorEnemySwimBehavior : NetworkBehaviour {
     public float contactDamageAttackTime = 1.5f;
     public int contactDamage = 2;
     float targetX;
+    public GameObject myTarget;
+    Vector3 targetLocation;
 
     //Movements
     public float desiredYOffset = 0.5f;
@@ -37,6 +42,10 @@ public partial class InteriorEnemySwimBehavior : NetworkBehaviour {
 
     float myXScale;
     float myYScale;
+    Vector3 rightXScale;
+    Vector3 leftXScale;
+    Vector3 inverseRightXScale;
+    Vector3 inverseLeftXScale;
 
     public AudioSource growl;
     bool hasGrowled;
@@ -57,6 +66,16 @@ public partial class InteriorEnemySwimBehavior : NetworkBehaviour {
 
     [Header("Optional")]
     public float desiredXOffset;
+
+    public bool Networkaggroed {
+        get {
+            return aggroed;
+        }
+        [param: In]
+        set {
+            SetSyncVar(value, ref aggroed, 2u);
+        }
+    }
 
     private void Awake () {
         if (myAnimator == null) {

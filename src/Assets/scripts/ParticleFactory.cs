@@ -19,6 +19,7 @@ public partial class ParticleFactory : MonoBehaviour {
         public int count;
         public int max_particles;
         public int start_particles;
+        public GameObject particle_object;
         
         public ParticleInfo(ParticleType name, string object_name, int start_particles, int max_particles) {
             this.name = name;
@@ -31,6 +32,8 @@ public partial class ParticleFactory : MonoBehaviour {
     // Lookups from prefab name and from particle type to the particle info
     private static Dictionary<string, ParticleInfo> _ObjectName_to_Info;
     private static Dictionary<ParticleType, ParticleInfo> _ParticleName_to_Info;
+
+    public static GameObject particleFolder;
 
     public static void Initialize() { 
         if (_ObjectName_to_Info == null || particleFolder == null) {

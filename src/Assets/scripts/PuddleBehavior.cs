@@ -15,6 +15,16 @@ public partial class PuddleBehavior : NetworkBehaviour {
 	public bool active;
 	public float activeRadiusSquared;
 	PuddleTriggerBehavior myPuddleTrigger;
+	GameObject myPlayer;
+	public GameObject wallBarnaclePrefab;
+	public GameObject wallFungusBarnaclePrefab;
+	public GameObject ghostSpawnPrefab;
+	public GameObject moldBornPrefab;
+	public GameObject doorIcePrefab;
+	public GameObject doorVinePrefab;
+	public GameObject plantPrefab;
+	public GameObject algaePrefab;
+	public GameObject boilingWaterPrefab;
 	PuddleStateUpdate stateUpdater;
 	PolygonCollider2D myCollider;
 	SpriteRenderer myRenderer;

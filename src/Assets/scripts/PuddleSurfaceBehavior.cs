@@ -10,6 +10,9 @@ public partial class PuddleSurfaceBehavior : MonoBehaviour {
 	PolygonCollider2D myPuddleCollider;
 	PuddleBehavior myPuddleBehavior;
 	PuddleTriggerBehavior myPuddleTriggerBehavior;
+	GameObject myPuddle;
+	Vector2 upperLeftColliderPoint;
+	Vector2 bottomRightColliderPoint;
 
 	public float chanceToSpawnDrop;
 

@@ -4,6 +4,7 @@ public partial class RadarCircleProducer : MonoBehaviour {
     private bool tacticalViewEnabled;
 
     [Range(0f, 5f)]     public float timeToSpawn = 1.5f;
+    public GameObject radarCirclePrefab;
 
 	// Use this for initialization
 	void Start () {

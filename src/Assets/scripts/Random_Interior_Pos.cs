@@ -2,6 +2,10 @@ using UnityEngine;
 
 public partial class RandomInteriorPos : MonoBehaviour {
     private int randomSpawnObject;
+    private GameObject[] spawnableObjects;
+    private GameObject chosenSpawnObject;
+    private Vector3 newPosition;
+    private Vector3 myScale;
 
 
     // Use this for initialization

@@ -14,6 +14,9 @@ public class ReferenceAssociator : NetworkBehaviour {
         references = new Dictionary<NetworkInstanceId, NetworkInstanceId[]>();
         waitingList = new Dictionary<NetworkInstanceId, GetReferencesCallback>();
         lockObj = new System.Object();
+        kCmdCmdSetReference = 1436284290;
+        RegisterCommandDelegate(typeof(ReferenceAssociator), kCmdCmdSetReference, InvokeCmdCmdSetReference);
+        NetworkCRC.RegisterBehaviour("ReferenceAssociator", 0);
     }
 
     [Command]
@@ -48,4 +51,40 @@ public class ReferenceAssociator : NetworkBehaviour {
         }
     }
 
+    private static int kCmdCmdSetReference;
+
+    protected static void InvokeCmdCmdSetReference(NetworkBehaviour obj, NetworkReader reader) {
+        if (!NetworkServer.active) {
+            Debug.LogError("Command CmdSetReference called on client.");
+            return;
+        }
+        NetworkInstanceId id = reader.ReadNetworkId();
+        NetworkInstanceId[] refs = new NetworkInstanceId[reader.ReadUInt16()];
+        for (int i = 0; i < refs.Length; i++) {
+            refs[i] = reader.ReadNetworkId();
+        }
+        ((ReferenceAssociator)obj).CmdSetReference(id, refs);
+    }
+
+    public void CallCmdSetReference(NetworkInstanceId id, NetworkInstanceId[] refs) {
+        if (!NetworkClient.active) {
+            Debug.LogError("Command function CmdSetReference called on server.");
+            return;
+        }
+        if (isServer) {
+            CmdSetReference(id, refs);
+            return;
+        }
+        NetworkWriter networkWriter = new NetworkWriter();
+        networkWriter.Write((short)0);
+        networkWriter.Write((short)5);
+        networkWriter.WritePackedUInt32((uint)kCmdCmdSetReference);
+        networkWriter.Write(GetComponent<NetworkIdentity>().netId);
+        networkWriter.Write(id);
+        networkWriter.Write((ushort)refs.Length);
+        foreach (NetworkInstanceId r in refs) {
+            networkWriter.Write(r);
+        }
+        SendCommandInternal(networkWriter, 0, "CmdSetReference");
+    }
 }

@@ -27,11 +27,13 @@ public partial class ShopCaseBehavior : NetworkBehaviour {
 		public CivilizationShopItem[] items;
 
 		public Sprite shopSprite, brokenShopSprite;
+		public Vector3 priceTextOffset;
 	}
 
 	[System.Serializable]
 	public partial class CivilizationShopItem {
 		public int price;
+		public GameObject item;
 	}
 
 	public AudioSource breakSound, purchaseSound;
@@ -51,6 +53,21 @@ public partial class ShopCaseBehavior : NetworkBehaviour {
 	int itemIndex = -1;
 	[SyncVar(hook = "PaidCaseCallback")]
 	public bool paid;
+	[SyncVar]
+	public GameObject playerUsing;
+	private NetworkInstanceId ___playerUsingNetId;
+
+	private static int kRpcRpcCaseBroken;
+
+	public GameObject highlight;
+	public GameObject itemNameObj;
+	public GameObject ULPoint;
+	public GameObject BRPoint;
+	public GameObject botImageObject;
+	GameObject botObjInstance;
+	GameObject chosenItemPrefab;
+	List<GameObject> myItemListInPickupManager;
+	GameObject currentPlayer;
 
 	float timeBeforePurchase = int.MaxValue;
 
@@ -144,7 +161,7 @@ public partial class ShopCaseBehavior : NetworkBehaviour {
 			if (indexOfItem < 0) {
 				Debug.LogError("ShopCaseBehavior was never able to get an index above zero for its item. This shop case will be nonfunctional!!");
 			} else {
-				itemIndex = indexOfItem;
+				NetworkitemIndex = indexOfItem;
 			}
 		}
 	}
@@ -308,7 +325,7 @@ public partial class ShopCaseBehavior : NetworkBehaviour {
 		}
 		NetworkServer.Spawn (spawnGO);
 		NetworkManagerBehavior.myPlayerNetworking.CallCmdReleaseShopCaseAccess(gameObject);
-		paid = true;
+		Networkpaid = true;
 	}
 
 	int SelectItemIndex (CivilizationShop shop) {
@@ -566,5 +583,86 @@ public partial class ShopCaseBehavior : NetworkBehaviour {
 		}
 
 		return false;
+	}
+	public bool NetworkinUse {
+		get {
+			return inUse;
+		}
+		set {
+			SetSyncVar(value, ref inUse, 1u);
+		}
+	}
+
+	public int NetworkcurrentPrice {
+		get {
+			return currentPrice;
+		}
+		set {
+			SetSyncVar(value, ref currentPrice, 2u);
+		}
+	}
+
+	public int NetworkitemIndex {
+		get {
+			return itemIndex;
+		}
+		set {
+			if (NetworkServer.localClientActive && !syncVarHookGuard) {
+				syncVarHookGuard = true;
+				SetMyItem(value);
+				syncVarHookGuard = false;
+			}
+			SetSyncVar(value, ref itemIndex, 4u);
+		}
+	}
+
+	public bool Networkpaid {
+		get {
+			return paid;
+		}
+		set {
+			if (NetworkServer.localClientActive && !syncVarHookGuard) {
+				syncVarHookGuard = true;
+				PaidCaseCallback(value);
+				syncVarHookGuard = false;
+			}
+			SetSyncVar(value, ref paid, 8u);
+		}
+	}
+
+	public GameObject NetworkplayerUsing {
+		get {
+			return playerUsing;
+		}
+		set {
+			SetSyncVarGameObject(value, ref playerUsing, 32u, ref ___playerUsingNetId);
+		}
+	}
+
+	protected static void InvokeRpcRpcCaseBroken(NetworkBehaviour obj, NetworkReader reader) {
+		if (!NetworkClient.active) {
+			Debug.LogError("RPC RpcCaseBroken called on server.");
+			return;
+		}
+		((ShopCaseBehavior)obj).RpcCaseBroken();
+	}
+
+	public void CallRpcCaseBroken() {
+		if (!NetworkServer.active) {
+			Debug.LogError("RPC Function RpcCaseBroken called on client.");
+			return;
+		}
+		NetworkWriter networkWriter = new NetworkWriter();
+		networkWriter.Write((short)0);
+		networkWriter.Write((ushort)2);
+		networkWriter.WritePackedUInt32((uint)ShopCaseBehavior.kRpcRpcCaseBroken);
+		networkWriter.Write(GetComponent<NetworkIdentity>().netId);
+		SendRPCInternal(networkWriter, 0, "RpcCaseBroken");
+	}
+
+	static ShopCaseBehavior() {
+		ShopCaseBehavior.kRpcRpcCaseBroken = 1742196551;
+		NetworkBehaviour.RegisterRpcDelegate(typeof(ShopCaseBehavior), ShopCaseBehavior.kRpcRpcCaseBroken, new NetworkBehaviour.CmdDelegate(ShopCaseBehavior.InvokeRpcRpcCaseBroken));
+		NetworkCRC.RegisterBehaviour("ShopCaseBehavior", 0);
 	}
 }

@@ -118,6 +118,9 @@ public partial class SubStats : NetworkBehaviour
 
     public const int BREAK = 1;
     public const int DENT = 2;
+    public GameObject breakPrefab;
+    public GameObject exteriorExplosion;
+    public GameObject shieldPrefab;
 
     public static bool devMode
     {
@@ -346,7 +349,7 @@ public partial class SubStats : NetworkBehaviour
 
     void SetSubEnginePower(int enPower)
     {
-        subEnginePower = enPower;
+        NetworksubEnginePower = enPower;
 
         if (enPower > 0 && isServer && !hostStopwatch.IsRunning)
         {
@@ -803,6 +806,828 @@ public partial class SubStats : NetworkBehaviour
 
                 upgradeRate = 2;
                 break;
+        }
+    }
+
+    private void UNetVersion()
+    {
+    }
+
+    public int NetworksubLightsPower
+    {
+        get
+        {
+            return subLightsPower;
+        }
+        set
+        {
+            SetSyncVar(value, ref subLightsPower, 1u);
+        }
+    }
+
+    public int NetworksubWeaponsPower
+    {
+        get
+        {
+            return subWeaponsPower;
+        }
+        set
+        {
+            SetSyncVar(value, ref subWeaponsPower, 2u);
+        }
+    }
+
+    public int NetworksubEnginePower
+    {
+        get
+        {
+            return subEnginePower;
+        }
+        set
+        {
+            if (NetworkServer.localClientActive && !base.syncVarHookGuard)
+            {
+                base.syncVarHookGuard = true;
+                SetSubEnginePower(value);
+                base.syncVarHookGuard = false;
+            }
+            SetSyncVar(value, ref subEnginePower, 4u);
+        }
+    }
+
+    public int NetworksubShieldsPower
+    {
+        get
+        {
+            return subShieldsPower;
+        }
+        set
+        {
+            SetSyncVar(value, ref subShieldsPower, 8u);
+        }
+    }
+
+    public int NetworksubPower
+    {
+        get
+        {
+            return subPower;
+        }
+        set
+        {
+            SetSyncVar(value, ref subPower, 16u);
+        }
+    }
+
+    public int NetworksubHealth
+    {
+        get
+        {
+            return subHealth;
+        }
+        set
+        {
+            if (NetworkServer.localClientActive && !base.syncVarHookGuard)
+            {
+                base.syncVarHookGuard = true;
+                SetSubHealth(value);
+                base.syncVarHookGuard = false;
+            }
+            SetSyncVar(value, ref subHealth, 32u);
+        }
+    }
+
+    public int NetworkmaxSubHealth
+    {
+        get
+        {
+            return maxSubHealth;
+        }
+        set
+        {
+            SetSyncVar(value, ref maxSubHealth, 64u);
+        }
+    }
+
+    public bool NetworksubIsBeingGrabbed
+    {
+        get
+        {
+            return subIsBeingGrabbed;
+        }
+        set
+        {
+            SetSyncVar(value, ref subIsBeingGrabbed, 128u);
+        }
+    }
+
+    public float NetworkcurrentMaxDepthTraveled
+    {
+        get
+        {
+            return currentMaxDepthTraveled;
+        }
+        set
+        {
+            SetSyncVar(value, ref currentMaxDepthTraveled, 256u);
+        }
+    }
+
+    public float NetworktotalDepthTraveled
+    {
+        get
+        {
+            return totalDepthTraveled;
+        }
+        set
+        {
+            SetSyncVar(value, ref totalDepthTraveled, 512u);
+        }
+    }
+
+    public int NetworknumEngineUpgrades
+    {
+        get
+        {
+            return numEngineUpgrades;
+        }
+        set
+        {
+            SetSyncVar(value, ref numEngineUpgrades, 1024u);
+        }
+    }
+
+    public int NetworknumCannonRotationUpgrades
+    {
+        get
+        {
+            return numCannonRotationUpgrades;
+        }
+        set
+        {
+            SetSyncVar(value, ref numCannonRotationUpgrades, 2048u);
+        }
+    }
+
+    public int NetworknumShieldRechargeUpgrades
+    {
+        get
+        {
+            return numShieldRechargeUpgrades;
+        }
+        set
+        {
+            SetSyncVar(value, ref numShieldRechargeUpgrades, 4096u);
+        }
+    }
+
+    public int NetworknumHullUpgrades
+    {
+        get
+        {
+            return numHullUpgrades;
+        }
+        set
+        {
+            SetSyncVar(value, ref numHullUpgrades, 8192u);
+        }
+    }
+
+    public int NetworknumFireRateUpgrades
+    {
+        get
+        {
+            return numFireRateUpgrades;
+        }
+        set
+        {
+            SetSyncVar(value, ref numFireRateUpgrades, 16384u);
+        }
+    }
+
+    public int NetworknumEMPDamageUpgrades
+    {
+        get
+        {
+            return numEMPDamageUpgrades;
+        }
+        set
+        {
+            SetSyncVar(value, ref numEMPDamageUpgrades, 32768u);
+        }
+    }
+
+    public int NetworknumFuelUpgrades
+    {
+        get
+        {
+            return numFuelUpgrades;
+        }
+        set
+        {
+            SetSyncVar(value, ref numFuelUpgrades, 65536u);
+        }
+    }
+
+    public int NetworknumMaxShieldUpgrades
+    {
+        get
+        {
+            return numMaxShieldUpgrades;
+        }
+        set
+        {
+            SetSyncVar(value, ref numMaxShieldUpgrades, 131072u);
+        }
+    }
+
+    public bool NetworklightUpgrade
+    {
+        get
+        {
+            return lightUpgrade;
+        }
+        set
+        {
+            SetSyncVar(value, ref lightUpgrade, 262144u);
+        }
+    }
+
+    public bool NetworkEMPRechargeUpgrade
+    {
+        get
+        {
+            return EMPRechargeUpgrade;
+        }
+        set
+        {
+            SetSyncVar(value, ref EMPRechargeUpgrade, 524288u);
+        }
+    }
+
+    public bool Networkln2Mod
+    {
+        get
+        {
+            return ln2Mod;
+        }
+        set
+        {
+            SetSyncVar(value, ref ln2Mod, 1048576u);
+        }
+    }
+
+    public bool NetworkhomingMod
+    {
+        get
+        {
+            return homingMod;
+        }
+        set
+        {
+            SetSyncVar(value, ref homingMod, 2097152u);
+        }
+    }
+
+    public bool NetworkrocketMod
+    {
+        get
+        {
+            return rocketMod;
+        }
+        set
+        {
+            SetSyncVar(value, ref rocketMod, 4194304u);
+        }
+    }
+
+    public bool NetworkacidMod
+    {
+        get
+        {
+            return acidMod;
+        }
+        set
+        {
+            SetSyncVar(value, ref acidMod, 8388608u);
+        }
+    }
+
+    public bool NetworklaserMod
+    {
+        get
+        {
+            return laserMod;
+        }
+        set
+        {
+            SetSyncVar(value, ref laserMod, 16777216u);
+        }
+    }
+
+    public bool NetworkhazardousFuelMod
+    {
+        get
+        {
+            return hazardousFuelMod;
+        }
+        set
+        {
+            SetSyncVar(value, ref hazardousFuelMod, 33554432u);
+        }
+    }
+
+    public bool NetworkduplicatorMod
+    {
+        get
+        {
+            return duplicatorMod;
+        }
+        set
+        {
+            SetSyncVar(value, ref duplicatorMod, 67108864u);
+        }
+    }
+
+    public float NetworkmaxBoostJuice
+    {
+        get
+        {
+            return maxBoostJuice;
+        }
+        set
+        {
+            SetSyncVar(value, ref maxBoostJuice, 134217728u);
+        }
+    }
+
+    public double NetworksyncTimerSeconds
+    {
+        get
+        {
+            return syncTimerSeconds;
+        }
+        set
+        {
+            SetSyncVar(value, ref syncTimerSeconds, 268435456u);
+        }
+    }
+
+    public override bool OnSerialize(NetworkWriter writer, bool forceAll)
+    {
+        if (forceAll)
+        {
+            writer.WritePackedUInt32((uint)subLightsPower);
+            writer.WritePackedUInt32((uint)subWeaponsPower);
+            writer.WritePackedUInt32((uint)subEnginePower);
+            writer.WritePackedUInt32((uint)subShieldsPower);
+            writer.WritePackedUInt32((uint)subPower);
+            writer.WritePackedUInt32((uint)subHealth);
+            writer.WritePackedUInt32((uint)maxSubHealth);
+            writer.Write(subIsBeingGrabbed);
+            writer.Write(currentMaxDepthTraveled);
+            writer.Write(totalDepthTraveled);
+            writer.WritePackedUInt32((uint)numEngineUpgrades);
+            writer.WritePackedUInt32((uint)numCannonRotationUpgrades);
+            writer.WritePackedUInt32((uint)numShieldRechargeUpgrades);
+            writer.WritePackedUInt32((uint)numHullUpgrades);
+            writer.WritePackedUInt32((uint)numFireRateUpgrades);
+            writer.WritePackedUInt32((uint)numEMPDamageUpgrades);
+            writer.WritePackedUInt32((uint)numFuelUpgrades);
+            writer.WritePackedUInt32((uint)numMaxShieldUpgrades);
+            writer.Write(lightUpgrade);
+            writer.Write(EMPRechargeUpgrade);
+            writer.Write(ln2Mod);
+            writer.Write(homingMod);
+            writer.Write(rocketMod);
+            writer.Write(acidMod);
+            writer.Write(laserMod);
+            writer.Write(hazardousFuelMod);
+            writer.Write(duplicatorMod);
+            writer.Write(maxBoostJuice);
+            writer.Write(syncTimerSeconds);
+            return true;
+        }
+        bool flag = false;
+        if ((syncVarDirtyBits & 1u) != 0)
+        {
+            if (!flag)
+            {
+                writer.WritePackedUInt32(syncVarDirtyBits);
+                flag = true;
+            }
+            writer.WritePackedUInt32((uint)subLightsPower);
+        }
+        if ((syncVarDirtyBits & 2u) != 0)
+        {
+            if (!flag)
+            {
+                writer.WritePackedUInt32(syncVarDirtyBits);
+                flag = true;
+            }
+            writer.WritePackedUInt32((uint)subWeaponsPower);
+        }
+        if ((syncVarDirtyBits & 4u) != 0)
+        {
+            if (!flag)
+            {
+                writer.WritePackedUInt32(syncVarDirtyBits);
+                flag = true;
+            }
+            writer.WritePackedUInt32((uint)subEnginePower);
+        }
+        if ((syncVarDirtyBits & 8u) != 0)
+        {
+            if (!flag)
+            {
+                writer.WritePackedUInt32(syncVarDirtyBits);
+                flag = true;
+            }
+            writer.WritePackedUInt32((uint)subShieldsPower);
+        }
+        if ((syncVarDirtyBits & 16u) != 0)
+        {
+            if (!flag)
+            {
+                writer.WritePackedUInt32(syncVarDirtyBits);
+                flag = true;
+            }
+            writer.WritePackedUInt32((uint)subPower);
+        }
+        if ((syncVarDirtyBits & 32u) != 0)
+        {
+            if (!flag)
+            {
+                writer.WritePackedUInt32(syncVarDirtyBits);
+                flag = true;
+            }
+            writer.WritePackedUInt32((uint)subHealth);
+        }
+        if ((syncVarDirtyBits & 64u) != 0)
+        {
+            if (!flag)
+            {
+                writer.WritePackedUInt32(syncVarDirtyBits);
+                flag = true;
+            }
+            writer.WritePackedUInt32((uint)maxSubHealth);
+        }
+        if ((syncVarDirtyBits & 128u) != 0)
+        {
+            if (!flag)
+            {
+                writer.WritePackedUInt32(syncVarDirtyBits);
+                flag = true;
+            }
+            writer.Write(subIsBeingGrabbed);
+        }
+        if ((syncVarDirtyBits & 256u) != 0)
+        {
+            if (!flag)
+            {
+                writer.WritePackedUInt32(syncVarDirtyBits);
+                flag = true;
+            }
+            writer.Write(currentMaxDepthTraveled);
+        }
+        if ((syncVarDirtyBits & 512u) != 0)
+        {
+            if (!flag)
+            {
+                writer.WritePackedUInt32(syncVarDirtyBits);
+                flag = true;
+            }
+            writer.Write(totalDepthTraveled);
+        }
+        if ((syncVarDirtyBits & 1024u) != 0)
+        {
+            if (!flag)
+            {
+                writer.WritePackedUInt32(syncVarDirtyBits);
+                flag = true;
+            }
+            writer.WritePackedUInt32((uint)numEngineUpgrades);
+        }
+        if ((syncVarDirtyBits & 2048u) != 0)
+        {
+            if (!flag)
+            {
+                writer.WritePackedUInt32(syncVarDirtyBits);
+                flag = true;
+            }
+            writer.WritePackedUInt32((uint)numCannonRotationUpgrades);
+        }
+        if ((syncVarDirtyBits & 4096u) != 0)
+        {
+            if (!flag)
+            {
+                writer.WritePackedUInt32(syncVarDirtyBits);
+                flag = true;
+            }
+            writer.WritePackedUInt32((uint)numShieldRechargeUpgrades);
+        }
+        if ((syncVarDirtyBits & 8192u) != 0)
+        {
+            if (!flag)
+            {
+                writer.WritePackedUInt32(syncVarDirtyBits);
+                flag = true;
+            }
+            writer.WritePackedUInt32((uint)numHullUpgrades);
+        }
+        if ((syncVarDirtyBits & 16384u) != 0)
+        {
+            if (!flag)
+            {
+                writer.WritePackedUInt32(syncVarDirtyBits);
+                flag = true;
+            }
+            writer.WritePackedUInt32((uint)numFireRateUpgrades);
+        }
+        if ((syncVarDirtyBits & 32768u) != 0)
+        {
+            if (!flag)
+            {
+                writer.WritePackedUInt32(syncVarDirtyBits);
+                flag = true;
+            }
+            writer.WritePackedUInt32((uint)numEMPDamageUpgrades);
+        }
+        if ((syncVarDirtyBits & 65536u) != 0)
+        {
+            if (!flag)
+            {
+                writer.WritePackedUInt32(syncVarDirtyBits);
+                flag = true;
+            }
+            writer.WritePackedUInt32((uint)numFuelUpgrades);
+        }
+        if ((syncVarDirtyBits & 131072u) != 0)
+        {
+            if (!flag)
+            {
+                writer.WritePackedUInt32(syncVarDirtyBits);
+                flag = true;
+            }
+            writer.WritePackedUInt32((uint)numMaxShieldUpgrades);
+        }
+        if ((syncVarDirtyBits & 262144u) != 0)
+        {
+            if (!flag)
+            {
+                writer.WritePackedUInt32(syncVarDirtyBits);
+                flag = true;
+            }
+            writer.Write(lightUpgrade);
+        }
+        if ((syncVarDirtyBits & 524288u) != 0)
+        {
+            if (!flag)
+            {
+                writer.WritePackedUInt32(syncVarDirtyBits);
+                flag = true;
+            }
+            writer.Write(EMPRechargeUpgrade);
+        }
+        if ((syncVarDirtyBits & 1048576u) != 0)
+        {
+            if (!flag)
+            {
+                writer.WritePackedUInt32(syncVarDirtyBits);
+                flag = true;
+            }
+            writer.Write(ln2Mod);
+        }
+        if ((syncVarDirtyBits & 2097152u) != 0)
+        {
+            if (!flag)
+            {
+                writer.WritePackedUInt32(syncVarDirtyBits);
+                flag = true;
+            }
+            writer.Write(homingMod);
+        }
+        if ((syncVarDirtyBits & 4194304u) != 0)
+        {
+            if (!flag)
+            {
+                writer.WritePackedUInt32(syncVarDirtyBits);
+                flag = true;
+            }
+            writer.Write(rocketMod);
+        }
+        if ((syncVarDirtyBits & 8388608u) != 0)
+        {
+            if (!flag)
+            {
+                writer.WritePackedUInt32(syncVarDirtyBits);
+                flag = true;
+            }
+            writer.Write(acidMod);
+        }
+        if ((syncVarDirtyBits & 16777216u) != 0)
+        {
+            if (!flag)
+            {
+                writer.WritePackedUInt32(syncVarDirtyBits);
+                flag = true;
+            }
+            writer.Write(laserMod);
+        }
+        if ((syncVarDirtyBits & 33554432u) != 0)
+        {
+            if (!flag)
+            {
+                writer.WritePackedUInt32(syncVarDirtyBits);
+                flag = true;
+            }
+            writer.Write(hazardousFuelMod);
+        }
+        if ((syncVarDirtyBits & 67108864u) != 0)
+        {
+            if (!flag)
+            {
+                writer.WritePackedUInt32(syncVarDirtyBits);
+                flag = true;
+            }
+            writer.Write(duplicatorMod);
+        }
+        if ((syncVarDirtyBits & 134217728u) != 0)
+        {
+            if (!flag)
+            {
+                writer.WritePackedUInt32(syncVarDirtyBits);
+                flag = true;
+            }
+            writer.Write(maxBoostJuice);
+        }
+        if ((syncVarDirtyBits & 268435456u) != 0)
+        {
+            if (!flag)
+            {
+                writer.WritePackedUInt32(syncVarDirtyBits);
+                flag = true;
+            }
+            writer.Write(syncTimerSeconds);
+        }
+        if (!flag)
+        {
+            writer.WritePackedUInt32(syncVarDirtyBits);
+        }
+        return flag;
+    }
+
+    public override void OnDeserialize(NetworkReader reader, bool initialState)
+    {
+        if (initialState)
+        {
+            subLightsPower = (int)reader.ReadPackedUInt32();
+            subWeaponsPower = (int)reader.ReadPackedUInt32();
+            subEnginePower = (int)reader.ReadPackedUInt32();
+            subShieldsPower = (int)reader.ReadPackedUInt32();
+            subPower = (int)reader.ReadPackedUInt32();
+            subHealth = (int)reader.ReadPackedUInt32();
+            maxSubHealth = (int)reader.ReadPackedUInt32();
+            subIsBeingGrabbed = reader.ReadBoolean();
+            currentMaxDepthTraveled = reader.ReadSingle();
+            totalDepthTraveled = reader.ReadSingle();
+            numEngineUpgrades = (int)reader.ReadPackedUInt32();
+            numCannonRotationUpgrades = (int)reader.ReadPackedUInt32();
+            numShieldRechargeUpgrades = (int)reader.ReadPackedUInt32();
+            numHullUpgrades = (int)reader.ReadPackedUInt32();
+            numFireRateUpgrades = (int)reader.ReadPackedUInt32();
+            numEMPDamageUpgrades = (int)reader.ReadPackedUInt32();
+            numFuelUpgrades = (int)reader.ReadPackedUInt32();
+            numMaxShieldUpgrades = (int)reader.ReadPackedUInt32();
+            lightUpgrade = reader.ReadBoolean();
+            EMPRechargeUpgrade = reader.ReadBoolean();
+            ln2Mod = reader.ReadBoolean();
+            homingMod = reader.ReadBoolean();
+            rocketMod = reader.ReadBoolean();
+            acidMod = reader.ReadBoolean();
+            laserMod = reader.ReadBoolean();
+            hazardousFuelMod = reader.ReadBoolean();
+            duplicatorMod = reader.ReadBoolean();
+            maxBoostJuice = reader.ReadSingle();
+            syncTimerSeconds = reader.ReadDouble();
+            return;
+        }
+        int num = (int)reader.ReadPackedUInt32();
+        if ((num & 1) != 0)
+        {
+            subLightsPower = (int)reader.ReadPackedUInt32();
+        }
+        if ((num & 2) != 0)
+        {
+            subWeaponsPower = (int)reader.ReadPackedUInt32();
+        }
+        if ((num & 4) != 0)
+        {
+            SetSubEnginePower((int)reader.ReadPackedUInt32());
+        }
+        if ((num & 8) != 0)
+        {
+            subShieldsPower = (int)reader.ReadPackedUInt32();
+        }
+        if ((num & 16) != 0)
+        {
+            subPower = (int)reader.ReadPackedUInt32();
+        }
+        if ((num & 32) != 0)
+        {
+            SetSubHealth((int)reader.ReadPackedUInt32());
+        }
+        if ((num & 64) != 0)
+        {
+            maxSubHealth = (int)reader.ReadPackedUInt32();
+        }
+        if ((num & 128) != 0)
+        {
+            subIsBeingGrabbed = reader.ReadBoolean();
+        }
+        if ((num & 256) != 0)
+        {
+            currentMaxDepthTraveled = reader.ReadSingle();
+        }
+        if ((num & 512) != 0)
+        {
+            totalDepthTraveled = reader.ReadSingle();
+        }
+        if ((num & 1024) != 0)
+        {
+            numEngineUpgrades = (int)reader.ReadPackedUInt32();
+        }
+        if ((num & 2048) != 0)
+        {
+            numCannonRotationUpgrades = (int)reader.ReadPackedUInt32();
+        }
+        if ((num & 4096) != 0)
+        {
+            numShieldRechargeUpgrades = (int)reader.ReadPackedUInt32();
+        }
+        if ((num & 8192) != 0)
+        {
+            numHullUpgrades = (int)reader.ReadPackedUInt32();
+        }
+        if ((num & 16384) != 0)
+        {
+            numFireRateUpgrades = (int)reader.ReadPackedUInt32();
+        }
+        if ((num & 32768) != 0)
+        {
+            numEMPDamageUpgrades = (int)reader.ReadPackedUInt32();
+        }
+        if ((num & 65536) != 0)
+        {
+            numFuelUpgrades = (int)reader.ReadPackedUInt32();
+        }
+        if ((num & 131072) != 0)
+        {
+            numMaxShieldUpgrades = (int)reader.ReadPackedUInt32();
+        }
+        if ((num & 262144) != 0)
+        {
+            lightUpgrade = reader.ReadBoolean();
+        }
+        if ((num & 524288) != 0)
+        {
+            EMPRechargeUpgrade = reader.ReadBoolean();
+        }
+        if ((num & 1048576) != 0)
+        {
+            ln2Mod = reader.ReadBoolean();
+        }
+        if ((num & 2097152) != 0)
+        {
+            homingMod = reader.ReadBoolean();
+        }
+        if ((num & 4194304) != 0)
+        {
+            rocketMod = reader.ReadBoolean();
+        }
+        if ((num & 8388608) != 0)
+        {
+            acidMod = reader.ReadBoolean();
+        }
+        if ((num & 16777216) != 0)
+        {
+            laserMod = reader.ReadBoolean();
+        }
+        if ((num & 33554432) != 0)
+        {
+            hazardousFuelMod = reader.ReadBoolean();
+        }
+        if ((num & 67108864) != 0)
+        {
+            duplicatorMod = reader.ReadBoolean();
+        }
+        if ((num & 134217728) != 0)
+        {
+            maxBoostJuice = reader.ReadSingle();
+        }
+        if ((num & 268435456) != 0)
+        {
+            syncTimerSeconds = reader.ReadDouble();
         }
     }
 }

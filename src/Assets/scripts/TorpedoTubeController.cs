@@ -28,6 +28,31 @@ public partial class TorpedoTubeController : NetworkBehaviour
 	public WeaponsConsoleBehavior myConsole;
 	
 	private bool changingAmmo;
+
+	[SyncVar]
+	public GameObject Tube1;
+
+	[SyncVar]
+	public GameObject Tube2;
+
+	[SyncVar]
+	public GameObject Tube3;
+
+	[SyncVar]
+	public GameObject syncPowerConsole;
+
+	[SyncVar]
+	public GameObject syncMyConsole;
+
+	public GameObject ULPointObj;
+
+	public GameObject BRPointObj;
+
+	public GameObject interactionHighlight;
+
+	private Vector2 topLeft;
+
+	private Vector2 bottomRight;
 	
 	private NetworkInstanceId ___Tube1NetId;
 	
@@ -518,5 +543,65 @@ public partial class TorpedoTubeController : NetworkBehaviour
 			NetworksyncMyConsole = ClientScene.FindLocalObject(___syncMyConsoleNetId);
 		}
 
+	}
+
+	public GameObject NetworkTube1
+	{
+		get
+		{
+			return Tube1;
+		}
+		set
+		{
+			SetSyncVarGameObject(value, ref Tube1, 1u, ref ___Tube1NetId);
+		}
+	}
+
+	public GameObject NetworkTube2
+	{
+		get
+		{
+			return Tube2;
+		}
+		set
+		{
+			SetSyncVarGameObject(value, ref Tube2, 2u, ref ___Tube2NetId);
+		}
+	}
+
+	public GameObject NetworkTube3
+	{
+		get
+		{
+			return Tube3;
+		}
+		set
+		{
+			SetSyncVarGameObject(value, ref Tube3, 4u, ref ___Tube3NetId);
+		}
+	}
+
+	public GameObject NetworksyncPowerConsole
+	{
+		get
+		{
+			return syncPowerConsole;
+		}
+		set
+		{
+			SetSyncVarGameObject(value, ref syncPowerConsole, 8u, ref ___syncPowerConsoleNetId);
+		}
+	}
+
+	public GameObject NetworksyncMyConsole
+	{
+		get
+		{
+			return syncMyConsole;
+		}
+		set
+		{
+			SetSyncVarGameObject(value, ref syncMyConsole, 16u, ref ___syncMyConsoleNetId);
+		}
 	}
 }

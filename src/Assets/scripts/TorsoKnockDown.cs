@@ -6,6 +6,7 @@ public partial class TorsoKnockDown : MonoBehaviour
 	private Rigidbody2D myRigidBody;
 
 	public int torque = 180;
+	public Vector2 forceDir;
 	
 	// Use this for initialization
 	void Awake ()

@@ -19,6 +19,14 @@ public partial class TreasureChestBehavior : NetworkBehaviour
 	
 	public AudioSource openSound;
 
+	public GameObject interactionHighlight;
+
+	public GameObject[] myLoot;
+
+	public GameObject[] enemyLoot;
+
+	private GameObject chosenLoot;
+
 	bool foundMyPlayer;
 
 	private static int kRpcRpcOpenChest;

@@ -20,6 +20,7 @@ public partial class VoiceChatBehavior : NetworkBehaviour {
     public AudioSource myAudioSource;
     public bool muted;
     public bool muteSelf;
+    public GameObject chatIcon;
 
     DateTime lastRecordingReceived;
 

@@ -5,6 +5,7 @@ public partial class VolcanicBoulderBehavior : MonoBehaviour
 {
     public int damage;
     public AudioSource breakSound;
+    public GameObject particlesPrefab;
 
     SpriteRenderer mySR;
     CircleCollider2D myCollider;

@@ -3,6 +3,7 @@ using UnityEngine.SceneManagement;
 
 public partial class VolcanicRockParticlesBehavior : MonoBehaviour
 {
+    public GameObject[] childParticles;
     public float maxVel = 2f;
     public float fadeOutSpeed = 1f;
 

@@ -10,6 +10,8 @@ public partial class VolcanicVentBehavior : NetworkBehaviour, IMoveSpeedEffects
     public BubbleFactoryBehavior bubbleFactoryChild;
     public SmokeProducingBehavior smokeFactoryChild;
     public bool isOpen;
+    public GameObject pointAtObject;
+    public GameObject openVentPrefab;
 
     [Header("Proprties to watch for debugging")]
     public int healthPrevious;
@@ -253,5 +255,59 @@ public partial class VolcanicVentBehavior : NetworkBehaviour, IMoveSpeedEffects
         }
 
         return viableChildSprites;
+    }
+
+    private void UNetVersion()
+    {
+    }
+
+    public float NetworkmoveSpeedMultiplier
+    {
+        get
+        {
+            return moveSpeedMultiplier;
+        }
+        set
+        {
+            SetSyncVar(value, ref moveSpeedMultiplier, 1u);
+        }
+    }
+
+    public override bool OnSerialize(NetworkWriter writer, bool forceAll)
+    {
+        if (forceAll)
+        {
+            writer.Write(moveSpeedMultiplier);
+            return true;
+        }
+        bool flag = false;
+        if ((syncVarDirtyBits & 1u) != 0)
+        {
+            if (!flag)
+            {
+                writer.WritePackedUInt32(syncVarDirtyBits);
+                flag = true;
+            }
+            writer.Write(moveSpeedMultiplier);
+        }
+        if (!flag)
+        {
+            writer.WritePackedUInt32(syncVarDirtyBits);
+        }
+        return flag;
+    }
+
+    public override void OnDeserialize(NetworkReader reader, bool initialState)
+    {
+        if (initialState)
+        {
+            moveSpeedMultiplier = reader.ReadSingle();
+            return;
+        }
+        int num = (int)reader.ReadPackedUInt32();
+        if ((num & 1) != 0)
+        {
+            moveSpeedMultiplier = reader.ReadSingle();
+        }
     }
 }

@@ -13,6 +13,27 @@ public partial class WallBarnacleBehavior : NetworkBehaviour
 	
 	[SyncVar(hook="SetHatched")]
 	public bool hatched;
+
+	[SyncVar]
+	public Vector3 growScale;
+
+	Vector3 growScaleModifier;
+
+	Vector3 myScale;
+
+	public Vector3 stageOneScale;
+
+	public Vector3 stageTwoScale;
+
+	public Vector3 stageThreeScale;
+
+	public GameObject stageOne;
+
+	public GameObject stageTwo;
+
+	public GameObject stageThree;
+
+	GameObject myBrood;
 		
 	InteriorEnemyWalkerBehavior myBroodBehavior;
 	

@@ -12,6 +12,10 @@ public partial class WaterBackgroundParallax : MonoBehaviour
 		
 	private float y0;
 	
+	private GameObject ExteriorCamera;
+	
+	private GameObject waterTile;
+	
 	private SpriteRenderer waterTileSR;
 	
 	[SerializeField]

@@ -26,6 +26,8 @@ public partial class WaterDropBehavior : MonoBehaviour, IParticle {
     private int numTimesDieCalled;
 
     public PuddleBehavior myPuddle;
+    public Vector3 minScale;
+    public Vector3 maxScale;
 
     public bool canMerge { get; set; }
 

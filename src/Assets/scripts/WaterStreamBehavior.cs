@@ -9,6 +9,8 @@ public partial class WaterStreamBehavior : NetworkBehaviour
     public LayerMask waterLayer;
 
     [SyncVar(hook = "SyncBreakParent")] private GameObject syncBreakParent;
+    private GameObject breakParent;
+    private NetworkInstanceId ___syncBreakParentNetId;
     [Range(0.01f, 0.5f)] public float baseFillInterval = 3;
     public float myYScale;
     public bool isGrounded;
@@ -143,6 +145,74 @@ public partial class WaterStreamBehavior : NetworkBehaviour
                 myPuddleCollider = myPuddle.gameObject.GetComponent<PolygonCollider2D>();
                 break;
             }
+        }
+    }
+
+    private void UNetVersion()
+    {
+    }
+
+    public GameObject NetworksyncBreakParent
+    {
+        get
+        {
+            return syncBreakParent;
+        }
+        set
+        {
+            if (NetworkServer.localClientActive && !base.syncVarHookGuard)
+            {
+                base.syncVarHookGuard = true;
+                SyncBreakParent(value);
+                base.syncVarHookGuard = false;
+            }
+            SetSyncVarGameObject(value, ref syncBreakParent, 1u, ref ___syncBreakParentNetId);
+        }
+    }
+
+    public override bool OnSerialize(NetworkWriter writer, bool forceAll)
+    {
+        if (forceAll)
+        {
+            writer.Write(syncBreakParent);
+            return true;
+        }
+        bool flag = false;
+        if ((syncVarDirtyBits & 1u) != 0)
+        {
+            if (!flag)
+            {
+                writer.WritePackedUInt32(syncVarDirtyBits);
+                flag = true;
+            }
+            writer.Write(syncBreakParent);
+        }
+        if (!flag)
+        {
+            writer.WritePackedUInt32(syncVarDirtyBits);
+        }
+        return flag;
+    }
+
+    public override void OnDeserialize(NetworkReader reader, bool initialState)
+    {
+        if (initialState)
+        {
+            ___syncBreakParentNetId = reader.ReadNetworkId();
+            return;
+        }
+        int num = (int)reader.ReadPackedUInt32();
+        if ((num & 1) != 0)
+        {
+            SyncBreakParent(reader.ReadGameObject());
+        }
+    }
+
+    public override void PreStartClient()
+    {
+        if (!___syncBreakParentNetId.IsEmpty())
+        {
+            NetworksyncBreakParent = ClientScene.FindLocalObject(___syncBreakParentNetId);
         }
     }
 }

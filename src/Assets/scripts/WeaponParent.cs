@@ -5,6 +5,15 @@ public abstract partial class WeaponParent: MonoBehaviour
 {
     public ItemType myItemType;
     protected HashSet<string> interactableObjects;
+    protected HashSet<string> cbs { get { return interactableObjects; } }
+    public GameObject myPlayer;
+    public GameObject weaponPoint;
+    protected GameObject player_renderer;
+    protected GameObject arm;
+    private Vector3 recycledPosVector;
+    public GameObject upperLeft;
+    public GameObject lowerRight;
+    public GameObject smokeParticle;
     protected PointArm ArmScript;
     public float reloadTime = 2.5f;
     protected bool shootReady = true; // Set to false during gun reloads.

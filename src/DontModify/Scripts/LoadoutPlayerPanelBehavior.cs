@@ -10,6 +10,9 @@ public partial class LoadoutPlayerPanelBehavior : MonoBehaviour
     public Text slot2TextComponent;     //item 2 text
     public Image slot1Sprite;           //item 1's associated sprite
     public Image slot2Sprite;           //item 2's associated sprite
+    public GameObject confirmButton;
+    public GameObject confirmedButton;
+    public GameObject loadoutPopup;
 
     public static bool playerConfirmed = false;     //has confimed loadout
     public static int slotActive;                   //which slot button pressed to open popup

@@ -1,3 +1,4 @@
+using Elronex.Cryptography;
 using Steamworks;
 using System.Collections;
 using System.Collections.Generic;
@@ -61,6 +62,20 @@ public partial class LobbyManagerBehavior : MonoBehaviour
 
     //used to determine who placed vote for host kick
     public PlayerSlot mostRecentlySelectedPlayerSlot;
+    public GameObject mostRecentlySelectedPlayer;
+
+    private GameObject curtains;
+    private GameObject chatField;
+    private GameObject vesselButton;
+    private GameObject vesselRightButton;
+    private GameObject vesselLeftButton;
+    private GameObject vesselDescription;
+    private GameObject vesselNameInput;
+    private GameObject childPanel;
+    private GameObject customPanel;
+    private GameObject kickPlayerPopup;
+    private GameObject lockButton;
+    private GameObject passwordPopup;
 
     void Awake()
     {

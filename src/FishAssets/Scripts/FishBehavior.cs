@@ -19,6 +19,16 @@ public partial class FishBehavior : MonoBehaviour
     public List<Sprite> meteorSprites;
 
     public List<GlobalStats.WaterType> watersWithLights = new List<GlobalStats.WaterType>();
+    public GameObject lightPrefab;
+
+    private GameObject myLight;
+    private List<GameObject> group;
+    private Vector3 force;
+    private Vector3 velocity;
+    private Vector3 pos;
+    private Vector3 center;
+    private Vector3 randomVector;
+    private Vector3 destination;
 
     [Header("Fish Sprites")]
     private SpriteRenderer mySprite;

@@ -9,6 +9,11 @@ public partial class Fish_Controller_Behavior : MonoBehaviour {
 
     public float reset_distance = 80;
 
+    public GameObject fish;
+
+    private System.Collections.Generic.List<GameObject> colony;
+    private GameObject submarine;
+
     private int numFish = 1;
 
     void Start() {

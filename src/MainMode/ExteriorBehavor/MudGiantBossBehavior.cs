@@ -12,6 +12,9 @@ public partial class MudGiantBossBehavior : NetworkBehaviour {
     public ExteriorEnemyTriggerChecker pullSubTriggerChecker;
     public ExteriorEnemyTriggerChecker wakeUpTriggerChecker;
     public ExteriorEnemyHealth myHealthController;
+    public GameObject mudGiantWaterCurrents;
+    public GameObject specialCavePrefab;
+    public Transform centerPoint;
 
     [Header("Adjustable settings")]
     public float distanceForMaxForce = 30f;
@@ -23,10 +26,13 @@ public partial class MudGiantBossBehavior : NetworkBehaviour {
     public bool awake;
     [SyncVar]
     public bool subInCave;
+    [SyncVar]
+    public GameObject instantiatedCave;
 
     CaveBehavior myCaveBehavior;
 
     //for the water currents
+    GameObject spawnedCurrentsObj;
     CurrentLineBehavior[] childCurrentLines;
     float currentPullSpeed;
 

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 public partial class MudGiantGoreExplosionBehavior : MonoBehaviour {
+    public Vector2 ulPoint;
+    public Vector2 brPoint;
 
     public float timeToDestroySelf = 10;
     public int goreAmount = 25;

@@ -4,6 +4,8 @@ using System;
 public partial class MouthBehavior : MonoBehaviour, IMainSceneChange {
     public HealthController myHealthController;
     public MoveCharacter myMoveScript;
+    public GameObject myPlayer;
+    public GameObject[] madnessSpawns;
 
     public bool afflicted;
     public float afflictionTimer;
@@ -11,6 +13,8 @@ public partial class MouthBehavior : MonoBehaviour, IMainSceneChange {
     public int bloodLoss;
 
     private bool isMyPlayer;
+    public GameObject afflictedUI;
+    public GameObject afflictedHeart;
 
     // Use this for initialization
     void Start () {

@@ -94,6 +94,11 @@ public partial class LairGuardianBossBehavior : NetworkBehaviour {
 	public Animator[] animatorsToStopOnSuccessfulDamage;
 	public Transform upgradeCrateLocation;
 	public Transform bodyRagdollSpawnPos;
+	public GameObject dronePrefab;
+	public GameObject boulderPrefab;
+	public GameObject tentaclePrefab;
+	public GameObject upgradeCrate;
+	public GameObject bodyRagdoll;
 
 	public string fsmState;
 	public float timeLeftInState;
@@ -101,6 +106,12 @@ public partial class LairGuardianBossBehavior : NetworkBehaviour {
 	public bool dead = false;
 	public bool isRed = false;
 	public bool runningHitStop = false;
+	[SyncVar]
+	public GameObject playerBeingGrabbed;
+	[SyncVar]
+	public GameObject playerBeingTargeted;
+	public GameObject debugPlayerBeingGrabbed;
+	public List<GameObject> spawnedDrones;
 
 	private bool holding { get { return playerBeingGrabbed != null; } }
 	//local saved variables. Do not sync because they are made in between the FSM states
@@ -1443,6 +1454,7 @@ public partial class LairGuardianBossBehavior : NetworkBehaviour {
 
     private partial class OffHandSpawner : IOffHand {
         private LairGuardianSmallArmBehavior shoulderBehavior;
+        private GameObject dronePrefab;
 
         public OffHandSpawner(GameObject dronePrefab, LairGuardianSmallArmBehavior shoulderBehavior){
             this.dronePrefab = dronePrefab;
@@ -1462,6 +1474,7 @@ public partial class LairGuardianBossBehavior : NetworkBehaviour {
 
     private partial class DamageSourceTimerPair {
 		public float timer;
+		public GameObject damageSource;
 		public DamageSourceTimerPair(GameObject dmgSrc, float myTimer){
 			damageSource = dmgSrc;
 			timer = myTimer;

@@ -6,6 +6,8 @@ using UnityEngine;
 public partial class AncientOneInteriorBehavior : MonoBehaviour
 {
 	public Transform[] chairs;
+	public GameObject caveUpperLeft;
+	public GameObject caveLowerRight;
 	private Animator spacePortalAnimator;
 	private bool holdPlayers;
 	private BadEndingSpaceBehavior badEnding;

@@ -11,6 +11,7 @@ public partial class AncientScholarsBehavior : NetworkBehaviour
 	public Animator middleScholar;
 	public Animator rightScholar;
 	public Transform[] playerSpawnPoints;
+	public GameObject holdPlayerObjPrefab;
 
 	[Header("Dialogue")]
 	public CivilizationDialog.ChatSequence[] introChatSequences;

@@ -5,6 +5,17 @@ using System.Collections.Generic;
 
 public partial class PlayerNetworking : NetworkBehaviour
 {
+    public GameObject phlegmPrefab;
+    public GameObject barnaclePrefab;
+    public GameObject coughPrefab;
+    public GameObject ghostCursedPrefab;
+    public GameObject meatPrefab;
+    public GameObject toxicRollExplosionPrefab;
+    public GameObject repairRollExplosionPrefab;
+    public GameObject[] gemPrefabs;
+    public GameObject staffProjectile;
+    public GameObject eldritchStaffEnemy;
+
     // Phlegm
     [Command]
     public void CmdCreatePhlegm(GameObject playerRequesting)

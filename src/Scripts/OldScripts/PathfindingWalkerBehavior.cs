@@ -11,6 +11,12 @@ public partial class PathfindingWalkerBehavior : MonoBehaviour
     public LayerMask groundCheckLayers;
     public LayerMask ladderCheckLayers;
     public Rigidbody2D rb;
+    public Transform blr;
+    public Transform bul;
+    public Transform lul;
+    public Transform llr;
+    public Transform rul;
+    public Transform rlr;
 
     //Control Options
     [Header("Control Options")]
@@ -37,6 +43,8 @@ public partial class PathfindingWalkerBehavior : MonoBehaviour
     private NPC_Module_Pathfinding.LastFailedAStarAttempt lastFailedAttempt = new NPC_Module_Pathfinding.LastFailedAStarAttempt(null, null);
     private bool continuouslyFollow = true;
     private AStar.AStarGrid.GridSquare prevSquare;
+    private Vector2 destination;
+    private Vector3 lastPos;
 
     //Actor "Physics"
     private bool grounded = false;

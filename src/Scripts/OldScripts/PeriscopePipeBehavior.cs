@@ -12,6 +12,9 @@ public partial class PeriscopePipeBehavior : MonoBehaviour
     public float myYScale;
     public bool isGrounded;
     public float growRate;
+    private Vector3 originalScale;
+    private Vector2 upperLeftColliderPoint;
+    private Vector2 bottomRightColliderPoint;
 
     public PeriscopePipeBehavior()
     {

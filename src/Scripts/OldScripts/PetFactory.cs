@@ -8,6 +8,7 @@ public class PetFactory : MonoBehaviour {
     {
         public PetType petType;
         public PublicItemVariables.Items petItemEnum;
+        public GameObject prefab;
     }
 
     public List<PetInfo> petList;

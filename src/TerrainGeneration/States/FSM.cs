@@ -20,6 +20,7 @@ public partial class FSM {
     internal State endNode = null;
     internal State currentNode = null;
     internal bool startedFSM = false;
+    private GameObject gameObject;
 
     internal List<TransitionTuple> globalTransitions;
 
@@ -68,6 +69,7 @@ public partial class FSM {
         public float timeLeft = -1f;
         private bool usingTimeLimit;
         public State timeLimitStateTransition;
+        protected GameObject gameObject;
         protected List<TransitionTuple> transitions = new List<TransitionTuple>();
 
         public State(string name, StateMethod start = null, StateMethod update = null, float timeLimit = -1f, State timeLimitStateTransition = null) {

@@ -10,6 +10,7 @@ using System;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Security.Cryptography;
+using Elronex.Cryptography;
 
 public partial class TeldavikSteamLobbyAttempt : MonoBehaviour
 {
@@ -18,6 +19,8 @@ public partial class TeldavikSteamLobbyAttempt : MonoBehaviour
 	[SerializeField] public bool showGUI = true;
 
 	public List<LobbyListingBehavior> instantiatedLobbyListings;
+	public GameObject lobbyListingPrefab;
+	public GameObject lobbyListingParent;
 	private List<string> gameNames = new List<string>();
 	private List<CSteamID> availableLobbies = new List<CSteamID>();
 

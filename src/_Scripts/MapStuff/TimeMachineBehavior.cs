@@ -2,6 +2,10 @@ using UnityEngine;
 
 public partial class TimeMachineBehavior : MonoBehaviour
 {
+    public GameObject timeTraveller;
+    public GameObject timeSpiral;
+    private GameObject particles;
+    private Vector3 offset;
 
     void Start()
     {

@@ -3,6 +3,7 @@ using UnityEngine;
 
 public class SwingWeaponBehavior : WeaponParent
 {
+    public GameObject AOEObject;
     public AudioSource sliceSound;
     private bool spawnedAOE;
     public int damage = 1;

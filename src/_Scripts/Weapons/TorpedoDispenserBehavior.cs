@@ -8,6 +8,7 @@ public partial class TorpedoDispenserBehavior : NetworkBehaviour
 	
 	[SyncVar]
 	public int numTorpedoes;
+	public int NetworknumTorpedoes { get { return numTorpedoes; } set { SetSyncVar(value, ref numTorpedoes, 1u); } }
 	
 	//Private exposed variables
 	private float topLeftX = .970f;
@@ -17,6 +18,12 @@ public partial class TorpedoDispenserBehavior : NetworkBehaviour
 	private Collider2D[] playersColliding;
 	private NetworkInstanceId myNetworkIdentity;
 	private bool foundMyPlayer = false;
+	public GameObject torpedoType;
+	public GameObject interactionHighlight;
+	private GameObject currentTorpedo;
+	private GameObject myPlayer;
+	private Vector2 topLeft;
+	private Vector2 bottomRight;
 	
 	void Start()
 	{		
@@ -144,5 +151,47 @@ public partial class TorpedoDispenserBehavior : NetworkBehaviour
 			}
 		}
 		return;
+	}
+
+	private void UNetVersion()
+	{
+	}
+
+	public override bool OnSerialize(NetworkWriter writer, bool forceAll)
+	{
+		if (forceAll)
+		{
+			writer.WritePackedUInt32((uint)numTorpedoes);
+			return true;
+		}
+		bool flag = false;
+		if ((syncVarDirtyBits & 1u) != 0)
+		{
+			if (!flag)
+			{
+				writer.WritePackedUInt32(syncVarDirtyBits);
+				flag = true;
+			}
+			writer.WritePackedUInt32((uint)numTorpedoes);
+		}
+		if (!flag)
+		{
+			writer.WritePackedUInt32(syncVarDirtyBits);
+		}
+		return flag;
+	}
+
+	public override void OnDeserialize(NetworkReader reader, bool initialState)
+	{
+		if (initialState)
+		{
+			numTorpedoes = (int)reader.ReadPackedUInt32();
+			return;
+		}
+		int num = (int)reader.ReadPackedUInt32();
+		if ((num & 1) != 0)
+		{
+			numTorpedoes = (int)reader.ReadPackedUInt32();
+		}
 	}
 }

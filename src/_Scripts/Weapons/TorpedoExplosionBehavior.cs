@@ -11,6 +11,10 @@ public partial class TorpedoExplosionBehavior : NetworkBehaviour
 	public SpriteRenderer myRenderer;
 	public float timeBeforeDestruction;
 	public float timeBeforeFade;
+	public Vector3 startScale;
+	public Vector3 endScale;
+	[SyncVar]
+	public Vector2 relativeVelForPush;
 	
 	void Start()
 	{
@@ -107,5 +111,59 @@ public partial class TorpedoExplosionBehavior : NetworkBehaviour
 	{
 		if (isServer)
 			NetworkServer.Destroy(gameObject);
+	}
+
+	private void UNetVersion()
+	{
+	}
+
+	public Vector2 NetworkrelativeVelForPush
+	{
+		get
+		{
+			return relativeVelForPush;
+		}
+		set
+		{
+			SetSyncVar(value, ref relativeVelForPush, 1u);
+		}
+	}
+
+	public override bool OnSerialize(NetworkWriter writer, bool forceAll)
+	{
+		if (forceAll)
+		{
+			writer.Write(relativeVelForPush);
+			return true;
+		}
+		bool flag = false;
+		if ((syncVarDirtyBits & 1u) != 0)
+		{
+			if (!flag)
+			{
+				writer.WritePackedUInt32(syncVarDirtyBits);
+				flag = true;
+			}
+			writer.Write(relativeVelForPush);
+		}
+		if (!flag)
+		{
+			writer.WritePackedUInt32(syncVarDirtyBits);
+		}
+		return flag;
+	}
+
+	public override void OnDeserialize(NetworkReader reader, bool initialState)
+	{
+		if (initialState)
+		{
+			relativeVelForPush = reader.ReadVector2();
+			return;
+		}
+		int num = (int)reader.ReadPackedUInt32();
+		if ((num & 1) != 0)
+		{
+			relativeVelForPush = reader.ReadVector2();
+		}
 	}
 }

@@ -4,6 +4,7 @@ using UnityEngine;
 public class TorpedoTubeBehavior : NetworkBehaviour
 {
 	public enum TorpedoState { Locked, Empty, Loaded };
+	public static class State { public const int canLoad = (int)TorpedoState.Locked; public const int canFire = (int)TorpedoState.Empty; public const int loaded = (int)TorpedoState.Loaded; }
 	
 	public Sprite locked;
 	public Sprite unlocked;

@@ -89,6 +89,101 @@ public partial class AIDMBehavior : NetworkBehaviour
     public List<int> branchingPathLevels;
     Coroutine shamblerRoutine;
     bool isServerOriginal;
+    public static List<GameObject> enemiesAttacking;
+    public static GameObject bossSpawnPoint;
+    public static GameObject myTimeDevourer;
+    public List<GameObject> spawnedEnemies;
+    public List<GameObject> spawnedHazards;
+    GameObject lastEnemyTypeSpawned;
+    GameObject[] currentEnemySetEasy;
+    GameObject[] currentEnemySetMedium;
+    GameObject[] currentEnemySetHard;
+    GameObject[] currentHazardSet;
+    GameObject[] currentAwakenedEnemySet;
+    GameObject[] currentAwakenedHazardSet;
+    GameObject[] currentAllowedEnemiesFromSubBiome;
+    GameObject[] currentAllowedHazardsFromSubBiome;
+    [Header("Enemies and hazards")]
+    public GameObject[] atlanticEnemiesEasy;
+    public GameObject[] atlanticEnemiesMedium;
+    public GameObject[] atlanticEnemiesHard;
+    public GameObject[] atlanticHazards;
+    public GameObject[] arcticEnemiesEasy;
+    public GameObject[] arcticEnemiesMedium;
+    public GameObject[] arcticEnemiesHard;
+    public GameObject[] arcticHazards;
+    public GameObject[] stormyEnemiesEasy;
+    public GameObject[] stormyEnemiesMedium;
+    public GameObject[] stormyEnemiesHard;
+    public GameObject[] stormyHazards;
+    public GameObject[] darkEnemiesEasy;
+    public GameObject[] darkEnemiesMedium;
+    public GameObject[] darkEnemiesHard;
+    public GameObject[] darkHazards;
+    public GameObject[] barnacleEnemiesEasy;
+    public GameObject[] barnacleEnemiesMedium;
+    public GameObject[] barnacleEnemiesHard;
+    public GameObject[] barnacleHazards;
+    public GameObject[] volcanicEnemiesEasy;
+    public GameObject[] volcanicEnemiesMedium;
+    public GameObject[] volcanicEnemiesHard;
+    public GameObject[] volcanicHazards;
+    public GameObject[] jellyEnemiesEasy;
+    public GameObject[] jellyEnemiesMedium;
+    public GameObject[] jellyEnemiesHard;
+    public GameObject[] jellyHazards;
+    public GameObject[] gigerEnemiesEasy;
+    public GameObject[] gigerEnemiesMedium;
+    public GameObject[] gigerEnemiesHard;
+    public GameObject[] gigerHazards;
+    public GameObject[] prehistoricEnemiesEasy;
+    public GameObject[] prehistoricEnemiesMedium;
+    public GameObject[] prehistoricEnemiesHard;
+    public GameObject[] prehistoricHazards;
+    public GameObject[] meteorEnemiesEasy;
+    public GameObject[] meteorEnemiesMedium;
+    public GameObject[] meteorEnemiesHard;
+    public GameObject[] meteorHazards;
+    public GameObject[] universalEnemies;
+    public GameObject[] universalHazards;
+    public GameObject[] awakenedEnemiesAtlantic;
+    public GameObject[] awakenedEnemiesArctic;
+    public GameObject[] awakenedEnemiesStormy;
+    public GameObject[] awakenedEnemiesDark;
+    public GameObject[] awakenedEnemiesBarnacle;
+    public GameObject[] awakenedEnemiesVolcanic;
+    public GameObject[] awakenedEnemiesJelly;
+    public GameObject[] awakenedEnemiesMechanical;
+    public GameObject[] awakenedEnemiesPrehistoric;
+    public GameObject[] awakenedEnemiesMeteor;
+    public GameObject[] awakenedHazardsAtlantic;
+    public GameObject[] awakenedHazardsArctic;
+    public GameObject[] awakenedHazardsStormy;
+    public GameObject[] awakenedHazardsDark;
+    public GameObject[] awakenedHazardsBarnacle;
+    public GameObject[] awakenedHazardsVolcanic;
+    public GameObject[] awakenedHazardsJelly;
+    public GameObject[] awakenedHazardsMechanical;
+    public GameObject[] awakenedHazardsPrehistoric;
+    public GameObject[] awakenedHazardsMeteor;
+    public GameObject[] bossEnemies;
+    [Header("Prefabs")]
+    public GameObject timeDevourer;
+    public GameObject timeTravelerPrefab;
+    public GameObject shamblerPrefab;
+    public GameObject cavePrefab;
+    public GameObject lairEntrancePrefab;
+    public GameObject crabshackPrefab;
+    public GameObject atlanticCivEntrance;
+    public GameObject arcticCivEntrance;
+    public GameObject stormyCivEntrance;
+    public GameObject darkCivEntrance;
+    public GameObject barnacleCivEntrance;
+    public GameObject volcanicCivEntrance;
+    public GameObject jellyCivEntrance;
+    public GameObject gigerCivEntrance;
+    public GameObject prehistoricCivEntrance;
+    public GameObject meteorCivEntrance;
 
     public int waterLayerInt
     {
@@ -1122,11 +1217,17 @@ public partial class AIDMBehavior : NetworkBehaviour
         public LevelEnemyRate enemyRate;
 
         public LevelHazardRate hazardRate;
+
+        public GameObject[] allowedEnemies;
+
+        public GameObject[] allowedHazards;
     }
 
     public partial class HazardSpawnPointPair
     {
         public RockAttachedSpawnPointBehavior spawnPoint;
+
+        public GameObject hazardToSpawn;
     }
 
     void StartGeneratingAllHazardsForThisChunk()

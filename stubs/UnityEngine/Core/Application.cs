@@ -60,5 +60,11 @@ namespace UnityEngine
         {
             SceneManagement.SceneManager.LoadScene(name);
         }
+
+        [Obsolete]
+        public static void LoadLevel(int index)
+        {
+            SceneManagement.SceneManager.LoadScene(index);
+        }
     }
 }

@@ -110,6 +110,11 @@ namespace UnityEngine
             return (T)Cloner.Clone(original, position, rotation, null);
         }
 
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
+        {
+            return (T)Cloner.Clone(original, position, rotation, parent);
+        }
+
         public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
             return (T)Cloner.Clone(original, null, null, parent);

@@ -9,6 +9,9 @@ public partial class NPC_ModuleController : NetworkBehaviour
 {
     public partial struct ReviveMessage : ModuleMessage
     {
+        public GameObject playerToHeal;
+        public bool finishedTask;
+
         public ReviveMessage(GameObject playerToHeal)
         {
             this.playerToHeal = playerToHeal;
@@ -24,6 +27,14 @@ public partial class NPC_ModuleController : NetworkBehaviour
 
     public partial struct MoveMessage : ModuleMessage
     {
+        public Vector2 position;
+        public bool stopMoving;
+        public bool stopAfterReach;
+        public Transform transformToFollow;
+        public bool allowJumpToPosition;
+        public bool followAtDistance;
+        public float followDistance;
+
         public MoveMessage(bool stopMoving) //StopMessage
         {
             position = Vector2.zero;
@@ -44,7 +55,7 @@ public partial class NPC_ModuleController : NetworkBehaviour
             followAtDistance = false;
             followDistance = 0;
         }
-        public MoveMessage(Transform followTransform, bool allowJumpToPosition, bool followAtDistance, float followDistance) //Follow
+        public MoveMessage(Transform followTransform, bool allowJumpToPosition = false, bool followAtDistance = false, float followDistance = 0) //Follow
         {
             transformToFollow = followTransform;
             position = followTransform.position;

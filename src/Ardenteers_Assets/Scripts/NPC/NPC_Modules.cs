@@ -8,6 +8,8 @@ public abstract partial class NPC_Module : NetworkBehaviour
 {
     public partial struct BBGameObject : IBBValue
     {
+        public GameObject val;
+
         public BBGameObject(GameObject val)
         {
             this.val = val;

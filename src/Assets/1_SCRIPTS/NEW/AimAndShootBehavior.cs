@@ -19,6 +19,7 @@ public partial class AimAndShootBehavior : NetworkBehaviour {
 	public LayerMask subLayer;
 	public LayerMask rockLayer;
 	public Transform shootPoint;
+	public GameObject targetingLaserFX;
 
 	[Header("Debug")]
 	public bool activated = true;
@@ -26,6 +27,7 @@ public partial class AimAndShootBehavior : NetworkBehaviour {
 	private float originalRot;
 	private bool grabbedOriginalAngle;
 	private bool canShoot = true;
+	private GameObject submarine;
 
 	/*
 	 * When we start:
@@ -187,4 +189,37 @@ public partial class AimAndShootBehavior : NetworkBehaviour {
 			this.targetingLaserFX.SetActive(true);
 		}
 	}
+	protected static void InvokeRpcRpcFire(NetworkBehaviour obj, NetworkReader reader)
+	{
+		if (!NetworkClient.active)
+		{
+			Debug.LogError("RPC RpcFire called on server.");
+			return;
+		}
+		((AimAndShootBehavior)obj).RpcFire();
+	}
+
+	public void CallRpcFire()
+	{
+		if (!NetworkServer.active)
+		{
+			Debug.LogError("RPC Function RpcFire called on client.");
+			return;
+		}
+		NetworkWriter networkWriter = new NetworkWriter();
+		networkWriter.Write((short)0);
+		networkWriter.Write((short)((ushort)2));
+		networkWriter.WritePackedUInt32((uint)kRpcRpcFire);
+		networkWriter.Write(GetComponent<NetworkIdentity>().netId);
+		SendRPCInternal(networkWriter, 0, "RpcFire");
+	}
+
+	static AimAndShootBehavior()
+	{
+		kRpcRpcFire = 1925876347;
+		NetworkBehaviour.RegisterRpcDelegate(typeof(AimAndShootBehavior), kRpcRpcFire, InvokeRpcRpcFire);
+		NetworkCRC.RegisterBehaviour("AimAndShootBehavior", 0);
+	}
+
+	static int kRpcRpcFire;
 }

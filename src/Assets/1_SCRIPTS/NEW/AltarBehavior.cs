@@ -4,6 +4,7 @@ using UnityEngine.Networking;
 public class AltarBehavior : PickupParent {
 	public Transform itemPlacement;
 	public AudioSource portalSound;
+	public GameObject phonograph;
 
 	private void Start() {
 		this.turnInvisibleAfterPickup = false;

@@ -19,6 +19,8 @@ public class AncientObeliskBehavior : IZRotation {
 	public Color purpleOrbColor;
 	public Color greenOrbColor;
 	public AudioSource dingSound;
+	public GameObject myOrb;
+	public GameObject myLight;
 
 	[Header("Watch for debugging")]
 	[SyncVar(hook="SetObeliskSprite")]
@@ -84,6 +86,34 @@ public class AncientObeliskBehavior : IZRotation {
 			foreach (SpriteRenderer spr in this.myLightSprites) {
 				spr.color = new Color(this.greenOrbColor.r, this.greenOrbColor.g, this.greenOrbColor.b, this.lightAlpha);
 			}
+		}
+	}
+
+	public ObeliskType NetworkmyObeliskType {
+		get {
+			return this.myObeliskType;
+		}
+		set {
+			if (NetworkServer.localClientActive && !this.syncVarHookGuard) {
+				this.syncVarHookGuard = true;
+				this.SetObeliskSprite(value);
+				this.syncVarHookGuard = false;
+			}
+			this.SetSyncVar(value, ref this.myObeliskType, 2u);
+		}
+	}
+
+	public bool NetworkorbGrabbed {
+		get {
+			return this.orbGrabbed;
+		}
+		set {
+			if (NetworkServer.localClientActive && !this.syncVarHookGuard) {
+				this.syncVarHookGuard = true;
+				this.SetOrbGrabbed(value);
+				this.syncVarHookGuard = false;
+			}
+			this.SetSyncVar(value, ref this.orbGrabbed, 4u);
 		}
 	}
 }

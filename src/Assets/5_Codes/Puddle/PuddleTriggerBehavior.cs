@@ -6,6 +6,11 @@ public partial class PuddleTriggerBehavior : MonoBehaviour
 {
     PuddleBehavior myPuddleBehavior;
     PolygonCollider2D myPuddleCollider;
+    GameObject myPuddle;
+    public GameObject lowerLeftDoor;
+    public GameObject lowerRightDoor;
+    public GameObject upperLeftDoor;
+    public GameObject upperRightDoor;
 
     int doorLayer;
     [SerializeField]

@@ -60,6 +60,10 @@ public partial class ExteriorEnemySwimmingBehavior : NetworkBehaviour, IMoveSpee
     public float syncTorque;
     public float syncDrag;
     public float syncAngularDrag;
+    public Vector3 syncPosition;
+    public Quaternion syncAngle;
+    public Vector2 syncVelocity;
+    public Vector2 syncForce;
 
     [Header("Properties to watch for debugging")]
     public float speed = 3f;
@@ -73,6 +77,7 @@ public partial class ExteriorEnemySwimmingBehavior : NetworkBehaviour, IMoveSpee
     public LayerMask rockLayer;
     public Animator myAnimator;
     public AudioSource aggroSound;
+    public SpriteRenderer myRenderer;
 
     private float desiredScale = 1f;
 
@@ -86,6 +91,13 @@ public partial class ExteriorEnemySwimmingBehavior : NetworkBehaviour, IMoveSpee
     private float originalYScale;
     private ExteriorEnemyStateUpdater stateUpdater;
     public float syncScale; //Used to send flip animation sync from server to client
+    private GameObject submarine;
+    private GameObject topChunkLoader;
+    private GameObject bottomChunkLoader;
+    private Vector2 upperLeftTargetBound;
+    private Vector2 lowerRightTargetBound;
+    private Vector3 target;
+    private Vector2 force;
 
     void Start()
     {
@@ -764,4 +776,38 @@ public partial class ExteriorEnemySwimmingBehavior : NetworkBehaviour, IMoveSpee
             AIDMBehavior.enemiesAttacking.Remove(gameObject);
         }
     }
+    protected static void InvokeRpcRpcAddQuickForce(NetworkBehaviour obj, NetworkReader reader)
+    {
+        if (!NetworkClient.active)
+        {
+            Debug.LogError("RPC RpcAddQuickForce called on server.");
+            return;
+        }
+        ((ExteriorEnemySwimmingBehavior)obj).RpcAddQuickForce(reader.ReadVector2());
+    }
+
+    public void CallRpcAddQuickForce(Vector2 newForce)
+    {
+        if (!NetworkServer.active)
+        {
+            Debug.LogError("RPC Function RpcAddQuickForce called on client.");
+            return;
+        }
+        NetworkWriter networkWriter = new NetworkWriter();
+        networkWriter.Write((short)0);
+        networkWriter.Write((short)((ushort)2));
+        networkWriter.WritePackedUInt32((uint)kRpcRpcAddQuickForce);
+        networkWriter.Write(GetComponent<NetworkIdentity>().netId);
+        networkWriter.Write(newForce);
+        SendRPCInternal(networkWriter, 0, "RpcAddQuickForce");
+    }
+
+    static ExteriorEnemySwimmingBehavior()
+    {
+        kRpcRpcAddQuickForce = -1466389402;
+        NetworkBehaviour.RegisterRpcDelegate(typeof(ExteriorEnemySwimmingBehavior), kRpcRpcAddQuickForce, InvokeRpcRpcAddQuickForce);
+        NetworkCRC.RegisterBehaviour("ExteriorEnemySwimmingBehavior", 0);
+    }
+
+    static int kRpcRpcAddQuickForce;
 }

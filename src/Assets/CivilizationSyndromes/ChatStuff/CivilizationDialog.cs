@@ -46,6 +46,7 @@ public partial class CivilizationDialog : NetworkBehaviour
     public bool noMoreChat;
     [SerializeField]
     private bool foundMyPlayer;
+    private List<GameObject> foundPlayers;
 
 	private Color highlightSpriteTopColor;
 	private Color highlightSpriteBottomColor;

@@ -7,6 +7,10 @@ public partial class CivilizationParallax : MonoBehaviour
     public float parallaxLayer = 0f;
     public bool dimensionParallax = false;
 
+    private GameObject interiorCamera;
+    private Vector3 initialCameraPosition;
+    private Vector3 initialPosition;
+
     public void Awake()
     {
         interiorCamera = GameObject.Find("InteriorCamera");

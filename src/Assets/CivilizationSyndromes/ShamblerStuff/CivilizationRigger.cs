@@ -5,6 +5,7 @@ public class CivilizationRigger : MonoBehaviour
     public bool randomChanceToSpawn;
     [Range(0f, 1f)]
     public float chanceToSpawnPrefab = 0.5f;
+    public GameObject myPrefab;
 
     public virtual void Awake()
     {

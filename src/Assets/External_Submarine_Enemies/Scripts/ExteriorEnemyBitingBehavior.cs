@@ -26,6 +26,7 @@ public partial class ExteriorEnemyBitingBehavior : MonoBehaviour, IMoveSpeedEffe
     [Header("Properties That MUST be Rigged")]
 
     public ExteriorEnemyAttackAnimationTrigger attackAnimationTriggerScript;
+    public GameObject rootEnemyObject;
 
     [Header("Self-Rigging Properties")]
 

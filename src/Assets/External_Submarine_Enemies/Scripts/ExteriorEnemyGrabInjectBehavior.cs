@@ -44,6 +44,14 @@ public partial class ExteriorEnemyGrabInjectBehavior : MonoBehaviour {
     public Animator myAnimator;
     public Collider2D[] parentEnemyColliders;
     public ExteriorEnemySwimmingBehavior movementScript;
+    public GameObject grabberRootParent;
+    public GameObject breakPrefab;
+    public GameObject[] injectionPrefabs;
+    public GameObject[] objectsToEnableOnGrab;
+    public GameObject[] objectsToDisableOnGrab;
+    public GameObject[] objectsToEnableOnDetach;
+    public GameObject[] objectsToDisableOnDetach;
+    GameObject submarine;
 
     ExteriorEnemyNetworking myNetworkingScript;
     Rigidbody2D parentRB;

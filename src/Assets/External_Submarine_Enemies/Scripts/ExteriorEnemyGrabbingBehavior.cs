@@ -14,6 +14,8 @@ public partial class ExteriorEnemyGrabbingBehavior : NetworkBehaviour {
     public MonoBehaviour scriptToDisableOnGrab;
     public Collider2D grabTrigger;
     public Animator myAnimator;
+    public GameObject grabberRootParent;
+    GameObject submarine;
 
     void Start() {
         FindSubmarine();

@@ -2,6 +2,9 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 
 public partial class RelicMenuCanvasBehavior : MonoBehaviour {
+    private GameObject curtains;
+    public GameObject relicPopupWindow;
+    private GameObject bottlePopupWindow;
 
     void Start()
     {
@@ -41,7 +44,7 @@ public partial class RelicMenuCanvasBehavior : MonoBehaviour {
 
         Invoke("BackButtonFunction", 1);
 
-        TechLogCanvasBehavior.SetDisplayString(string.Empty);
+        TechLogCanvasBehavior.SetDisplayString(string.Empty, 1);
 	}
 
     public void BackButtonFunction()

@@ -7,6 +7,8 @@ public partial class LeaderboardWindowBehavior : MonoBehaviour {
     [Header("Rig these up!")]
     public Text vesselText;
     public string[] vesselNames;
+    public GameObject leaderboardEntryPrefab;
+    public GameObject leaderboardContentParent;
 
     [Header("Watch these for debugging!")]
     public int leaderboardIndex;
@@ -16,6 +18,7 @@ public partial class LeaderboardWindowBehavior : MonoBehaviour {
     private CallResult<LeaderboardScoresDownloaded_t> m_ScoresDownloaded;
     private CallResult<LeaderboardFindResult_t> m_FoundLeaderboard;
     public bool globalScores = true;
+    private System.Collections.Generic.List<GameObject> instantiatedLeaderboardEntries = new System.Collections.Generic.List<GameObject>();
 
     // Use this for initialization
     void Start () {

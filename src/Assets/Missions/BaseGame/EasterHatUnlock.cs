@@ -3,6 +3,7 @@ using UnityEngine;
 
 public class EasterHatUnlockBehavior : PickupParent
 {
+    private static int kRpcRpcPickUpHat;
     public PublicItemVariables.Items myHatType;
     public bool pickupUnlocksForAllTeamMembers = false;
     public PublicItemVariables.Items[] additionalItemsUnlocked;
@@ -86,5 +87,38 @@ public class EasterHatUnlockBehavior : PickupParent
         {
             Debug.LogError("Threw exception when running EasterHatUnlockBehavior.SetHatUnlockedAndSave: " + e.Message);
         }
+    }
+
+    protected static void InvokeRpcRpcPickUpHat(NetworkBehaviour obj, NetworkReader reader)
+    {
+        if (!NetworkClient.active)
+        {
+            Debug.LogError("RPC RpcPickUpHat called on server.");
+            return;
+        }
+        ((EasterHatUnlockBehavior)obj).RpcPickUpHat(reader.ReadGameObject());
+    }
+
+    public void CallRpcPickUpHat(GameObject playerPickingUp)
+    {
+        if (!NetworkServer.active)
+        {
+            Debug.LogError("RPC Function RpcPickUpHat called on client.");
+            return;
+        }
+        NetworkWriter networkWriter = new NetworkWriter();
+        networkWriter.Write((short)0);
+        networkWriter.Write((short)2);
+        networkWriter.WritePackedUInt32((uint)kRpcRpcPickUpHat);
+        networkWriter.Write(GetComponent<NetworkIdentity>().netId);
+        networkWriter.Write(playerPickingUp);
+        SendRPCInternal(networkWriter, 0, "RpcPickUpHat");
+    }
+
+    static EasterHatUnlockBehavior()
+    {
+        kRpcRpcPickUpHat = 1473920418;
+        RegisterRpcDelegate(typeof(EasterHatUnlockBehavior), kRpcRpcPickUpHat, InvokeRpcRpcPickUpHat);
+        NetworkCRC.RegisterBehaviour("EasterHatUnlockBehavior", 0);
     }
 }

@@ -6,6 +6,7 @@ using UnityEngine;
 
 public partial class DynamiteSpawnerBehavior : NetworkBehaviour
 {
+    public GameObject thrownDynamitePrefab;
     [Range(-1f, 1f)]
     public float fakeMouseX = -1;
     [Range(-1f, 1f)]

@@ -39,6 +39,19 @@ public partial class GameControllerBehavior : MonoBehaviour
     public static AltarBehavior altar;
     public static CreditsCanvasBehavior credits;
 	public static SubStats subStats = null;
+	public static GameObject submarine;
+	public static GameObject cannon;
+	public static GameObject playerInNavigation;
+	public static GameObject playerInWeapons;
+	public static GameObject naughtyBox;
+	public static GameObject cavePlayerSpawnPoint;
+	public static GameObject caveOverlayCanvas;
+	public static GameObject lobbyPlayerListObject;
+	public static GameObject chatField;
+	public static GameObject subInteriorRoot;
+	public static GameObject PlayerBoundariesObject;
+	public static GameObject currentExteriorBoss;
+	public static GameObject shamblerDimensionSpawnPoint;
 	
 	public static bool goodEnding = false;
 	public static bool badEnding = false;

@@ -4,6 +4,8 @@ using UnityEngine;
 public partial class LANLobbyHandlerBehavior : MonoBehaviour {
 
     public List<LobbyListingLANBehavior> instantiatedLobbyListings;
+    public GameObject lobbyListingPrefab;
+    public GameObject lobbyListingParent;
 
     string testString = "192.168.0.5|ff:33:ff:33[testHost]3";
 

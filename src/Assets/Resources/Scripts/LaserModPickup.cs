@@ -38,4 +38,38 @@ public class LaserModPickup : UpgradePickupBehavior {
             }
         }
     }
+
+    private static int kRpcRpcPickUpUpgrade;
+
+    protected static void InvokeRpcRpcPickUpUpgrade(NetworkBehaviour obj, NetworkReader reader)
+    {
+        if (!NetworkClient.active)
+        {
+            Debug.LogError("RPC RpcPickUpUpgrade called on server.");
+            return;
+        }
+        ((LaserModPickup)obj).RpcPickUpUpgrade();
+    }
+
+    public void CallRpcPickUpUpgrade()
+    {
+        if (!NetworkServer.active)
+        {
+            Debug.LogError("RPC Function RpcPickUpUpgrade called on client.");
+            return;
+        }
+        NetworkWriter networkWriter = new NetworkWriter();
+        networkWriter.Write((short)0);
+        networkWriter.Write((short)2);
+        networkWriter.WritePackedUInt32((uint)kRpcRpcPickUpUpgrade);
+        networkWriter.Write(GetComponent<NetworkIdentity>().netId);
+        SendRPCInternal(networkWriter, 0, "RpcPickUpUpgrade");
+    }
+
+    static LaserModPickup()
+    {
+        kRpcRpcPickUpUpgrade = 1413077696;
+        RegisterRpcDelegate(typeof(LaserModPickup), kRpcRpcPickUpUpgrade, InvokeRpcRpcPickUpUpgrade);
+        NetworkCRC.RegisterBehaviour("LaserModPickup", 0);
+    }
 }

@@ -12,6 +12,7 @@ public partial class TimeSpiralBehavior : MonoBehaviour
     public bool grow, shrink;
     
     public float growSpeed = 5;
+    Vector3 fullScale;
     
     void Start()
     {
@@ -86,6 +87,9 @@ public class TimeTravelerAI_Module : NPC_Module
     public float scaleSpeed = 5;
 
     public bool forceGood, introducingPlayer, introducingBot;
+    public GameObject[] goodSpawns, badSpawns;
+    public GameObject botCrate;
+    List<GameObject> spawnObjs;
     bool changeWaterType, scalingIn = true;
     
     void Start()

@@ -10,6 +10,17 @@ public partial class ToolTipsBehavior : MonoBehaviour
     public float disappearRate = 0.01f;
     public float reappearRate = 0.01f;
 
+    public GameObject basicControls;
+    public GameObject drivingControls;
+    public GameObject weaponControls;
+    public GameObject periscopePrompt;
+    public GameObject interactPrompt;
+    public GameObject commandPrompt;
+    public GameObject revivePrompt;
+    public GameObject itemPrompt;
+    public GameObject itemSwapPrompt;
+    private GameObject currentObject;
+
     void Start()
     {
         mySprites = GetComponentsInChildren<Image>();

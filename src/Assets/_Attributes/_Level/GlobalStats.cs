@@ -10,6 +10,7 @@ public class GlobalStats : MonoBehaviour
 {
     public enum WaterType
     {
+        PostInit = 0,
         Atlantic = 1,
         Frozen,
         Cursed,

@@ -11,6 +11,22 @@ public partial class MoveCharacter : NetworkBehaviour, IMainSceneChange
 {
     public BoxCollider2D myBodyCollider;
     public BoxCollider2D myHeadCollider;
+    public GameObject jetpack;
+    public GameObject tox;
+    public GameObject repairTox;
+    public GameObject periscope;
+    public GameObject lul, llr, rul, rlr;
+    private GameObject myPeriscope;
+    private GameObject myRenderer;
+    private GameObject subInterior;
+    private GameObject myJournal;
+    private GameObject tabMenu;
+    private GameObject commandWheel;
+    private GameObject relicInfoWindow;
+    private GameObject toolTipsObj;
+    private Vector3 resetScale;
+    private Vector2 currVel;
+    private Vector2 prevVel;
     public ParticleSystem myDust;
     private ToolTipsBehavior toolTips;
     public float crouchDistance;
@@ -25,6 +41,16 @@ public partial class MoveCharacter : NetworkBehaviour, IMainSceneChange
     public ExplosionType myExplosionType;
     [SyncVar]
     public bool hasRollExplosion;
+    public ExplosionType NetworkmyExplosionType
+    {
+        get { return myExplosionType; }
+        set { SetSyncVar(value, ref myExplosionType, 4u); }
+    }
+    public bool NetworkhasRollExplosion
+    {
+        get { return hasRollExplosion; }
+        set { SetSyncVar(value, ref hasRollExplosion, 8u); }
+    }
     public float crouchCollidePos;
     public float standCollidePos;
     private float originalUpperBodyPosition;

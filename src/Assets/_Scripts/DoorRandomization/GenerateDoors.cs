@@ -4,6 +4,18 @@ using UnityEngine;
 
 public partial class GenerateDoors : MonoBehaviour {
 
+    public GameObject doorPrefab;
+    public Vector3 doorOnePos;
+    public Vector3 doorTwoPos;
+    public Vector3 doorThreePos;
+    public Vector3 doorFourPos;
+    public Vector3 doorFivePos;
+    GameObject doorOne;
+    GameObject doorTwo;
+    GameObject doorThree;
+    GameObject doorFour;
+    GameObject doorFive;
+
 
     // Use this for initialization
     void Start () {

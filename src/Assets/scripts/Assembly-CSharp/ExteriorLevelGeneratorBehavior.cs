@@ -34,6 +34,14 @@ public partial class ExteriorLevelGeneratorBehavior : NetworkBehaviour {
 	public int bottom; //the current chunk the player is on when moving down
 	public int top; //the current chunk the player is on when moving up
 	public bool loadedBossChunk; //for debug, to determine if the boss chunk has been generated
+	public GameObject[] loadedLevelChunks;
+	public GameObject mostRecentOverlay;
+
+	public GameObject FirstChunkPrefab;
+	public GameObject FirstChunkAfterResetLevelGenerator;
+	public GameObject FirstChunkLoaded;
+	public GameObject ExteriorChunkParent;
+	public GameObject chunkOverlayPrefab;
 
 	/*
 	 * Other AIDM things that don't need to be seen in editor.
@@ -701,6 +709,7 @@ public partial class ExteriorLevelGeneratorBehavior : NetworkBehaviour {
 	{}
 
 	public partial class ExteriorLevelChunk{
+		public GameObject prefab;
 		public float desiredXScale;
 		public float desiredYScale;
 

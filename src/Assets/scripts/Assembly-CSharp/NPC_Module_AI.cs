@@ -24,6 +24,7 @@ public class NPC_Module_AI : NPC_Module
 	public string currentState;
 
 	public bool holdingTorpedo;
+	public GameObject currentTorp;
 
 	public float exteriorEnemyDetectionRadius;
 
@@ -40,6 +41,8 @@ public class NPC_Module_AI : NPC_Module
 	private bool dead;
 	private HandleCaves handleCaves;
 	private bool finishedTask;
+	private GameObject currentTarget;
+	private GameObject targetEnemy;
 	private BreakBehavior currBreakBehav;
 	private DentBehavior currDentBehav;
 
@@ -254,7 +257,7 @@ public class NPC_Module_AI : NPC_Module
 		{
 			// NPC cannot accept attack command without weapon
 			case NPC_ControllerBehavior.Task.Attack:
-				if (itemType == ItemType.healthKit || itemType == ItemType.axe || itemType == ItemType.phonograph || itemType == ItemType.waterPump || itemType == ItemType.translationBook)
+				if (itemType == ItemType.healthKit || itemType == ItemType.pickAxe || itemType == ItemType.phonograph || itemType == ItemType.waterPump || itemType == ItemType.translationBook)
 				{
 					return false;
 				}

@@ -13,6 +13,12 @@ public partial class QuadkenBehavior : NetworkBehaviour, IMoveSpeedEffects
 
 	public int maxSpawns = 2;
 
+	public GameObject duopus;
+
+	public Transform fromAim;
+
+	private List<GameObject> mySpawns = new List<GameObject>();
+
 	public ExteriorEnemyTriggerChecker swingTrigger;
 
 	public ExteriorEnemyTriggerChecker leftTrigger;

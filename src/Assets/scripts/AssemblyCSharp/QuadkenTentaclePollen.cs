@@ -8,6 +8,14 @@ public partial class QuadkenTentaclePuncher : MonoBehaviour
 
 	public float maxForce = 80000f;
 
+	public GameObject posProxy;
+
+	private Vector2 lastPos;
+
+	private Vector2 vel;
+
+	private Vector2 velPrev;
+
 	private void Start()
 	{
 		lastPos = posProxy.transform.position;

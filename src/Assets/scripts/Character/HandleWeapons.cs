@@ -17,6 +17,10 @@ public partial class HandleWeapons : NetworkBehaviour
 	private bool justPickedUpObject;
 	public bool canDisarm;
 	public AudioSource switchSound;
+	public GameObject backpack;
+	public GameObject torpedo;
+	public GameObject batteryHeld;
+	private GameObject weaponPoint;
 
 	public WeaponParent item1;
 	public WeaponParent item2;

@@ -7,6 +7,7 @@ public partial class FuelBarBehavior : MonoBehaviour
     public float origX;
     public float origY;
     public float origHeight;
+    public Vector2 origSizeDelta;
 
     // Use this for initialization
     void Start()

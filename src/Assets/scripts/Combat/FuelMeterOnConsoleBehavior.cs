@@ -8,6 +8,7 @@ public partial class FuelMeterOnConsoleBehavior : MonoBehaviour
 {
     public SpriteRenderer orangeLight;
     public SpriteRenderer orangeExtraColor;
+    public GameObject fuelUI;
 
     public float origXScale;
     public float origYScale;

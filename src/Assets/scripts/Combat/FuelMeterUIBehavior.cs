@@ -2,6 +2,8 @@ using UnityEngine;
 
 public partial class FuelMeterUIBehavior : MonoBehaviour
 {
+    public GameObject[] childGos;
+
 	// Use this for initialization
 	void Start ()
 	{

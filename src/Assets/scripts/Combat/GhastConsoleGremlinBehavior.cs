@@ -16,6 +16,7 @@ public partial class GhastConsoleGremlinBehavior : NetworkBehaviour
     public LayerMask wallAndDoorLayers;
     public InteriorEnemyWalkerBehavior walkerBehavior;
     public Animator myAnimator;
+    public GameObject overrideTarget;
 
     [Header("Adjustable Settings")]
     public float requiredDistToPowerSwitch = 0.5f; //How close it has to be to the power switch to attack it

@@ -18,6 +18,7 @@ public partial class GigerBossBehavior : NetworkBehaviour
 	public Animator attackAnimator;
 	public Transform armPoint1;
 	public Transform armEndpoint;
+	public GameObject shootingArm;
 	public PathfindingWalkerBehavior myWalkerBehavior;
 	public LayerMask wallLayer;
 	public LayerMask doorLayer;
@@ -35,6 +36,7 @@ public partial class GigerBossBehavior : NetworkBehaviour
 	[SyncVar] float armRot;
 
 	public bool canShoot = true;
+	GameObject target;
 
 	// Use of flintlock ------------------------------------------
 	// Use this for initialization

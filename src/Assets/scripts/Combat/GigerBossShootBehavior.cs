@@ -13,6 +13,7 @@ public partial class GigerBossShootBehavior : MonoBehaviour
     public float distBetweenDamageChecks;
     public ShotBehavior[] lineRenderers;
     public AudioSource shootSound;
+    public GameObject smokeParticle;
     public float sparkForceMagnitude = 316.6f;
 
     void CreateShots()

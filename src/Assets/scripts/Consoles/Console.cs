@@ -31,6 +31,13 @@ public partial class Console : NetworkBehaviour
     public Transform BRPoint;
     public ConsoleOccupiedLightBehavior myLight;
     public float timeWaitedForResponse = 0f;
+    public GameObject playerUsing;
+    public GameObject myPlayer;
+    public GameObject interactionHighlight;
+    public GameObject consoleOccupiedLight;
+    public Vector3 occupiedLightOffset;
+    private static int kRpcRpcShortOut;
+    private static int kRpcRpcStopShortingOut;
 
     void Start()
     {
@@ -310,5 +317,150 @@ public partial class Console : NetworkBehaviour
         }
 
         GameControllerBehavior.AllConsoles.Add(this);
+    }
+
+    private void UNetVersion()
+    {
+    }
+
+    public bool Networkoccupied
+    {
+        get
+        {
+            return occupied;
+        }
+        set
+        {
+            SetSyncVar(value, ref occupied, 1u);
+        }
+    }
+
+    public bool NetworkisShortingOut
+    {
+        get
+        {
+            return isShortingOut;
+        }
+        set
+        {
+            SetSyncVar(value, ref isShortingOut, 2u);
+        }
+    }
+
+    protected static void InvokeRpcRpcShortOut(NetworkBehaviour obj, NetworkReader reader)
+    {
+        if (!NetworkClient.active)
+        {
+            Debug.LogError("RPC RpcShortOut called on server.");
+        }
+        else
+        {
+            ((Console)obj).RpcShortOut(reader.ReadSingle());
+        }
+    }
+
+    protected static void InvokeRpcRpcStopShortingOut(NetworkBehaviour obj, NetworkReader reader)
+    {
+        if (!NetworkClient.active)
+        {
+            Debug.LogError("RPC RpcStopShortingOut called on server.");
+        }
+        else
+        {
+            ((Console)obj).RpcStopShortingOut();
+        }
+    }
+
+    public void CallRpcShortOut(float shortOutTime)
+    {
+        if (!NetworkServer.active)
+        {
+            Debug.LogError("RPC Function RpcShortOut called on client.");
+            return;
+        }
+        NetworkWriter networkWriter = new NetworkWriter();
+        networkWriter.Write((short)0);
+        networkWriter.Write((short)2);
+        networkWriter.WritePackedUInt32((uint)kRpcRpcShortOut);
+        networkWriter.Write(GetComponent<NetworkIdentity>().netId);
+        networkWriter.Write(shortOutTime);
+        SendRPCInternal(networkWriter, 0, "RpcShortOut");
+    }
+
+    public void CallRpcStopShortingOut()
+    {
+        if (!NetworkServer.active)
+        {
+            Debug.LogError("RPC Function RpcStopShortingOut called on client.");
+            return;
+        }
+        NetworkWriter networkWriter = new NetworkWriter();
+        networkWriter.Write((short)0);
+        networkWriter.Write((short)2);
+        networkWriter.WritePackedUInt32((uint)kRpcRpcStopShortingOut);
+        networkWriter.Write(GetComponent<NetworkIdentity>().netId);
+        SendRPCInternal(networkWriter, 0, "RpcStopShortingOut");
+    }
+
+    static Console()
+    {
+        kRpcRpcShortOut = 1402734261;
+        NetworkBehaviour.RegisterRpcDelegate(typeof(Console), kRpcRpcShortOut, InvokeRpcRpcShortOut);
+        kRpcRpcStopShortingOut = -1896224870;
+        NetworkBehaviour.RegisterRpcDelegate(typeof(Console), kRpcRpcStopShortingOut, InvokeRpcRpcStopShortingOut);
+        NetworkCRC.RegisterBehaviour("Console", 0);
+    }
+
+    public override bool OnSerialize(NetworkWriter writer, bool forceAll)
+    {
+        if (forceAll)
+        {
+            writer.Write(occupied);
+            writer.Write(isShortingOut);
+            return true;
+        }
+        bool flag = false;
+        if ((syncVarDirtyBits & 1u) != 0)
+        {
+            if (!flag)
+            {
+                writer.WritePackedUInt32(syncVarDirtyBits);
+                flag = true;
+            }
+            writer.Write(occupied);
+        }
+        if ((syncVarDirtyBits & 2u) != 0)
+        {
+            if (!flag)
+            {
+                writer.WritePackedUInt32(syncVarDirtyBits);
+                flag = true;
+            }
+            writer.Write(isShortingOut);
+        }
+        if (!flag)
+        {
+            writer.WritePackedUInt32(syncVarDirtyBits);
+        }
+        return flag;
+    }
+
+    public override void OnDeserialize(NetworkReader reader, bool initialState)
+    {
+        if (initialState)
+        {
+            occupied = reader.ReadBoolean();
+            isShortingOut = reader.ReadBoolean();
+            return;
+        }
+        int num = (int)reader.ReadPackedUInt32();
+        if ((num & 1) != 0)
+        {
+            occupied = reader.ReadBoolean();
+        }
+        if ((num & 2) != 0)
+        {
+            isShortingOut = reader.ReadBoolean();
+        }
     }
 }

@@ -15,6 +15,11 @@ public partial class MainPowerConsoleBehavior : NetworkBehaviour
     [SyncVar]
     public bool powerOn = true;
 
+    public GameObject EMPStatic;
+    public GameObject electricStream;
+    public GameObject dial1;
+    public GameObject dial2;
+
     void Start()
     {
         myRenderer = GetComponent<SpriteRenderer>();
@@ -137,6 +142,60 @@ public partial class MainPowerConsoleBehavior : NetworkBehaviour
         {
             mySprites = atomiqueSprites;
             electricStream.GetComponent<SpriteRenderer>().color = Color.green;
+        }
+    }
+
+    private void UNetVersion()
+    {
+    }
+
+    public bool NetworkpowerOn
+    {
+        get
+        {
+            return powerOn;
+        }
+        set
+        {
+            SetSyncVar(value, ref powerOn, 1u);
+        }
+    }
+
+    public override bool OnSerialize(NetworkWriter writer, bool forceAll)
+    {
+        if (forceAll)
+        {
+            writer.Write(powerOn);
+            return true;
+        }
+        bool flag = false;
+        if ((syncVarDirtyBits & 1u) != 0)
+        {
+            if (!flag)
+            {
+                writer.WritePackedUInt32(syncVarDirtyBits);
+                flag = true;
+            }
+            writer.Write(powerOn);
+        }
+        if (!flag)
+        {
+            writer.WritePackedUInt32(syncVarDirtyBits);
+        }
+        return flag;
+    }
+
+    public override void OnDeserialize(NetworkReader reader, bool initialState)
+    {
+        if (initialState)
+        {
+            powerOn = reader.ReadBoolean();
+            return;
+        }
+        int num = (int)reader.ReadPackedUInt32();
+        if ((num & 1) != 0)
+        {
+            powerOn = reader.ReadBoolean();
         }
     }
 }

@@ -11,6 +11,7 @@ public class TranslationBookBehavior : WeaponParent
 
     Coroutine GrabCivNames;
     CivilizationNameTextBehavior[] civNames;
+    GameObject chatStreamLayout;
 
     public TranslationBookBehavior()
     {

@@ -237,4 +237,38 @@ public class TrashCrabBehavior : NetworkBehaviour
         }
     }
     #endregion
+
+    private static int kRpcRpcMakeTrash;
+
+    protected static void InvokeRpcRpcMakeTrash(NetworkBehaviour obj, NetworkReader reader)
+    {
+        if (!NetworkClient.active)
+        {
+            Debug.LogError("RPC RpcMakeTrash called on server.");
+            return;
+        }
+        ((TrashCrabBehavior)obj).RpcMakeTrash();
+    }
+
+    public void CallRpcMakeTrash()
+    {
+        if (!NetworkServer.active)
+        {
+            Debug.LogError("RPC Function RpcMakeTrash called on client.");
+            return;
+        }
+        NetworkWriter networkWriter = new NetworkWriter();
+        networkWriter.Write((short)0);
+        networkWriter.Write((short)2);
+        networkWriter.WritePackedUInt32((uint)kRpcRpcMakeTrash);
+        networkWriter.Write(GetComponent<NetworkIdentity>().netId);
+        SendRPCInternal(networkWriter, 0, "RpcMakeTrash");
+    }
+
+    static TrashCrabBehavior()
+    {
+        kRpcRpcMakeTrash = 1290421835;
+        NetworkBehaviour.RegisterRpcDelegate(typeof(TrashCrabBehavior), kRpcRpcMakeTrash, InvokeRpcRpcMakeTrash);
+        NetworkCRC.RegisterBehaviour("TrashCrabBehavior", 0);
+    }
 }

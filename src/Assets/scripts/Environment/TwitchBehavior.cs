@@ -7,6 +7,7 @@ public partial class TwitchBehavior : MonoBehaviour
     public float breakTimeMax = .7f;
     public float maxRotate = 180f;
     public float rotateThresholdDistance = 8; //within this distance it twitches, more strongly the closer the submarine is
+    private GameObject submarine;
 
 
     // Use this for initialization

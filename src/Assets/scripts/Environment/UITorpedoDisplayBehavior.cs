@@ -13,6 +13,11 @@ public partial class UITorpedoDisplayBehavior : MonoBehaviour
 
     public Image bulletsImage;
 
+    public GameObject torp1;
+    public GameObject torp2;
+    public GameObject torp3;
+    public GameObject bullet;
+
     public Sprite locked; //red/green torpedo sprite
     public Sprite unloaded; //yellow torpedo sprite
     public Sprite loaded; //green torpedo sprite

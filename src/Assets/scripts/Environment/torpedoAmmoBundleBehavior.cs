@@ -54,4 +54,38 @@ public class torpedoAmmoBundleBehavior : PickupParent
 
         GameControllerBehavior.activityLog.AddLog("Picked Up Torpedo Ammunition!", Color.white, 10);
     }
+
+    private static int kRpcRpcShowGrabbedAmmo;
+
+    protected static void InvokeRpcRpcShowGrabbedAmmo(NetworkBehaviour obj, NetworkReader reader)
+    {
+        if (!NetworkClient.active)
+        {
+            Debug.LogError("RPC RpcShowGrabbedAmmo called on server.");
+            return;
+        }
+        ((torpedoAmmoBundleBehavior)obj).RpcShowGrabbedAmmo();
+    }
+
+    public void CallRpcShowGrabbedAmmo()
+    {
+        if (!NetworkServer.active)
+        {
+            Debug.LogError("RPC Function RpcShowGrabbedAmmo called on client.");
+            return;
+        }
+        NetworkWriter networkWriter = new NetworkWriter();
+        networkWriter.Write((short)0);
+        networkWriter.Write((short)2);
+        networkWriter.WritePackedUInt32((uint)kRpcRpcShowGrabbedAmmo);
+        networkWriter.Write(GetComponent<NetworkIdentity>().netId);
+        SendRPCInternal(networkWriter, 0, "RpcShowGrabbedAmmo");
+    }
+
+    static torpedoAmmoBundleBehavior()
+    {
+        kRpcRpcShowGrabbedAmmo = 910682852;
+        RegisterRpcDelegate(typeof(torpedoAmmoBundleBehavior), kRpcRpcShowGrabbedAmmo, InvokeRpcRpcShowGrabbedAmmo);
+        NetworkCRC.RegisterBehaviour("torpedoAmmoBundleBehavior", 0);
+    }
 }

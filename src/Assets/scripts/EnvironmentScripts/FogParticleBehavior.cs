@@ -3,6 +3,8 @@ using System.Collections;
 using UnityEngine;
 public partial class FogParticleBehavior : MonoBehaviour
 {
+    private GameObject sub;
+    public Vector2 maxDistFromSub;
     [Header("Needs to be Rigged")]
     public SpriteRenderer spriteRenderer;
     public Sprite[] sprites;

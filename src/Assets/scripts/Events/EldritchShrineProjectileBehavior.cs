@@ -22,6 +22,10 @@ public partial class EldritchShrineProjectileBehavior : NetworkBehaviour
     public float rotationVelocity_max;
     public float rotationalVelocity;
 
+    [SyncVar]
+    public Vector3 direction;
+    private GameObject target;
+
     private HashSet<string> interactableObjects = new HashSet<string>{
        "Submarine", "ExteriorColliders"
     };

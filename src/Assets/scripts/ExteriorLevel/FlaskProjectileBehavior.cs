@@ -4,6 +4,11 @@ using System;
 
 public partial class FlaskProjectileBehavior : MonoBehaviour
 {
+    public GameObject myPlayer;
+    public Vector3 fromPT;
+    public Vector3 toPT;
+    public GameObject upperLeft;
+    public GameObject lowerRight;
     HashSet<string> interactableSet;
 
     public Sprite[] flaskColors;

@@ -10,6 +10,7 @@ public partial class CustomGameOptionsPanelBehavior : MonoBehaviour {
     public Toggle botPlayerToggle;
     public Toggle safeDynamiteToggle;
     public Toggle startWithBackpacksToggle;
+    public List<GameObject> interactableElements = new List<GameObject>();
     private bool isServerOrig;
     private void OnEnable(){
         StartCoroutine(DetermineIfServer());

@@ -4,6 +4,7 @@ using UnityEngine.UI;
 
 public partial class CustomizationMenuBehavior : MonoBehaviour {
 	public AudioSource curtainSound;
+	private GameObject curtains;
 	// Use this for initialization
 	void Start () {
 		curtains = GameObject.Find("Curtains");

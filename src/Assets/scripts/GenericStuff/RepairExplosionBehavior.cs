@@ -3,6 +3,7 @@ using UnityEngine.Networking;
 
 public partial class RepairExplosionBehavior : NetworkBehaviour 
 {
+    public GameObject rightMostRadius;
     public int repairAmount;
 
     private bool hasRepaired;

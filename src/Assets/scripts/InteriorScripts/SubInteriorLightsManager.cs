@@ -7,6 +7,8 @@ using System.Linq;
 public partial class SubInteriorLightsManager : MonoBehaviour {
 
 	public Color[] origCeilingLightColors;
+	public List<GameObject> lightsList;
+	public GameObject[] ceilingLights;
 	public List<Color> colorList;
 	public bool redLights;
 	public bool lightsOff;

@@ -16,6 +16,13 @@ public partial class ShamblerBehavior : NetworkBehaviour
 
     private HandleCaves playerHoldingHandleCaves;
 
+    public GameObject playerHolding;
+    public GameObject[] shamblerDimensions;
+    private GameObject instantiatedDimension;
+    public GameObject netObjectToDestroyOnArrival;
+
+    private static int kRpcRpcShamblerGrabPlayer;
+
     public override void OnStartServer()
     {
         base.OnStartServer();
@@ -308,5 +315,39 @@ public partial class ShamblerBehavior : NetworkBehaviour
 
             playerHolding = null;
         }
+    }
+
+    protected static void InvokeRpcRpcShamblerGrabPlayer(NetworkBehaviour obj, NetworkReader reader)
+    {
+        if (!NetworkClient.active)
+        {
+            Debug.LogError("RPC RpcShamblerGrabPlayer called on server.");
+            return;
+        }
+        ((ShamblerBehavior)obj).RpcShamblerGrabPlayer(reader.ReadGameObject(), reader.ReadBoolean());
+    }
+
+    public void CallRpcShamblerGrabPlayer(GameObject playerRequesting, bool letGo)
+    {
+        if (!NetworkServer.active)
+        {
+            Debug.LogError("RPC Function RpcShamblerGrabPlayer called on client.");
+            return;
+        }
+        NetworkWriter networkWriter = new NetworkWriter();
+        networkWriter.Write((short)0);
+        networkWriter.Write((ushort)2);
+        networkWriter.WritePackedUInt32((uint)ShamblerBehavior.kRpcRpcShamblerGrabPlayer);
+        networkWriter.Write(GetComponent<NetworkIdentity>().netId);
+        networkWriter.Write(playerRequesting);
+        networkWriter.Write(letGo);
+        SendRPCInternal(networkWriter, 0, "RpcShamblerGrabPlayer");
+    }
+
+    static ShamblerBehavior()
+    {
+        ShamblerBehavior.kRpcRpcShamblerGrabPlayer = 1486305923;
+        NetworkBehaviour.RegisterRpcDelegate(typeof(ShamblerBehavior), ShamblerBehavior.kRpcRpcShamblerGrabPlayer, new NetworkBehaviour.CmdDelegate(ShamblerBehavior.InvokeRpcRpcShamblerGrabPlayer));
+        NetworkCRC.RegisterBehaviour("ShamblerBehavior", 0);
     }
 }

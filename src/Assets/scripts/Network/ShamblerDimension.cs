@@ -19,6 +19,11 @@ public partial class ShamblerDimension : NetworkBehaviour
 
     public AudioSource dimensionAmbience;
 
+    public GameObject exitPortalPrefab;
+    public GameObject victim;
+    private GameObject skelForVictim;
+    private List<GameObject> spawnedObjs = new List<GameObject>();
+
     private bool resetAudioBackToNormal = true;
 
     public override void OnStartServer()

@@ -9,6 +9,7 @@ public partial class ShamblerPortalBehavior : MonoBehaviour
 
     bool reachedFullSize;
     public float scaleSpeed = 2;
+    public GameObject shamblerPortalPrefab;
 
     private void Start()
     {

@@ -3,6 +3,7 @@ using UnityEngine.Networking;
 
 public partial class SpawnNetworkedObjects : NetworkBehaviour
 {
+    public GameObject[] objectsToSpawn;
     public float timeToDie = 5f;
 
     // Use this for initialization

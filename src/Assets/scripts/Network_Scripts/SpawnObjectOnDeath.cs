@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.Networking;
 
 public partial class SpawnObjectOnDeath : NetworkBehaviour {
+    public GameObject objToSpawn;
     public InteriorEnemyDamageController damageController;
     private bool dead;
 

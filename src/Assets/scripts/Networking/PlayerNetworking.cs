@@ -70,7 +70,7 @@ public partial class PlayerNetworking : NetworkBehaviour
 		this.SendCommandInternal(networkWriter, 0, "CmdShootRevolver");
 	}
 
-	public void CallCmdSetCustomization(string costumeName, string skinName, string noseName, string mouthName, string headName, string hairName, string facialHairName, string hatName, string genderName, int costumeInd, int skinInd, int noseInd, int mouthInd, int headInd, int hairInd, int facialHairInd, int hatInd, int genderInd, string newName, PlayerNetworking.PetType petType)
+	public void CallCmdSetCustomization(string costumeName, string skinName, string noseName, string mouthName, string headName, string hairName, string facialHairName, string hatName, string genderName, int costumeInd, int skinInd, int noseInd, int mouthInd, int headInd, int hairInd, int facialHairInd, int hatInd, int genderInd, string newName, PetType petType)
 	{
 		if (!NetworkClient.active)
 		{

@@ -2,6 +2,8 @@ using UnityEngine;
 
 public partial class thrownDynamiteBehavior : MonoBehaviour
 {
+    public GameObject explosion;
+    public GameObject myPlayer;
     public bool isMyPlayer;
     private Rigidbody2D rb;
 

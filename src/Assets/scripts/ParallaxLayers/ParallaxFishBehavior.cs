@@ -118,6 +118,7 @@ public partial class ParallaxFishBehavior : MonoBehaviour
     private Vector3 pos;
     
     private Vector3 tempVec;
+    private Vector3 destination;
 
     private void UpdatePosition()
 	{

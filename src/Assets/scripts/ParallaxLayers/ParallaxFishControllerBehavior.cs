@@ -11,6 +11,11 @@ public partial class ParallaxFishControllerBehavior : MonoBehaviour
 
 	public float reset_distance = 80;
 
+	public GameObject fish;
+
+	private List<GameObject> colony;
+	private GameObject submarine;
+
 
 	private int numFish = 1;
 
@@ -131,7 +136,7 @@ public partial class ParallaxFishControllerBehavior : MonoBehaviour
 			yield return null;
 		}
 
-		while (GameControllerBehavior.AIDM.currentWaterType == GlobalStats.WaterType.PostInit) {
+		while ((GlobalStats.WaterType)GameControllerBehavior.AIDM.currentWaterType == GlobalStats.WaterType.PostInit) {
 			yield return null;
 		}
 

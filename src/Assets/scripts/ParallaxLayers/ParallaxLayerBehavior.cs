@@ -20,6 +20,10 @@ public partial class ParallaxLayerBehavior : MonoBehaviour {
     // How much slower has the motion of exterior camera
     public float myMoveReduction;
 
+    private GameObject exteriorCamera;
+    private Vector3 initialDistToSub;
+    private Vector3 initialPosition;
+
     void Start() {
         // Set size to whatever is told
         transform.localScale = new Vector2(mySize, mySize);

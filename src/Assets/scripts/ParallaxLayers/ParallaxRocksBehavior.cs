@@ -1,6 +1,9 @@
 using UnityEngine;
 
 public partial class ParallaxRocksBehavior : MonoBehaviour {
+    private GameObject ExteriorCamera;
+    private Vector3 originalPosition;
+    private GameObject bgRockTile;
 
     public float followDampening;
     public float newX;
@@ -96,9 +99,9 @@ public partial class ParallaxRocksBehavior : MonoBehaviour {
 
 
 		// Check to make sure the AIDM exists
-		if (GameControllerBehavior.AIDM != null && GameControllerBehavior.AIDM.currentWaterType != GlobalStats.WaterType.PostInit) {
+		if (GameControllerBehavior.AIDM != null && (GlobalStats.WaterType)GameControllerBehavior.AIDM.currentWaterType != GlobalStats.WaterType.PostInit) {
 
-			switch (GameControllerBehavior.AIDM.currentWaterType) {
+			switch ((GlobalStats.WaterType)GameControllerBehavior.AIDM.currentWaterType) {
 			
 			case GlobalStats.WaterType.PostInit:
 				break;

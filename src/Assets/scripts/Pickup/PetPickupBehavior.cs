@@ -8,6 +8,8 @@ public partial class PetPickupBehavior : NetworkBehaviour
 	public float lifetime = 3f;
 	public float movespeed = 1f;
 
+	private GameObject pet;
+
 	private void Start()
 	{
 		if (isServer)
@@ -62,7 +64,7 @@ public partial class PetPickupBehavior : NetworkBehaviour
 			if(petInfo != null)
 			{
 				PublicItemVariables.SetSeen(petInfo.petItemEnum, true);
-                PublicItemVariables.SaveItemData();
+                PublicItemVariables.SaveItemData(true);
 			}
 		}
 	}

@@ -10,6 +10,7 @@ public partial class PickupParent : NetworkBehaviour
 	public bool pickupAtDinner;
 	public bool forceHighlightOff;
 	public bool turnInvisibleAfterPickup = true;
+	public GameObject interactionHighlight;
 
 	protected virtual void OnDestroy()
 	{

@@ -27,6 +27,8 @@ public partial class PlayerNetworking : NetworkBehaviour
 
 	public delegate void SubmarineDamageEvents();
 
+	private List<GameObject> chunkList = new List<GameObject>();
+
 	private IEnumerator NoLobbyKickCheck()
 	{
 		while (true)
@@ -44,11 +46,11 @@ public partial class PlayerNetworking : NetworkBehaviour
 					{
 						if (BanList.localBanList.Contains(component.playerSteamId))
 						{
-							base.CallRpcRequestPlayerToBrig(current, 1f, true, "Kicked: The host has banned you.");
+							this.CallRpcRequestPlayerToBrig(current, 1f, true, "Kicked: The host has banned you.");
 						}
 						else if (BanList.globalBanList.Contains(component.playerSteamId))
 						{
-							base.CallRpcRequestPlayerToBrig(current, 1f, true, "Kicked: You are on the global ban list.");
+							this.CallRpcRequestPlayerToBrig(current, 1f, true, "Kicked: You are on the global ban list.");
 						}
 					}
 				}

@@ -11,6 +11,10 @@ public partial class DarknessBehavior : MonoBehaviour {
 
 	private float StandardUnitLength = 5.12f;
 
+	private GameObject follow;
+	private Vector3 tempScale;
+	private Vector2 size0;
+
 	public float maxX;
 	public float maxY;
 

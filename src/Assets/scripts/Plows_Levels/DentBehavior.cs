@@ -5,10 +5,15 @@ public partial class DentBehavior : NetworkBehaviour, IDamageable {
 
 	[SyncVar]
 	public int health = 2;
+	public int Networkhealth { get { return health; } set { SetSyncVar(value, ref health, 1u); } }
 
 	public bool canHit;
 
 	private int randomSpawnObject;
+	private GameObject[] spawnableObjects;
+	private GameObject chosenSpawnObject;
+	private Vector3 newPosition;
+	private Vector3 minScale;
 
 	public NetworkInstanceId myNetId;
 
@@ -100,5 +105,74 @@ public partial class DentBehavior : NetworkBehaviour, IDamageable {
 
 		transform.position = newPosition;
 
+	}
+
+	private void UNetVersion()
+	{
+	}
+
+	public bool NetworkshakeOnStart
+	{
+		get
+		{
+			return shakeOnStart;
+		}
+		set
+		{
+			SetSyncVar(value, ref shakeOnStart, 2u);
+		}
+	}
+
+	public override bool OnSerialize(NetworkWriter writer, bool forceAll)
+	{
+		if (forceAll)
+		{
+			writer.WritePackedUInt32((uint)health);
+			writer.Write(shakeOnStart);
+			return true;
+		}
+		bool flag = false;
+		if ((syncVarDirtyBits & 1u) != 0)
+		{
+			if (!flag)
+			{
+				writer.WritePackedUInt32(syncVarDirtyBits);
+				flag = true;
+			}
+			writer.WritePackedUInt32((uint)health);
+		}
+		if ((syncVarDirtyBits & 2u) != 0)
+		{
+			if (!flag)
+			{
+				writer.WritePackedUInt32(syncVarDirtyBits);
+				flag = true;
+			}
+			writer.Write(shakeOnStart);
+		}
+		if (!flag)
+		{
+			writer.WritePackedUInt32(syncVarDirtyBits);
+		}
+		return flag;
+	}
+
+	public override void OnDeserialize(NetworkReader reader, bool initialState)
+	{
+		if (initialState)
+		{
+			health = (int)reader.ReadPackedUInt32();
+			shakeOnStart = reader.ReadBoolean();
+			return;
+		}
+		int num = (int)reader.ReadPackedUInt32();
+		if ((num & 1) != 0)
+		{
+			health = (int)reader.ReadPackedUInt32();
+		}
+		if ((num & 2) != 0)
+		{
+			shakeOnStart = reader.ReadBoolean();
+		}
 	}
 }

@@ -4,6 +4,7 @@ using UnityEngine.UI;
 public partial class DialogOption1 : StateMachineBehaviour {
 
 	private Text dialogTextComp;
+	private GameObject dialogText;
 	private string dialog;
 
 	// OnStateEnter is called when a transition starts and the state machine starts to evaluate this state

@@ -12,6 +12,7 @@ public partial class DoorBehaviorScript : NetworkBehaviour, IDamageable {
 
 	[SyncVar]
 	public int health = 20;
+	public int Networkhealth { get { return health; } set { SetSyncVar(value, ref health, 1u); } }
 	private int initialHealth = 20;
 
 	private int healthPrevious = 20;
@@ -21,6 +22,7 @@ public partial class DoorBehaviorScript : NetworkBehaviour, IDamageable {
 
 	[SyncVar]
 	public bool doorOpen;
+	public bool NetworkdoorOpen { get { return doorOpen; } set { SetSyncVar(value, ref doorOpen, 4u); } }
 	private bool localDoorOpen;
 
 	private bool canHit = true;
@@ -36,6 +38,11 @@ public partial class DoorBehaviorScript : NetworkBehaviour, IDamageable {
 	private Color[] mySpriteColors;
 
 	public LayerMask playerLayer;
+	public GameObject highlight;
+	public GameObject brokenDoorPrefab;
+	private Vector2 topLeftPoint;
+	private Vector2 bottomRightPoint;
+	private Vector2 lastDamagePoint;
 
 	private bool doorDead;
 
@@ -272,6 +279,90 @@ public void SetAnimatorDoorOpen(bool val){
 	public void RpcMakeDoorOpenable(){
 		if (isServer) {
 			openable = true;
+		}
+	}
+
+	private void UNetVersion()
+	{
+	}
+
+	public bool Networkopenable
+	{
+		get
+		{
+			return openable;
+		}
+		set
+		{
+			SetSyncVar(value, ref openable, 2u);
+		}
+	}
+
+	public override bool OnSerialize(NetworkWriter writer, bool forceAll)
+	{
+		if (forceAll)
+		{
+			writer.WritePackedUInt32((uint)health);
+			writer.Write(openable);
+			writer.Write(doorOpen);
+			return true;
+		}
+		bool flag = false;
+		if ((syncVarDirtyBits & 1u) != 0)
+		{
+			if (!flag)
+			{
+				writer.WritePackedUInt32(syncVarDirtyBits);
+				flag = true;
+			}
+			writer.WritePackedUInt32((uint)health);
+		}
+		if ((syncVarDirtyBits & 2u) != 0)
+		{
+			if (!flag)
+			{
+				writer.WritePackedUInt32(syncVarDirtyBits);
+				flag = true;
+			}
+			writer.Write(openable);
+		}
+		if ((syncVarDirtyBits & 4u) != 0)
+		{
+			if (!flag)
+			{
+				writer.WritePackedUInt32(syncVarDirtyBits);
+				flag = true;
+			}
+			writer.Write(doorOpen);
+		}
+		if (!flag)
+		{
+			writer.WritePackedUInt32(syncVarDirtyBits);
+		}
+		return flag;
+	}
+
+	public override void OnDeserialize(NetworkReader reader, bool initialState)
+	{
+		if (initialState)
+		{
+			health = (int)reader.ReadPackedUInt32();
+			openable = reader.ReadBoolean();
+			doorOpen = reader.ReadBoolean();
+			return;
+		}
+		int num = (int)reader.ReadPackedUInt32();
+		if ((num & 1) != 0)
+		{
+			health = (int)reader.ReadPackedUInt32();
+		}
+		if ((num & 2) != 0)
+		{
+			openable = reader.ReadBoolean();
+		}
+		if ((num & 4) != 0)
+		{
+			doorOpen = reader.ReadBoolean();
 		}
 	}
 }

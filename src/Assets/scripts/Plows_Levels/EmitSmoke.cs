@@ -1,6 +1,7 @@
 using UnityEngine;
 
 public partial class EmitSmoke : MonoBehaviour {
+	public GameObject smoke;
 
 	// Use this for initialization
 	void Start () {

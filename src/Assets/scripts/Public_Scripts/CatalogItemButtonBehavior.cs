@@ -18,6 +18,10 @@ public partial class CatalogItemButtonBehavior : MonoBehaviour {
     private Text myName;
     private Text myDescription;
     private Text myCost;
+    private GameObject myPanel;
+    private GameObject myNewBanner;
+    private GameObject myConfirmationWindow;
+    private Vector3 correctSize;
 
     public CatalogItemButtonBehavior() : base()
     {

@@ -19,6 +19,8 @@ public class ExternalTorpedoBehavior : Ammo
     private bool explodedOnClient=false;//If exploded =true, this = false. exploded=false, this = true after running the explosion code
 
     public int damage;
+    public GameObject deadTorpedo;
+    public GameObject explosionPrefab;
     [SyncVar] public float zRotation;
     
     public HashSet<string> bulletInteractableObjects = new HashSet<string> { "ExteriorEnemy", "ExteriorColliders"};
@@ -256,6 +258,60 @@ public class ExternalTorpedoBehavior : Ammo
         if (isServer)
         {
             NetworkServer.Destroy(gameObject);
+        }
+    }
+
+    private void UNetVersion()
+    {
+    }
+
+    public float NetworkzRotation
+    {
+        get
+        {
+            return zRotation;
+        }
+        set
+        {
+            SetSyncVar(value, ref zRotation, 1u);
+        }
+    }
+
+    public override bool OnSerialize(NetworkWriter writer, bool forceAll)
+    {
+        if (forceAll)
+        {
+            writer.Write(zRotation);
+            return true;
+        }
+        bool flag = false;
+        if ((syncVarDirtyBits & 1u) != 0)
+        {
+            if (!flag)
+            {
+                writer.WritePackedUInt32(syncVarDirtyBits);
+                flag = true;
+            }
+            writer.Write(zRotation);
+        }
+        if (!flag)
+        {
+            writer.WritePackedUInt32(syncVarDirtyBits);
+        }
+        return flag;
+    }
+
+    public override void OnDeserialize(NetworkReader reader, bool initialState)
+    {
+        if (initialState)
+        {
+            zRotation = reader.ReadSingle();
+            return;
+        }
+        int num = (int)reader.ReadPackedUInt32();
+        if ((num & 1) != 0)
+        {
+            zRotation = reader.ReadSingle();
         }
     }
 }

@@ -4,6 +4,10 @@ using UnityEngine;
 public partial class SubmarineHatchBehavior : MonoBehaviour {
 
 	public AudioSource hatchSound;
+	public GameObject hatchSpawnPoint;
+	public GameObject interactionHighlight;
+	public GameObject ULPoint;
+	public GameObject BRPoint;
 
 	Collider2D[] colliders;
 	[SerializeField] LayerMask checkCollisionsWith;

@@ -9,6 +9,15 @@ public class ShopCaseHealthController : NetworkBehaviour, IDamageable {
     [SyncVar]
     [Header("Control Options")]
     public int health = 5;
+
+    public int Networkhealth {
+        get {
+            return health;
+        }
+        set {
+            SetSyncVar(value, ref health, 1u);
+        }
+    }
     private int prevHealth;
 
     private bool dead;

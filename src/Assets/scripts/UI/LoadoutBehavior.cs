@@ -3,6 +3,10 @@ using UnityEngine;
 public partial class LoadoutBehavior : MonoBehaviour
 {
 	public MyPlayer findPlayer;
+	public GameObject slot1;
+	public GameObject slot2;
+	public GameObject textFieldObject;
+	private GameObject player;
 
 	[SerializeField] private SlotBehavior slot1Behavior;
     [SerializeField] private SlotBehavior slot2Behavior;

@@ -4,6 +4,7 @@ using UnityEngine.Networking;
 
 public partial class KickButtonBehavior : MonoBehaviour
 {
+    public GameObject myPlayer;
     public TabCanvasBehavior tabCanvasBehavior;
     public Button myButton;
     void Update()

@@ -11,6 +11,7 @@ public partial class KickPopupBehavior : MonoBehaviour
     public Dropdown reportReasonDropdown;
 
     public TabCanvasBehavior tabCanvasBehavior;
+    public GameObject player;
 
     public void Kick()
     {

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 
 public class DynamiteBehavior : WeaponParent
 {
+    public GameObject dynamiteThrown;
     public float netMouseX;
     public float netMouseY;
     private HashSet<string> emptySet = new HashSet<string>();

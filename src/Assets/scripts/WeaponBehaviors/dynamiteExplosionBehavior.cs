@@ -4,6 +4,8 @@ using System.Collections.Generic;
 
 public partial class dynamiteExplosionBehavior : MonoBehaviour
 {
+    public GameObject smokeParticle;
+    public GameObject myPlayer;
     public float damageRadius = 1.5f;
     public float pushBackRadius = 2f;
     public float lifetime = 1f;

@@ -1,6 +1,9 @@
 using UnityEngine;
 
 public class SparkBehavior : BasicParticle {
+    private Vector3 tempScale;
+    private Vector3 prevPosition;
+    private Vector3 addedForce;
     public float particleTailTime;
     private float destR = (160.0f / 255.0f);
     private float destG = (41.0f / 255.0f);

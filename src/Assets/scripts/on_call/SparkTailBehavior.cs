@@ -11,6 +11,7 @@ public partial class SparkTailBehavior : MonoBehaviour, IParticle {
     private float destR;
     private float destG;
     private float destB;
+    private Vector3 tempScale;
     
 
     public SparkTailBehavior() {

@@ -14,6 +14,11 @@ public class TeslaCrankBehavior : WeaponParent
     public Sprite sprite3;
     public AudioSource chargeUpSound;
     public AudioSource crankingSound;
+    public GameObject light1;
+    public GameObject light2;
+    public GameObject light3;
+    public GameObject lightningParticlesPowerCell;
+    public GameObject pulsePrefab;
 
     [Header("Watch for debugging")]
     public int currentCharge = 0;

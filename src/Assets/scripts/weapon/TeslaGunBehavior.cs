@@ -4,6 +4,7 @@ using UnityEngine;
 
 public class TeslaGunBehavior : WeaponParent
 {
+    public GameObject teslaProjectile;
     public Transform weaponEnd;
     public Transform weaponEndDirection;
     [Range(-360f, 360f)]

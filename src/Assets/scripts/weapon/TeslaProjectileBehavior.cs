@@ -3,6 +3,8 @@ using UnityEngine;
 
 public partial class TeslaProjectileBehavior : MonoBehaviour
 {
+    private Vector3 velDir;
+    private GameObject myPlayer;
     public int damage = 10;
     public float sizeIncrementAmount = 0.01f;
 

@@ -9,7 +9,7 @@ public class JetpackVisualsBehavior : MonoBehaviour {
 
 	// Update is called once per frame
 	void Update () {
-        if (myMoveChar.myJetpackType == MoveCharacter.JetPackType.standard) {
+        if (myMoveChar.myJetpackType == MoveCharacter.JetPackType.STANDARD) {
             myRenderer.sprite = standardSprite;
         }
         else {

@@ -44,6 +44,10 @@ public partial class ShieldBehavior : NetworkBehaviour {
     [SyncVar(hook = "SetInvincibility")] public bool isInvincible;
     [Range(0, 0.2f)] public float animationSpeed = 0.033333f;
     private Coroutine SpriteUpdaterRoutine;
+    private GameObject submarine;
+    public GameObject shieldShockerPrefab;
+    public GameObject shieldStatic;
+    public GameObject staticLights;
 
     // Start is called before the first frame update
     void Start() {
@@ -60,7 +64,7 @@ public partial class ShieldBehavior : NetworkBehaviour {
     }
     void SyncShieldRemaining(float newVal) {
         shieldRemaining = newVal;
-        syncShieldRemaining = newVal;
+        NetworksyncShieldRemaining = newVal;
     }
     public override void OnStartClient() {
         base.OnStartClient();
@@ -72,7 +76,7 @@ public partial class ShieldBehavior : NetworkBehaviour {
         syncVesselIndex = LobbyManagerBehavior.selectedVesselIndex;
     }
     void SetSprites(int vesselIndex) {
-        syncVesselIndex = vesselIndex;
+        NetworksyncVesselIndex = vesselIndex;
         switch (vesselIndex) {
             //Crevette
             case 0: {
@@ -294,7 +298,7 @@ public partial class ShieldBehavior : NetworkBehaviour {
 
     #region ControllingSprites
     void SetInvincibility(bool newVal) {
-        isInvincible = newVal;
+        NetworkisInvincible = newVal;
         if (newVal) {
             shieldSprites = atomiqueInvincibleShields;
         } else {
@@ -326,4 +330,211 @@ public partial class ShieldBehavior : NetworkBehaviour {
         yield break;
     }
     #endregion
+
+    private void UNetVersion()
+    {
+    }
+
+    public float NetworkmaxShieldAmount
+    {
+        get
+        {
+            return maxShieldAmount;
+        }
+        set
+        {
+            SetSyncVar(value, ref maxShieldAmount, 1u);
+        }
+    }
+
+    public float NetworksyncShieldRemaining
+    {
+        get
+        {
+            return syncShieldRemaining;
+        }
+        set
+        {
+            if (NetworkServer.localClientActive && !base.syncVarHookGuard)
+            {
+                base.syncVarHookGuard = true;
+                SyncShieldRemaining(value);
+                base.syncVarHookGuard = false;
+            }
+            SetSyncVar(value, ref syncShieldRemaining, 2u);
+        }
+    }
+
+    public bool NetworkhasShieldDamageUpgrade
+    {
+        get
+        {
+            return hasShieldDamageUpgrade;
+        }
+        set
+        {
+            SetSyncVar(value, ref hasShieldDamageUpgrade, 4u);
+        }
+    }
+
+    public bool NetworkshieldsEnabled
+    {
+        get
+        {
+            return shieldsEnabled;
+        }
+        set
+        {
+            SetSyncVar(value, ref shieldsEnabled, 8u);
+        }
+    }
+
+    public int NetworksyncVesselIndex
+    {
+        get
+        {
+            return syncVesselIndex;
+        }
+        set
+        {
+            if (NetworkServer.localClientActive && !base.syncVarHookGuard)
+            {
+                base.syncVarHookGuard = true;
+                SetSprites(value);
+                base.syncVarHookGuard = false;
+            }
+            SetSyncVar(value, ref syncVesselIndex, 16u);
+        }
+    }
+
+    public bool NetworkisInvincible
+    {
+        get
+        {
+            return isInvincible;
+        }
+        set
+        {
+            if (NetworkServer.localClientActive && !base.syncVarHookGuard)
+            {
+                base.syncVarHookGuard = true;
+                SetInvincibility(value);
+                base.syncVarHookGuard = false;
+            }
+            SetSyncVar(value, ref isInvincible, 32u);
+        }
+    }
+
+    public override bool OnSerialize(NetworkWriter writer, bool forceAll)
+    {
+        if (forceAll)
+        {
+            writer.Write(maxShieldAmount);
+            writer.Write(syncShieldRemaining);
+            writer.Write(hasShieldDamageUpgrade);
+            writer.Write(shieldsEnabled);
+            writer.WritePackedUInt32((uint)syncVesselIndex);
+            writer.Write(isInvincible);
+            return true;
+        }
+        bool flag = false;
+        if ((syncVarDirtyBits & 1u) != 0)
+        {
+            if (!flag)
+            {
+                writer.WritePackedUInt32(syncVarDirtyBits);
+                flag = true;
+            }
+            writer.Write(maxShieldAmount);
+        }
+        if ((syncVarDirtyBits & 2u) != 0)
+        {
+            if (!flag)
+            {
+                writer.WritePackedUInt32(syncVarDirtyBits);
+                flag = true;
+            }
+            writer.Write(syncShieldRemaining);
+        }
+        if ((syncVarDirtyBits & 4u) != 0)
+        {
+            if (!flag)
+            {
+                writer.WritePackedUInt32(syncVarDirtyBits);
+                flag = true;
+            }
+            writer.Write(hasShieldDamageUpgrade);
+        }
+        if ((syncVarDirtyBits & 8u) != 0)
+        {
+            if (!flag)
+            {
+                writer.WritePackedUInt32(syncVarDirtyBits);
+                flag = true;
+            }
+            writer.Write(shieldsEnabled);
+        }
+        if ((syncVarDirtyBits & 16u) != 0)
+        {
+            if (!flag)
+            {
+                writer.WritePackedUInt32(syncVarDirtyBits);
+                flag = true;
+            }
+            writer.WritePackedUInt32((uint)syncVesselIndex);
+        }
+        if ((syncVarDirtyBits & 32u) != 0)
+        {
+            if (!flag)
+            {
+                writer.WritePackedUInt32(syncVarDirtyBits);
+                flag = true;
+            }
+            writer.Write(isInvincible);
+        }
+        if (!flag)
+        {
+            writer.WritePackedUInt32(syncVarDirtyBits);
+        }
+        return flag;
+    }
+
+    public override void OnDeserialize(NetworkReader reader, bool initialState)
+    {
+        if (initialState)
+        {
+            maxShieldAmount = reader.ReadSingle();
+            syncShieldRemaining = reader.ReadSingle();
+            hasShieldDamageUpgrade = reader.ReadBoolean();
+            shieldsEnabled = reader.ReadBoolean();
+            syncVesselIndex = (int)reader.ReadPackedUInt32();
+            isInvincible = reader.ReadBoolean();
+            return;
+        }
+        int num = (int)reader.ReadPackedUInt32();
+        if ((num & 1) != 0)
+        {
+            maxShieldAmount = reader.ReadSingle();
+        }
+        if ((num & 2) != 0)
+        {
+            SyncShieldRemaining(reader.ReadSingle());
+        }
+        if ((num & 4) != 0)
+        {
+            hasShieldDamageUpgrade = reader.ReadBoolean();
+        }
+        if ((num & 8) != 0)
+        {
+            shieldsEnabled = reader.ReadBoolean();
+        }
+        if ((num & 16) != 0)
+        {
+            SetSprites((int)reader.ReadPackedUInt32());
+        }
+        if ((num & 32) != 0)
+        {
+            SetInvincibility(reader.ReadBoolean());
+        }
+    }
 }

@@ -6,6 +6,8 @@ using Pathfinding;
 public partial class AStarFollowLevelGenerator : MonoBehaviour {
 	private AstarPath myAStar;
 	private Matrix4x4 originalMatrix;
+	private Vector3 originalPosition;
+	public Vector3 graphPosition;
 
 	// Use this for initialization
 	void Start () {

@@ -8,6 +8,9 @@ public partial class AlertArrowFollowBehavior : NetworkBehaviour {
 	private Transform myColorChild;
 
 	public Camera interiorCamera;
+	public GameObject myTarget;
+	private Vector3 CameraMin;
+	private Vector3 CameraMax;
 
 	private float xMin = 0;
 	private float yMin = 0;

@@ -26,6 +26,18 @@ public partial class Ammo : NetworkBehaviour {
     protected bool activeLaserMod = false;
     protected bool activeDuplicatorMod;
 
+    // Visuals of each modifier
+    public GameObject ln2Mod;
+    public GameObject rocketMod;
+    public GameObject homingMod;
+    public GameObject acidMod;
+    public GameObject laserMod;
+    public GameObject duplicatorMod;
+
+    public GameObject ln2CloudPrefab;
+    public GameObject acidPrefab;
+    private GameObject homingTarget;
+
     // Activator method for all mods.
     public void SetMods(bool ln2, bool rocket, bool homing, bool acid, bool laser, bool duplicator) {
         moveSpeedOrig = moveSpeed;

@@ -19,11 +19,20 @@ public partial class BreakBehavior : NetworkBehaviour, IDamageable {
 	public AudioSource subtleRepairSound;
 	private AudioSourceHandler myAudioSourceHandler;
 	public LayerMask breakLayer;
+	public Vector3 minScale;
+	public Vector3 maxScale;
+	public GameObject breakPrefab;
+	public GameObject stream;
+	private GameObject myStream;
 
 	private int healthPrev = 0;
 	public bool canHit;
 	public bool dontFindSafeZone = false;
 	private int randomSpawnObject;
+	private GameObject[] spawnableObjects;
+	private GameObject chosenSpawnObject;
+	private Vector3 newPosition;
+	private Vector3 finalPosition;
 	private SpriteRenderer mySprite;
 	private bool destroyed;
 	private bool scheduleDestroy;
@@ -238,5 +247,29 @@ public partial class BreakBehavior : NetworkBehaviour, IDamageable {
 		newPosition = new Vector3 (randX, randY, 0);
 		transform.position = newPosition;
 		finalPosition = transform.position;
+	}
+
+	public bool NetworkhasTentacle
+	{
+		get
+		{
+			return hasTentacle;
+		}
+		set
+		{
+			SetSyncVar(value, ref hasTentacle, 1u);
+		}
+	}
+
+	public int Networkhealth
+	{
+		get
+		{
+			return health;
+		}
+		set
+		{
+			SetSyncVar(value, ref health, 2u);
+		}
 	}
 }

@@ -8,6 +8,12 @@ public partial class Morlock_FollowPlayer : MonoBehaviour
 
     private Camera cam;
 
+    public GameObject player;
+
+    private Vector2 positionVector;
+
+    private Vector2 tempPosition;
+
     [SerializeField]
 	private float camWidth;
 

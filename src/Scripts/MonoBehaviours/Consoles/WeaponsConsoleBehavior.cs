@@ -35,6 +35,19 @@ public partial class WeaponsConsoleBehavior : Console
 
 	public int weaponPointIndexForReacreateCannon;
 
+	public GameObject powerConsoleForRecreateCannon;
+
+	public GameObject torpedoControllerForRecreateCannon;
+
+	public GameObject cannonPrefab;
+
+	[SyncVar]
+	public GameObject myCannon;
+
+	public GameObject playerOnConsole;
+
+	private GameObject cannonPrevious;
+
 	public bool changingAmmo;
 
 	private bool dontListenForInputs;
@@ -222,7 +235,7 @@ public partial class WeaponsConsoleBehavior : Console
 			if (exteriorWeapon != null)
 			{
 				GameControllerBehavior.cannon = exteriorWeapon.GetGameObject();
-				NetworkManagerBehavior.myPlayerNetworking.CallCmdRequestWeaponsControl(NetworkManagerBehavior.myLocalPlayer, exteriorWeapon.GetGameObject(), value: true);
+				NetworkManagerBehavior.myPlayerNetworking.CallCmdRequestWeaponsControl(NetworkManagerBehavior.myLocalPlayer, exteriorWeapon.GetGameObject(), true);
 				MoveCharacter.viewingSub = false;
 				InteriorCameraBehavior.ZoomOut();
 				component.WeaponsTip();
@@ -244,7 +257,7 @@ public partial class WeaponsConsoleBehavior : Console
 			GameControllerBehavior.cannon = null;
 			if (exteriorWeapon != null)
 			{
-				NetworkManagerBehavior.myPlayerNetworking.CallCmdRequestWeaponsControl(NetworkManagerBehavior.myLocalPlayer, exteriorWeapon.GetGameObject(), value: false);
+				NetworkManagerBehavior.myPlayerNetworking.CallCmdRequestWeaponsControl(NetworkManagerBehavior.myLocalPlayer, exteriorWeapon.GetGameObject(), false);
 			}
 			MoveCharacter.viewingSub = false;
 			ExteriorCameraVariables.ZoomIn();
@@ -393,6 +406,10 @@ public partial class WeaponsConsoleBehavior : Console
 		get
 		{
 			return myCannon;
+		}
+		set
+		{
+			SetSyncVarGameObject(value, ref myCannon, 32u, ref ___myCannonNetId);
 		}
 	}
 

@@ -14,6 +14,8 @@ public partial class WeenaBehavior : MonoBehaviour
 
 	private Animator myAnimator;
 
+	private GameObject myTarget;
+
 	private void Awake()
 	{
 	}

@@ -15,6 +15,10 @@ public partial class PlayerNetworking : NetworkBehaviour
 {
 	public NetworkIdentity myNetworkIdentity;
 	public string gameScene;
+    public GameObject GameSessionOptionsPrefab;
+    public GameObject LoaderPrefab;
+    public GameObject lobbyMessagePrefab;
+    private GameObject myRenderer;
     private static bool grabbedTorpedoDispensers;
     private static TorpedoDispenserBehavior[] dispenserArr;
     private AlertArrowFollowBehavior alertArrowScript;
@@ -278,7 +282,7 @@ public partial class PlayerNetworking : NetworkBehaviour
         }
         if (conn != null)
         {
-            conn.DisconnectConnection();
+            conn.Disconnect();
         }
     }
 

@@ -20,6 +20,9 @@ public partial class CivilizationRootBehavior : MonoBehaviour {
     [SerializeField]
     private bool isServerOrig;
 
+    public Vector3 SpawnOffset;
+    private List<GameObject> spawnedObjs = new List<GameObject>();
+
     // Use this for initialization
     void Start()
     {

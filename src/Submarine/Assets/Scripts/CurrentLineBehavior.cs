@@ -4,6 +4,7 @@ public partial class CurrentLineBehavior : MonoBehaviour {
 
     public float parentAngle;
 	public float pushVel = 15;
+    private Vector2 normPushDir;
 
     void OnTriggerEnter2D(Collider2D collision)
     {

@@ -3,6 +3,7 @@ using UnityEngine;
 public partial class CurtainBehavior : MonoBehaviour {
 
     private Animator anim;
+    private GameObject onlineMenuCanvas;
 
     // Use this for initialization
     void Start () {

@@ -12,6 +12,7 @@ public partial class FireBehavior : MonoBehaviour
     private float g = 0.15f;
     private float b = 0.87f;
     private float dColor = 0.04f;
+    private Vector3 tempScale;
 
     void Start()
     {

@@ -4,6 +4,8 @@ using UnityEngine;
 using UnityEngine.Networking;
 
 public partial class LN2CloudBehavior : NetworkBehaviour {
+	public Vector3 startScale;
+	public Vector3 endScale;
 	//adjustable
 	public float freezingEffectLength = 4f;
 	[Range(0, 2)] public float moveSpeedModifier = 0.5f;

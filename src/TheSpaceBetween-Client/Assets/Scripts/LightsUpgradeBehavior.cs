@@ -36,4 +36,38 @@ public class LightsUpgradeBehavior : UpgradePickupBehavior {
 		}
 		return b;
 	}
+
+	private static int kRpcRpcPickUpUpgrade;
+
+	protected static void InvokeRpcRpcPickUpUpgrade(NetworkBehaviour obj, NetworkReader reader)
+	{
+		if (!NetworkClient.active)
+		{
+			Debug.LogError("RPC RpcPickUpUpgrade called on server.");
+			return;
+		}
+		((LightsUpgradeBehavior)obj).RpcPickUpUpgrade();
+	}
+
+	public void CallRpcPickUpUpgrade()
+	{
+		if (!NetworkServer.active)
+		{
+			Debug.LogError("RPC Function RpcPickUpUpgrade called on client.");
+			return;
+		}
+		NetworkWriter networkWriter = new NetworkWriter();
+		networkWriter.Write((short)0);
+		networkWriter.Write((short)2);
+		networkWriter.WritePackedUInt32((uint)kRpcRpcPickUpUpgrade);
+		networkWriter.Write(GetComponent<NetworkIdentity>().netId);
+		SendRPCInternal(networkWriter, 0, "RpcPickUpUpgrade");
+	}
+
+	static LightsUpgradeBehavior()
+	{
+		kRpcRpcPickUpUpgrade = 674311774;
+		RegisterRpcDelegate(typeof(LightsUpgradeBehavior), kRpcRpcPickUpUpgrade, InvokeRpcRpcPickUpUpgrade);
+		NetworkCRC.RegisterBehaviour("LightsUpgradeBehavior", 0);
+	}
 }

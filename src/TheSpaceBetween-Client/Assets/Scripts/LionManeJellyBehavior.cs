@@ -8,6 +8,7 @@ public partial class LionManeJellyBehavior : NetworkBehaviour {
 	public ExteriorEnemyTriggerChecker hurtSubTriggerChecker;
 	public ExteriorEnemyTriggerChecker grabSubTriggerChecker;
 	public CheckForOverlapInPhysicsLayer rockLayerChecker;
+	public GameObject tentaclesParent;
 	public bool ignoreShields;
 
 	[Header("Properties to watch for debugging")]
@@ -16,6 +17,20 @@ public partial class LionManeJellyBehavior : NetworkBehaviour {
 	[SyncVar(hook = "NetworkSyncTentacleScale")]
 	public float syncTentacleScale;
 	[SerializeField] bool hasDented;
+
+	public float NetworksyncTentacleScale {
+		get {
+			return syncTentacleScale;
+		}
+		set {
+			if (NetworkServer.localClientActive && !syncVarHookGuard) {
+				syncVarHookGuard = true;
+				NetworkSyncTentacleScale (value);
+				syncVarHookGuard = false;
+			}
+			SetSyncVar (value, ref syncTentacleScale, 1u);
+		}
+	}
 
 	[Header("Adjustable settings")]
 	[Range(0,240)] public int minDamage = 50;

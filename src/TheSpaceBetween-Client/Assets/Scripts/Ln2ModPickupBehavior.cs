@@ -34,4 +34,38 @@ public class Ln2ModPickupBehavior : UpgradePickupBehavior {
 			}
 		}
 	}
+
+	private static int kRpcRpcPickUpUpgrade;
+
+	protected static void InvokeRpcRpcPickUpUpgrade(NetworkBehaviour obj, NetworkReader reader)
+	{
+		if (!NetworkClient.active)
+		{
+			Debug.LogError("RPC RpcPickUpUpgrade called on server.");
+			return;
+		}
+		((Ln2ModPickupBehavior)obj).RpcPickUpUpgrade();
+	}
+
+	public void CallRpcPickUpUpgrade()
+	{
+		if (!NetworkServer.active)
+		{
+			Debug.LogError("RPC Function RpcPickUpUpgrade called on client.");
+			return;
+		}
+		NetworkWriter networkWriter = new NetworkWriter();
+		networkWriter.Write((short)0);
+		networkWriter.Write((short)2);
+		networkWriter.WritePackedUInt32((uint)kRpcRpcPickUpUpgrade);
+		networkWriter.Write(GetComponent<NetworkIdentity>().netId);
+		SendRPCInternal(networkWriter, 0, "RpcPickUpUpgrade");
+	}
+
+	static Ln2ModPickupBehavior()
+	{
+		kRpcRpcPickUpUpgrade = 781130274;
+		RegisterRpcDelegate(typeof(Ln2ModPickupBehavior), kRpcRpcPickUpUpgrade, InvokeRpcRpcPickUpUpgrade);
+		NetworkCRC.RegisterBehaviour("Ln2ModPickupBehavior", 0);
+	}
 }

@@ -5,6 +5,11 @@ using UnityEngine.Networking;
 
 public partial class PlayerNetworking : NetworkBehaviour
 {
+    public GameObject caveSpineDestroyer;
+    public GameObject[] itemDropPrefabs;
+    public GameObject lobbyPlayerListingButtonPrefab;
+    public GameObject pukePrefab;
+
     //Create smoke effect when cloud dissipates
     [Command]
     public void CmdCreateChemistryCloud(int cloudColor, Vector3 cloudPosition)

@@ -17,6 +17,11 @@ public partial class GhostPirateBehavior : MonoBehaviour
     public bool aggroed;
 
     private float myXScale;
+    private GameObject myChild;
+    private GameObject myTarget;
+    private Vector3 targetLocation;
+    private Vector3 rightXScale;
+    private Vector3 leftXScale;
 
 	void Awake ()
     {

@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.Networking;
 
 public partial class GoldBehavior : NetworkBehaviour {
+    public GameObject fxObject;
 
     //Set in the inspector
     public int minRange;

@@ -12,6 +12,8 @@ public partial class EphyraAttackBehavior : NetworkBehaviour
     public AudioSource growlSound;
     public Rigidbody2D myRB;
     public LooseFollowBehavior myFollowBehavior;
+    public GameObject projectileDamage;
+    public GameObject projectileShortout;
 
     [Header("Debugging")]
     public bool radialAttack;

@@ -18,6 +18,8 @@ public partial class EphyraEnemyBehavior : NetworkBehaviour
 
     [Header("MUST be rigged")]
     public Animator myAnimator;
+    public GameObject damageProjectile;
+    public GameObject shortOutProjectile;
 
     [Header("Properties to watch for debugging")]
     public bool canShoot = true;
@@ -27,6 +29,8 @@ public partial class EphyraEnemyBehavior : NetworkBehaviour
     [System.Serializable]
     public partial class ShootPointPair
     {
+        public Transform shootPoint;
+        public GameObject shootAtObj;
     }
 
     public LayerMask rockLayer;

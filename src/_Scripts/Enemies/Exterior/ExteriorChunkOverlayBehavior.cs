@@ -141,4 +141,22 @@ public class ExteriorChunkOverlayBehavior : NetworkBehaviour
             Invoke("SetOverlaySprite", .1f);
         }
     }
+
+    public float Networkalpha
+    {
+        get
+        {
+            return alpha;
+        }
+        set
+        {
+            if (NetworkServer.localClientActive && !base.syncVarHookGuard)
+            {
+                base.syncVarHookGuard = true;
+                ChangeAlpha(value);
+                base.syncVarHookGuard = false;
+            }
+            base.SetSyncVar<float>(value, ref alpha, 2u);
+        }
+    }
 }

@@ -9,6 +9,11 @@ public partial class LairGuardianDamageablePart : MonoBehaviour, IDamageable {
     private SpriteRenderer myRenderer;
     private Collider2D myCollider;
     public AudioSource dingSound;
+    public GameObject ragdollGun;
+    public GameObject ragdollSpawner;
+    public GameObject ragdollSword;
+    public GameObject ragdollGrabber;
+    public GameObject ragdollHead;
 
     int myHealth = 300;
 

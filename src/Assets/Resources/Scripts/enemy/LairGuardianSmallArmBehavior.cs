@@ -25,6 +25,7 @@ public partial class LairGuardianSmallArmBehavior : MonoBehaviour, IDamageable {
 
     [SerializeField]bool canHit = true;
     [SerializeField]bool swordDealDamage;
+    HashSet<GameObject> playersHit = new HashSet<GameObject>();
 
     private void FixedUpdate() {
         if (swordDealDamage) {

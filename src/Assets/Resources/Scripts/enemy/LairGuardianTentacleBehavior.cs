@@ -4,6 +4,12 @@ using UnityEngine;
 public partial class LairGuardianTentacleBehavior : NetworkBehaviour {
 
     public bool grabbedPlayer;
+    public GameObject hullBreachPrefab;
+    [SyncVar]
+    public Vector3 targetPoint;
+    [SyncVar]
+    public GameObject lairGuardianBoss;
+    private NetworkInstanceId ___lairGuardianBossNetId;
 
     private LairGuardianBossBehavior bossBehavior;
 
@@ -59,6 +65,29 @@ public partial class LairGuardianTentacleBehavior : NetworkBehaviour {
     public void AnimationEndedDeleteObject() {
         if (isServer) {
             NetworkServer.Destroy(gameObject);
+        }
+    }
+    public Vector3 NetworktargetPoint
+    {
+        get
+        {
+            return targetPoint;
+        }
+        set
+        {
+            SetSyncVar(value, ref targetPoint, 1u);
+        }
+    }
+
+    public GameObject NetworklairGuardianBoss
+    {
+        get
+        {
+            return lairGuardianBoss;
+        }
+        set
+        {
+            SetSyncVarGameObject(value, ref lairGuardianBoss, 2u, ref ___lairGuardianBossNetId);
         }
     }
 }

@@ -9,6 +9,7 @@ public partial class LairGuardianUpperAnimatorBehavior : MonoBehaviour {
     public AudioSource roarSound;
     public AudioSource punchWindUpSound;
     public PunchPlayerBehavior punchBehav;
+    public GameObject SlamObjectPrefab;
 
     public void AnimationEventStartPlayerChecking() {
         holdPlayer.AnimationCheckForPlayerOverlap();

@@ -25,6 +25,7 @@ public class NPC_Module_Revival : NPC_Module {
     private Coroutine revivePlayerCoroutine;        // Coroutine for running revivePlayer method
     public string[] botReviveMessages;              // Array of possible things the bot will say when it tries to revive someone
 
+    private GameObject reviveTarget;                // Player skeleton this NPC is trying to revive
     private NPC_Module_AI aiModule;                 // AI Module - needed to ensure bot doesn't get stuck (ideally preventing this from happening, but it's a sanity check)
 
     protected override void ModuleAwake() {

@@ -63,7 +63,7 @@ public class NPC_Module_Weapons : NPC_Module {
                 if (!item1.Active()) {
                     item1.Equip(gameObject, weaponPoint.gameObject);
                 }
-            } else if (item1Type != ItemType.noItem) {
+            } else if (item1Type != ItemType.none) {
                 item1 = ItemFactory.GetItem(item1Type);
                 item1.Equip(gameObject, weaponPoint.gameObject);
                 item1.Unequip();

@@ -112,7 +112,7 @@ public class NPC_Skin : NetworkBehaviour {
         set {
             var newValue = value;
 
-            ref var field = ref NPCOutfitName;
+            ref var @field = ref NPCOutfitName;
 
             // checking hook requirement
             const int dirtyBit = 1;
@@ -121,7 +121,7 @@ public class NPC_Skin : NetworkBehaviour {
                 SetSkin(value);
                 syncVarHookGuard = false;
             }
-            SetSyncVar(newValue, ref field, (uint)dirtyBit);
+            SetSyncVar(newValue, ref @field, (uint)dirtyBit);
         }
     }
 

@@ -9,6 +9,7 @@ public partial class MoveSubmarine : NetworkBehaviour
 
     public delegate void SubmarineDestructionEvents();
     public static event SubmarineDestructionEvents OnSubmarineDestroyed;
+    public static Vector2 lastKnownSubPos;
 
     [Header("Adjustable Settings")]
 
@@ -40,6 +41,7 @@ public partial class MoveSubmarine : NetworkBehaviour
 
     public float forceCst;
     public Transform hazardousFuelSpawnLocation;
+    public GameObject hazardousFuelTrailObj;
     
     [Header("Properties to watch for debugging")]
     public float maxSubSpeed;
@@ -662,5 +664,113 @@ public partial class MoveSubmarine : NetworkBehaviour
     void RpcSetBoosting(bool newBoostingValue)
     {
         boosting = newBoostingValue;
+    }
+
+    private void UNetVersion()
+    {
+    }
+
+    public float NetworksubSpeedScalar
+    {
+        get
+        {
+            return subSpeedScalar;
+        }
+        set
+        {
+            SetSyncVar(value, ref subSpeedScalar, 1u);
+        }
+    }
+
+    public float NetworksubForceScalar
+    {
+        get
+        {
+            return subForceScalar;
+        }
+        set
+        {
+            SetSyncVar(value, ref subForceScalar, 2u);
+        }
+    }
+
+    public float NetworksubSpeedModifier
+    {
+        get
+        {
+            return subSpeedModifier;
+        }
+        set
+        {
+            SetSyncVar(value, ref subSpeedModifier, 4u);
+        }
+    }
+
+    public override bool OnSerialize(NetworkWriter writer, bool forceAll)
+    {
+        if (forceAll)
+        {
+            writer.Write(subSpeedScalar);
+            writer.Write(subForceScalar);
+            writer.Write(subSpeedModifier);
+            return true;
+        }
+        bool flag = false;
+        if ((syncVarDirtyBits & 1u) != 0)
+        {
+            if (!flag)
+            {
+                writer.WritePackedUInt32(syncVarDirtyBits);
+                flag = true;
+            }
+            writer.Write(subSpeedScalar);
+        }
+        if ((syncVarDirtyBits & 2u) != 0)
+        {
+            if (!flag)
+            {
+                writer.WritePackedUInt32(syncVarDirtyBits);
+                flag = true;
+            }
+            writer.Write(subForceScalar);
+        }
+        if ((syncVarDirtyBits & 4u) != 0)
+        {
+            if (!flag)
+            {
+                writer.WritePackedUInt32(syncVarDirtyBits);
+                flag = true;
+            }
+            writer.Write(subSpeedModifier);
+        }
+        if (!flag)
+        {
+            writer.WritePackedUInt32(syncVarDirtyBits);
+        }
+        return flag;
+    }
+
+    public override void OnDeserialize(NetworkReader reader, bool initialState)
+    {
+        if (initialState)
+        {
+            subSpeedScalar = reader.ReadSingle();
+            subForceScalar = reader.ReadSingle();
+            subSpeedModifier = reader.ReadSingle();
+            return;
+        }
+        int num = (int)reader.ReadPackedUInt32();
+        if ((num & 1) != 0)
+        {
+            subSpeedScalar = reader.ReadSingle();
+        }
+        if ((num & 2) != 0)
+        {
+            subForceScalar = reader.ReadSingle();
+        }
+        if ((num & 4) != 0)
+        {
+            subSpeedModifier = reader.ReadSingle();
+        }
     }
 }

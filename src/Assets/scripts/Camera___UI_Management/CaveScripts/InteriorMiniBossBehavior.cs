@@ -19,6 +19,8 @@ public partial class InteriorMiniBossBehavior : NetworkBehaviour {
 
     public Color[] BossColors;
 
+    public GameObject namePrefab;
+
     private Color currentColor;
 
     private string bossName;

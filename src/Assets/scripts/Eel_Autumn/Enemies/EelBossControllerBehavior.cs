@@ -47,4 +47,38 @@ public class EelBossControllerBehavior : WormControllerBehavior
             animationBehavior.UseHead2();
         }
     }
+
+    protected static void InvokeRpcRpcSetEelHeadSprite2(NetworkBehaviour obj, NetworkReader reader)
+    {
+        if (!NetworkClient.active)
+        {
+            Debug.LogError("RPC RpcSetEelHeadSprite2 called on server.");
+            return;
+        }
+        ((EelBossControllerBehavior)obj).RpcSetEelHeadSprite2();
+    }
+
+    public void CallRpcSetEelHeadSprite2()
+    {
+        if (!NetworkServer.active)
+        {
+            Debug.LogError("RPC Function RpcSetEelHeadSprite2 called on client.");
+            return;
+        }
+        NetworkWriter networkWriter = new NetworkWriter();
+        networkWriter.Write((short)0);
+        networkWriter.Write((short)((ushort)2));
+        networkWriter.WritePackedUInt32((uint)kRpcRpcSetEelHeadSprite2);
+        networkWriter.Write(GetComponent<NetworkIdentity>().netId);
+        SendRPCInternal(networkWriter, 0, "RpcSetEelHeadSprite2");
+    }
+
+    static EelBossControllerBehavior()
+    {
+        kRpcRpcSetEelHeadSprite2 = 1316497213;
+        NetworkBehaviour.RegisterRpcDelegate(typeof(EelBossControllerBehavior), kRpcRpcSetEelHeadSprite2, InvokeRpcRpcSetEelHeadSprite2);
+        NetworkCRC.RegisterBehaviour("EelBossControllerBehavior", 0);
+    }
+
+    static int kRpcRpcSetEelHeadSprite2;
 }

@@ -13,6 +13,7 @@ public partial class EelBossCreatorBehavior : NetworkBehaviour
     public float percentHealthToCreateEel2 = 0.75f;
 
     public ExteriorEnemyHealth myHealth;
+    public GameObject EelBossControllerPrefab;
     private float maxHealth = 100;
 
     private void Start()

@@ -14,6 +14,20 @@ public partial class InteriorTorpedoBehavior : NetworkBehaviour
     [SyncVar]
     private bool gravityOn;
 
+    [SyncVar]
+    public GameObject grabbingPlayer;
+
+    public GameObject laserMod;
+    public GameObject ln2Mod;
+    public GameObject acidMod;
+    public GameObject homingMod;
+    public GameObject rocketMod;
+    public GameObject duplicatorMod;
+
+    private GameObject currPlayer;
+    private Vector3 tempPos;
+    private NetworkInstanceId ___grabbingPlayerNetId;
+
     public override void OnStartClient()
     {
         base.OnStartClient();
@@ -131,4 +145,93 @@ public partial class InteriorTorpedoBehavior : NetworkBehaviour
         grabSound.Play();
 	    grabbed = true;
 	}
+
+    private void UNetVersion()
+    {
+    }
+
+    public bool NetworkgravityOn
+    {
+        get
+        {
+            return gravityOn;
+        }
+        set
+        {
+            SetSyncVar(value, ref gravityOn, 1u);
+        }
+    }
+
+    public GameObject NetworkgrabbingPlayer
+    {
+        get
+        {
+            return grabbingPlayer;
+        }
+        set
+        {
+            SetSyncVarGameObject(value, ref grabbingPlayer, 2u, ref ___grabbingPlayerNetId);
+        }
+    }
+
+    public override bool OnSerialize(NetworkWriter writer, bool forceAll)
+    {
+        if (forceAll)
+        {
+            writer.Write(gravityOn);
+            writer.Write(grabbingPlayer);
+            return true;
+        }
+        bool flag = false;
+        if ((syncVarDirtyBits & 1u) != 0)
+        {
+            if (!flag)
+            {
+                writer.WritePackedUInt32(syncVarDirtyBits);
+                flag = true;
+            }
+            writer.Write(gravityOn);
+        }
+        if ((syncVarDirtyBits & 2u) != 0)
+        {
+            if (!flag)
+            {
+                writer.WritePackedUInt32(syncVarDirtyBits);
+                flag = true;
+            }
+            writer.Write(grabbingPlayer);
+        }
+        if (!flag)
+        {
+            writer.WritePackedUInt32(syncVarDirtyBits);
+        }
+        return flag;
+    }
+
+    public override void OnDeserialize(NetworkReader reader, bool initialState)
+    {
+        if (initialState)
+        {
+            gravityOn = reader.ReadBoolean();
+            ___grabbingPlayerNetId = reader.ReadNetworkId();
+            return;
+        }
+        int num = (int)reader.ReadPackedUInt32();
+        if ((num & 1) != 0)
+        {
+            gravityOn = reader.ReadBoolean();
+        }
+        if ((num & 2) != 0)
+        {
+            grabbingPlayer = reader.ReadGameObject();
+        }
+    }
+
+    public override void PreStartClient()
+    {
+        if (!___grabbingPlayerNetId.IsEmpty())
+        {
+            NetworkgrabbingPlayer = ClientScene.FindLocalObject(___grabbingPlayerNetId);
+        }
+    }
 }

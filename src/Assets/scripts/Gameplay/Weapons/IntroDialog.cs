@@ -5,6 +5,8 @@ using UnityEngine.UI;
 
 public partial class IntroDialog : StateMachineBehaviour
 {
+    GameObject dialogText;
+    GameObject npcName;
     Text dialogTextComp;
     Text npcNameTextComp;
     string dialog;

@@ -6,6 +6,7 @@ public partial class ItemIconBehavior : MonoBehaviour
 
     public ItemType item;
     public string description;
+    public GameObject loadoutController;
 
     private LoadoutBehavior loadoutControllerBehavior;
     private SpriteRenderer sr;

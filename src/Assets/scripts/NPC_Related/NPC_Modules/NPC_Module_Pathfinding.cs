@@ -14,6 +14,13 @@ public class NPC_Module_Pathfinding : NPC_Module
     public LayerMask ladderCheckLayers;
     public Animator myAnimator;
     public CrouchCheckBehavior myCrouchCheck;
+    public GameObject myRenderer;
+    public Transform blr;
+    public Transform bul;
+    public Transform lul;
+    public Transform llr;
+    public Transform rul;
+    public Transform rlr;
 
     private bool stopMoving = true;
 
@@ -21,6 +28,7 @@ public class NPC_Module_Pathfinding : NPC_Module
     public bool jumping;
     public bool debug = false;
     public bool debugGrid = false;
+    public GameObject debugTarget;
     public int numFramesSinceLastVelocityChange = 0;
     public float lastVelocityDirection;
     public int numFramesNotMoving = 0;
@@ -67,6 +75,8 @@ public class NPC_Module_Pathfinding : NPC_Module
 
     private AStar.AStarGrid.GridSquare prevSquare = null;
     private bool stopAfterReach;
+    private Vector2 destination;
+    private Vector3 lastPos;
 
     private Transform transformFollowing;
 

@@ -3,6 +3,25 @@ using UnityEngine;
 
 public partial class PickupManagerBehavior : MonoBehaviour 
 {
+	public List<GameObject> allSubUpgrades;
+	public List<GameObject> allTorpUpgrades;
+	public List<GameObject> allExteriorWeaponSwaps;
+	public List<GameObject> allConsumableSupplies;
+	public List<GameObject> allHandheldItemPickups;
+	public List<GameObject> allPotions;
+	public List<GameObject> allTrash;
+	public List<GameObject> allMercenaries;
+	public GameObject backpackPrefab;
+	public GameObject failsafeRubyPile;
+	private GameObject lastSubUpgrade;
+	private GameObject lastTorpUpgrade;
+	private GameObject lastExteriorWeaponSwap;
+	private GameObject lastConsumableSupply;
+	private GameObject lastHandheldItem;
+	private GameObject lastPotion;
+	private GameObject lastTrash;
+	private GameObject lastItemGenerated;
+
 	public PickupManagerBehavior()
 	{
 		allSubUpgrades = new List<GameObject>();

@@ -311,4 +311,16 @@ public class ExteriorEnemyHealth : NetworkBehaviour, IDamageable
         OnBossKilled = null;
         OnBossKilledDebug = null;
     }
+
+    public int Networkhealth
+    {
+        get
+        {
+            return health;
+        }
+        set
+        {
+            SetSyncVar(value, ref health, 1u);
+        }
+    }
 }

@@ -5,11 +5,15 @@ public partial class TimeDevourerMouthBehavior : MonoBehaviour
 	public float spinupRadius = 100;
 	public float appliedTorque = 1;
 	public float maxAngularVelocity = 3;
+	public GameObject mouth1;
+	public GameObject mouth2;
+	public GameObject innerMouth;
 
 	private float mouthVelocity = 0;
 	private bool spinup = false;
 
     private Transform parentTransform;
+    private GameObject submarine;
 
     private void Awake()
     {

@@ -40,6 +40,7 @@ public partial class NPC_ControllerBehavior : MonoBehaviour {
     public int needHealOthers;
     [Header("For Debugging")]
     public List<NPC_Module_AI> myNPCs;
+    public List<GameObject> interiorEnemies;
     private Dictionary<NPC_Module_AI,NPCWithTask> npcsAndTasks;
     private Dictionary<Task, List<NPC_Module_AI>> tasksToNPCs;
     private Task[] orderedTasks;

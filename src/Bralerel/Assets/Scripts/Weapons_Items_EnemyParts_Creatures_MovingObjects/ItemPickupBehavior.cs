@@ -3,6 +3,7 @@ using UnityEngine.Networking;
 
 public class ItemPickupBehavior : PickupParent
 {
+    public GameObject skeletonChildObj;
     public ItemType myItem;
 
     [SyncVar(hook = "ShowOrHideSkeleton")]
@@ -48,7 +49,7 @@ public class ItemPickupBehavior : PickupParent
         HandleWeapons localHW = NetworkManagerBehavior.myLocalPlayer.GetComponent<HandleWeapons>();
 
         //always go for item2, unless it doesn't exist
-        if (localHW.GetItem(ItemSlot.item2) == ItemType.None && localHW.hasBackpack)
+        if (localHW.GetItem(ItemSlot.item2) == ItemType.none && localHW.hasBackpack)
         {
 
             localHW
@@ -59,7 +60,7 @@ public class ItemPickupBehavior : PickupParent
             LoadoutBehavior.saveItem2 = myItem;
 
         }
-        else if (localHW.GetItem(ItemSlot.item1) == ItemType.None) {
+        else if (localHW.GetItem(ItemSlot.item1) == ItemType.none) {
 
             localHW.SetItem(myItem, ItemSlot.item1);
 
@@ -96,6 +97,24 @@ public class ItemPickupBehavior : PickupParent
     public virtual void PickUpItem() {
         if (isServer) {
             NetworkServer.Destroy(gameObject);
+        }
+    }
+
+    public bool NetworkshowDeadBody
+    {
+        get
+        {
+            return showDeadBody;
+        }
+        set
+        {
+            if (NetworkServer.localClientActive && !base.syncVarHookGuard)
+            {
+                base.syncVarHookGuard = true;
+                ShowOrHideSkeleton(value);
+                base.syncVarHookGuard = false;
+            }
+            SetSyncVar(value, ref showDeadBody, 1u);
         }
     }
 }

@@ -13,6 +13,13 @@ public partial class PlayMenuManagerBehavior : MonoBehaviour {
     Dropdown networkInterfaceDropdown;
     Toggle passwordToggle;
 
+    GameObject curtains;
+    GameObject joinPanel;
+    GameObject hostPanel;
+    GameObject hostOnlineButton;
+    GameObject passwordButton;
+    GameObject PickNetworkInterface;
+
     public AudioSource curtainSound;
 
     string storedLobbyName;
@@ -223,7 +230,7 @@ public partial class PlayMenuManagerBehavior : MonoBehaviour {
     {
         if (inputLanLobbyName.text != string.Empty)
         {
-            InsightsLogger.SendCreatedGame(isSteam: false);
+            InsightsLogger.SendCreatedGame(online: false);
             NetworkManagerBehavior.LANLobbyName = inputLanLobbyName.text;
             NetworkManagerBehavior.LANGame = true;
             NetworkManagerBehavior.isLANHost = true;
@@ -398,7 +405,7 @@ public partial class PlayMenuManagerBehavior : MonoBehaviour {
         //If we're in the clear, start game
         else
         {
-            InsightsLogger.SendCreatedGame(isSteam: true);
+            InsightsLogger.SendCreatedGame(online: true);
             inputPassword.interactable = false;
             curtains.GetComponent<Animator>().SetBool("open", false);
             curtainSound.Play();

@@ -4,6 +4,7 @@ using UnityEngine;
 using UnityEngine.Networking;
 
 public partial class PowerAlienBlastBehavior : MonoBehaviour {
+    public GameObject rootBlastObj;
     public int damage = 1; //base number of bubbles
     bool damagedMyTarget = false;
 

@@ -15,6 +15,9 @@ public partial class NetworkManagerBehavior : NobleConnect.UNet.NobleNetworkMana
     public static short myPlayerControllerID;
     public static PlayerNetworking myPlayerNetworking;
     public static PlayerNetworkingChannel4 myChannel4Networking;
+    public static GameObject myLocalPlayer;
+    public static GameObject myPlayerListingButton;
+    public static GameModes gameMode = GameModes.Multiplayer;
 
     public static NetworkInstanceId myPlayerID;
 
@@ -85,6 +88,11 @@ public partial class NetworkManagerBehavior : NobleConnect.UNet.NobleNetworkMana
     public static List<GameObject> allPlayersInGame = new List<GameObject>();
     public static List<GameObject> crewMembers = new List<GameObject>();
     public static List<SkeletonBehavior> deadBodies = new List<SkeletonBehavior>();
+    public List<GameObject> playersLoadedGame = new List<GameObject>();
+    public List<GameObject> playersLoadedCave = new List<GameObject>();
+    public List<GameObject> playersLoadedSubInterior = new List<GameObject>();
+    public List<GameObject> playersLoadedStableMainScene = new List<GameObject>();
+    public List<GameObject> playersLoadoutReady = new List<GameObject>();
 
     public bool onlineReady
     {

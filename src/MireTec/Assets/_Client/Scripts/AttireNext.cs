@@ -3,6 +3,7 @@ using UnityEngine;
 
 public partial class AttireNext : MonoBehaviour {
     public MyPlayer findPlayer;
+    GameObject player;
 
     SpriteRenderer shirt;
     SpriteRenderer leg1;

@@ -5,6 +5,14 @@ using UnityEngine.UI;
 
 public partial class PlayerNetworking : NetworkBehaviour
 {
+    public GameObject interiorTorpedoPrefab;
+    public GameObject alertArrow;
+    public GameObject speechBubble;
+    public GameObject messagePrefab;
+    public GameObject deadBody;
+    private GameObject myAlertArrow;
+    private GameObject myBubble;
+
     [Command]
     public void CmdRequestSubmarineControl(GameObject playerID, bool entering)
     {
@@ -647,7 +655,7 @@ public partial class PlayerNetworking : NetworkBehaviour
 
                 if (theDeadPlayer == NetworkManagerBehavior.myLocalPlayer)
                 {
-                    deadPlayerHealth.FireCommandToSetDead();
+                    deadPlayerHealth.FireCommandToSetDead(theDeadPlayer);
 
                     MoveCharacter findCameraScript = GetComponent<MoveCharacter>();
 

@@ -23,6 +23,9 @@ public partial class EMPExteriorBehavior : NetworkBehaviour
 
     private Collider2D[] collisions;
     private SpriteRenderer[] allChildRenderers;
+    public Vector3 minScale;
+    public Vector3 maxScale;
+    public GameObject radiusObj;
 
    
     

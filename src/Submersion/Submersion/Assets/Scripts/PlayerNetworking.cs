@@ -7,6 +7,8 @@ using System.Runtime.ExceptionServices;
 
 public partial class PlayerNetworking : NetworkBehaviour
 {
+	public GameObject bananaPickupPrefab;
+	public GameObject batteryPickupPrefab;
 
 	[Command]
 	public void CmdChangeCannonAmmo(GameObject weaponsConsole, WeaponsConsoleBehavior.AmmoType ammoType)

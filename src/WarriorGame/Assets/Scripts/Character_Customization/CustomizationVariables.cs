@@ -52,6 +52,7 @@ public partial class CustomizationVariables : MonoBehaviour {
     [SerializeField] Text playerName;
     [SerializeField] InputField NameTextBox;
     MoveCharacter moveCharacterScript;
+    GameObject player;
     CustomizationSelector.Gender headGender;
 
     const int maxChecks = 500;

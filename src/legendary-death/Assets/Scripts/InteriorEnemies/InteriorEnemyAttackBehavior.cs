@@ -29,6 +29,10 @@ public partial class InteriorEnemyAttackBehavior : MonoBehaviour
     public HealthController attachedHC;
     public NPC_Module_Health attachedNPCHC;
     public bool requestedAttach;
+    public GameObject HeadLatcherObj;
+    public GameObject attachedTo;
+    public GameObject attachedHead;
+    private GameObject myTarget;
     private Vector3 attachedHeadOffset = new Vector2();
 
     private void Start()

@@ -36,10 +36,20 @@ public partial class InteriorEnemyDamageController : NetworkBehaviour, IDamageab
     private float origAnimatorSpeed = 1f;
     private float hitStopTimer;
     private HashSet<DamageSource> damageSources = new HashSet<DamageSource>();
+    public Vector3 mySize;
+    public GameObject[] loot;
+    private GameObject chosenLoot;
+    private Vector3 randomPos;
+    public GameObject ragDoll;
+    public GameObject objectForRagDollScale;
+    private GameObject myRagDoll;
+    private Vector3 lastPosWhenDamageWasTaken;
+    private Vector2 lastDamagePoint;
 
     protected partial class DamageSource
     {
         public float timer = 0.5f;
+        public GameObject damageSource;
         public DamageSource(GameObject newDamageSource, float newTimer)
         {
             damageSource = newDamageSource;

@@ -9,6 +9,14 @@ public partial class WeaponsFactory : MonoBehaviour
 	private static ReferenceAssociator refAssociator;
 	private static WeaponData cannon = null;
 
+	public GameObject cannonExternalCannon;
+	public GameObject cannonNetworkInstanceInternalConsole;
+	public GameObject cannonNetworkInstanceInternalDispenser;
+	public GameObject cannonNetworkInstanceInternalController;
+	public GameObject cannonNetworkInstanceInternalTube1;
+	public GameObject cannonNetworkInstanceInternalTube2;
+	public GameObject cannonNetworkInstanceInternalTube3;
+
 	public static WeaponData GetWeapon(WEAPON_TYPE type)
 	{
 		switch (type)
@@ -28,6 +36,11 @@ public partial class WeaponsFactory : MonoBehaviour
 	public partial class WeaponData
 	{
 
+		public GameObject exterior;
+		public GameObject console;
+		public GameObject dispenser;
+		public GameObject controller;
+		public GameObject[] extras;
 		private ReferenceAssociator refAssociator;
 
 		public WeaponData(GameObject exterior, GameObject console, GameObject dispenser, GameObject controller, GameObject[] extras, ReferenceAssociator refAssociator)

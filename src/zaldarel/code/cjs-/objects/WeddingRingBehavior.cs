@@ -12,6 +12,7 @@ public partial class WeddingRingBehavior : WeaponParent
 
     private Collider2D[] collisions = new Collider2D[0];
     private HealthController myPlayerHealthController;
+    private Dictionary<GameObject, DateTime> marriageProposals = new Dictionary<GameObject, DateTime>();
 
     protected override HashSet<string> SetInteractableObjects()
     {

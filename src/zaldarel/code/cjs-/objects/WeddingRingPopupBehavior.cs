@@ -5,6 +5,9 @@ public partial class WeddingRingPopupBehavior : MonoBehaviour
 {
 	public Text myText;
 
+	private GameObject playerProposing;
+	private GameObject playerBeingProposedTo;
+
 	private void Start()
 	{
 		

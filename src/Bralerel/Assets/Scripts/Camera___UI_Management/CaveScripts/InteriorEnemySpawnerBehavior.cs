@@ -5,6 +5,10 @@ using UnityEngine;
 using UnityEngine.Networking;
 
 public partial class InteriorEnemySpawnerBehavior : MonoBehaviour {
+    public GameObject creatureToSpawn;
+    public GameObject spawnLocationObject;
+    private List<GameObject> mySpawns;
+    private GameObject[] creatureList;
 
     [Header("Interval Spawn Properties")]
     public bool intervalSpawns; //dictates whether to spawn at set intervals or not

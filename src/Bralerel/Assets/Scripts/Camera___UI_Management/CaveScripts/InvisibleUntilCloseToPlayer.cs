@@ -6,6 +6,7 @@ public partial class InvisibleUntilCloseToPlayer : MonoBehaviour {
     Color[] allSpriteColors;
     public float fadeSpeed = 2f;
     public float distForFadeIn = 10f;
+    GameObject myPlayer;
 
 	// Use this for initialization
 	void Start () {

@@ -10,6 +10,15 @@ public class NPC_Module_Chat : NPC_Module {
 
     public Text nameText;
 
+    public string Networknpc_name {
+        get {
+            return npc_name;
+        }
+        set {
+            SetSyncVar(value, ref npc_name, 1u);
+        }
+    }
+
     public Queue<string> outboundMessages = new Queue<string>();
 
     bool isServerOrig;

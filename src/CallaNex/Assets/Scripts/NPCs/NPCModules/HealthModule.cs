@@ -14,6 +14,8 @@ public class NPC_Module_Health : NPC_Module, IDamageable {
     public string[] botNearDeadMessages; //Messages when near dead for server
     public string[] botDeadMessages; //Messages when dead for server
 	public bool livesOnce = false;
+	public GameObject livesOnceCorpse;
+	public GameObject skeletonInstance;
 
 	public NPC_Skin mySkinModule;
 	

@@ -11,6 +11,7 @@ public partial class LobbyPlayerListingButtonBehavior : NetworkBehaviour
     [SyncVar]
     public string myNameString;
     bool isMyListing;
+    public GameObject playerOwner;
 
 
     void Start()

@@ -13,6 +13,7 @@ public partial class LooseFollowBehavior : MonoBehaviour
     public bool oscillate = true;
 
     bool turnLeft = true;
+    GameObject submarine;
 
 	// Use this for initialization
 	void Start ()

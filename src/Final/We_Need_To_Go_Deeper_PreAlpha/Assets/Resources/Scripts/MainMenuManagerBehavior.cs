@@ -19,6 +19,32 @@ public partial class MainMenuManagerBehavior : MonoBehaviour
 
     public AudioSource curtainSound;
 
+    private GameObject exitPrompt;
+    private GameObject options;
+    private GameObject vidOptions;
+    private GameObject audOptions;
+    private GameObject techOptions;
+    private GameObject accessibilityOptions;
+    private GameObject controls;
+    private GameObject extras;
+    private GameObject credits;
+    private GameObject leaderBoards;
+    private GameObject help;
+    private GameObject gamepadControls;
+    private GameObject keypadControls;
+    private GameObject curtains;
+
+    public GameObject helpPage1;
+    public GameObject helpPage2;
+    public GameObject helpPage3;
+    public GameObject helpPage4;
+    public GameObject helpPage5;
+    public GameObject helpPage6;
+    public GameObject helpPage7;
+    public GameObject helpPage8;
+    public GameObject buriedTreasureButton;
+    public GameObject jumpScareJerry;
+
     void Awake()
     {
         OptionsData.LoadStatData();

@@ -2,6 +2,7 @@ using UnityEngine;
 
 public partial class BlastRockBehaviour : MonoBehaviour, IParticle
 {
+    private Vector3 scale;
     public Transform ParticleParent;
 
     // Other components of the particle.

@@ -4,6 +4,8 @@ using UnityEngine.Networking;
 
 public partial class UpgradeCrateBehavior : NetworkBehaviour, IDamageable
 {
+    public GameObject chainParticles;
+    public GameObject crateParticles;
     [SyncVar]
     public int health = 3;
     public Sprite health3Sprite;
@@ -163,4 +165,38 @@ public partial class UpgradeCrateBehavior : NetworkBehaviour, IDamageable
             Instantiate(crateParticles, new Vector3(transform.position.x, transform.position.y + .407f, transform.position.z), Quaternion.identity);
         }
     }
+
+	private static int kRpcRpcHitCrate;
+
+	protected static void InvokeRpcRpcHitCrate(NetworkBehaviour obj, NetworkReader reader)
+	{
+		if (!NetworkClient.active)
+		{
+			Debug.LogError("RPC RpcHitCrate called on server.");
+			return;
+		}
+		((UpgradeCrateBehavior)obj).RpcHitCrate();
+	}
+
+	public void CallRpcHitCrate()
+	{
+		if (!NetworkServer.active)
+		{
+			Debug.LogError("RPC Function RpcHitCrate called on client.");
+			return;
+		}
+		NetworkWriter networkWriter = new NetworkWriter();
+		networkWriter.Write((short)0);
+		networkWriter.Write((short)2);
+		networkWriter.WritePackedUInt32((uint)kRpcRpcHitCrate);
+		networkWriter.Write(GetComponent<NetworkIdentity>().netId);
+		SendRPCInternal(networkWriter, 0, "RpcHitCrate");
+	}
+
+	static UpgradeCrateBehavior()
+	{
+		kRpcRpcHitCrate = -1666455769;
+		RegisterRpcDelegate(typeof(UpgradeCrateBehavior), kRpcRpcHitCrate, InvokeRpcRpcHitCrate);
+		NetworkCRC.RegisterBehaviour("UpgradeCrateBehavior", 0);
+	}
 }

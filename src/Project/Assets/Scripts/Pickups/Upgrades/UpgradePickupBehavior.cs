@@ -5,6 +5,7 @@ public class UpgradePickupBehavior : PickupParent
 {
 
     public bool stackable = true;
+    protected GameObject upgradeText;
 
     public override bool IsUsable()
     {

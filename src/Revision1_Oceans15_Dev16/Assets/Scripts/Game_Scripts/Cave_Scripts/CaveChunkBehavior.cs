@@ -39,6 +39,23 @@ public partial class CaveChunkBehavior : NetworkBehaviour {
 
 	[SyncVar] public int seed;
 
+	public GameObject overlayPrefab;
+
+	private List<GameObject> spawnPoints = new List<GameObject>();
+	private List<GameObject> treasureSpawnPoints = new List<GameObject>();
+	private List<GameObject> enemySpawnPoints = new List<GameObject>();
+	private List<GameObject> decorationSpawnPoints = new List<GameObject>();
+	private static List<GameObject> extraDecorationSpawnPoints = new List<GameObject>();
+
+	public int Networkseed {
+		get {
+			return seed;
+		}
+		set {
+			SetSyncVar(value, ref seed, 1u);
+		}
+	}
+
 	void Awake() {
 		GameObject _cavePopulator = GameObject.Find("CavePopulator");
 		if (_cavePopulator != null) {

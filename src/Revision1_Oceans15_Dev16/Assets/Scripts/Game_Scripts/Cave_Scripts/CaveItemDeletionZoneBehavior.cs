@@ -5,6 +5,8 @@ public partial class CaveItemDeletionZoneBehavior : MonoBehaviour {
 
 	private Collider2D[] itemsInDeletionZone;
 	public LayerMask layersToCheckForDeletion;
+	public GameObject ULPoint;
+	public GameObject BRPoint;
 
 	void FixedUpdate() {
 

@@ -8,6 +8,10 @@ public partial class CavePlayerSpawnPoint : MonoBehaviour {
 
 	private bool foundMyPlayer=false;
 
+	public GameObject interactionHighlight;
+	public GameObject ULPoint;
+	public GameObject BRPoint;
+
 	void Start(){
 		GameControllerBehavior.cavePlayerSpawnPoint = gameObject;
 	}

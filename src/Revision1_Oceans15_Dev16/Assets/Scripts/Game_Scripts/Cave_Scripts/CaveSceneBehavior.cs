@@ -13,6 +13,10 @@ public partial class CaveSceneBehavior : MonoBehaviour {
 	public LayerMask enemyLayer;
 	public LayerMask defaultLayer;
 
+	public GameObject instantiatedCaveScene;
+	public GameObject ULPoint;
+	public GameObject BRPoint;
+
 	void Awake() {
 		GameControllerBehavior.caveScene = this;
 	}

@@ -4,6 +4,7 @@ using UnityEngine.UI;
 
 public class eldritchStaffBehavior : WeaponParent
 {
+    public GameObject projectile;
 
     public Transform staffEnd;
     public int damage = 1;

@@ -4,6 +4,8 @@ using UnityEngine.Networking;
 
 public partial class eldritchStaffProjectileBehavior : MonoBehaviour
 {
+    private Vector3 direction;
+    private GameObject target;
 
 
 

@@ -4,6 +4,7 @@ using UnityEngine.Networking;
 public partial class EldritchShrineShootingBehavior : NetworkBehaviour
 {
     public Transform spawnPoint;
+    public GameObject projectile;
 
     // Control Options
 

@@ -9,6 +9,14 @@ public partial class WormAnimationBehavior : MonoBehaviour
 	public float amplitude;
 
 	public Rigidbody2D rb; // Used for speed
+
+	public GameObject wormHead;
+	public GameObject wormBody;
+	public GameObject wormTail;
+
+	public GameObject wHead;
+	public GameObject wTail;
+	private GameObject[] wormParts;
 	
 	private SpriteRenderer[] wormSprites;
 	private uint time = 0;

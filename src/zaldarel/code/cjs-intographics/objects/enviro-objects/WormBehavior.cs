@@ -35,6 +35,10 @@ public partial class WormBehavior : MonoBehaviour
     private bool headInRocks;
     private bool tailInRocks;
 
+    private GameObject submarine;
+    private GameObject wormHead;
+    private GameObject wormTail;
+
     private void Start () 
 	{
         submarine = GameControllerBehavior.submarine;

@@ -2,6 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Networking;
+using System.Runtime.InteropServices;
 
 public partial class PlayerListingsHandler : NetworkBehaviour {
 
@@ -20,6 +21,25 @@ public partial class PlayerListingsHandler : NetworkBehaviour {
 	private NetworkInstanceId ___playerObj6NetId;
 
 	private NetworkInstanceId ___playerObj7NetId;
+
+    public List<GameObject> orderedCrew;
+
+    [SyncVar]
+    public GameObject playerObj0;
+    [SyncVar]
+    public GameObject playerObj1;
+    [SyncVar]
+    public GameObject playerObj2;
+    [SyncVar]
+    public GameObject playerObj3;
+    [SyncVar]
+    public GameObject playerObj4;
+    [SyncVar]
+    public GameObject playerObj5;
+    [SyncVar]
+    public GameObject playerObj6;
+    [SyncVar]
+    public GameObject playerObj7;
 
     private void OnEnable()
     {
@@ -127,6 +147,102 @@ public partial class PlayerListingsHandler : NetworkBehaviour {
         orderedCrew.Add(playerObj5);
         orderedCrew.Add(playerObj6);
         orderedCrew.Add(playerObj7);
+    }
+    public GameObject NetworkplayerObj0
+    {
+        get
+        {
+            return playerObj0;
+        }
+        [param: In]
+        set
+        {
+            SetSyncVarGameObject(value, ref playerObj0, 1u, ref ___playerObj0NetId);
+        }
+    }
+    public GameObject NetworkplayerObj1
+    {
+        get
+        {
+            return playerObj1;
+        }
+        [param: In]
+        set
+        {
+            SetSyncVarGameObject(value, ref playerObj1, 2u, ref ___playerObj1NetId);
+        }
+    }
+    public GameObject NetworkplayerObj2
+    {
+        get
+        {
+            return playerObj2;
+        }
+        [param: In]
+        set
+        {
+            SetSyncVarGameObject(value, ref playerObj2, 4u, ref ___playerObj2NetId);
+        }
+    }
+    public GameObject NetworkplayerObj3
+    {
+        get
+        {
+            return playerObj3;
+        }
+        [param: In]
+        set
+        {
+            SetSyncVarGameObject(value, ref playerObj3, 8u, ref ___playerObj3NetId);
+        }
+    }
+    public GameObject NetworkplayerObj4
+    {
+        get
+        {
+            return playerObj4;
+        }
+        [param: In]
+        set
+        {
+            SetSyncVarGameObject(value, ref playerObj4, 16u, ref ___playerObj4NetId);
+        }
+    }
+    public GameObject NetworkplayerObj5
+    {
+        get
+        {
+            return playerObj5;
+        }
+        [param: In]
+        set
+        {
+            SetSyncVarGameObject(value, ref playerObj5, 32u, ref ___playerObj5NetId);
+        }
+    }
+    public GameObject NetworkplayerObj6
+    {
+        get
+        {
+            return playerObj6;
+        }
+        [param: In]
+        set
+        {
+            SetSyncVarGameObject(value, ref playerObj6, 64u, ref ___playerObj6NetId);
+        }
+    }
+    public GameObject NetworkplayerObj7
+    {
+        get
+        {
+            return playerObj7;
+        }
+        [param: In]
+        set
+        {
+            SetSyncVarGameObject(value, ref playerObj7, 128u, ref ___playerObj7NetId);
+        }
     }
     void UNetVersion()
     {

@@ -93,6 +93,73 @@ public class PlayerNetworkingChannel4 : NetworkBehaviour
             }
         }
     }
+    private static int kCmdCmdSyncArmAngle;
+    private static int kCmdCmdAnimateWaterPump;
+    public void CallCmdSyncArmAngle(float angle)
+    {
+        if (!NetworkClient.active)
+        {
+            Debug.LogError("Command function CmdSyncArmAngle called on server.");
+            return;
+        }
+        if (isServer)
+        {
+            CmdSyncArmAngle(angle);
+            return;
+        }
+        NetworkWriter networkWriter = new NetworkWriter();
+        networkWriter.Write((short)0);
+        networkWriter.Write((short)5);
+        networkWriter.WritePackedUInt32((uint)kCmdCmdSyncArmAngle);
+        networkWriter.Write(GetComponent<NetworkIdentity>().netId);
+        networkWriter.Write(angle);
+        SendCommandInternal(networkWriter, 4, "CmdSyncArmAngle");
+    }
+    public void CallCmdAnimateWaterPump()
+    {
+        if (!NetworkClient.active)
+        {
+            Debug.LogError("Command function CmdAnimateWaterPump called on server.");
+            return;
+        }
+        if (isServer)
+        {
+            CmdAnimateWaterPump();
+            return;
+        }
+        NetworkWriter networkWriter = new NetworkWriter();
+        networkWriter.Write((short)0);
+        networkWriter.Write((short)5);
+        networkWriter.WritePackedUInt32((uint)kCmdCmdAnimateWaterPump);
+        networkWriter.Write(GetComponent<NetworkIdentity>().netId);
+        SendCommandInternal(networkWriter, 4, "CmdAnimateWaterPump");
+    }
+    protected static void InvokeCmdCmdSyncArmAngle(NetworkBehaviour obj, NetworkReader reader)
+    {
+        if (!NetworkServer.active)
+        {
+            Debug.LogError("Command CmdSyncArmAngle called on client.");
+            return;
+        }
+        ((PlayerNetworkingChannel4)obj).CmdSyncArmAngle(reader.ReadSingle());
+    }
+    protected static void InvokeCmdCmdAnimateWaterPump(NetworkBehaviour obj, NetworkReader reader)
+    {
+        if (!NetworkServer.active)
+        {
+            Debug.LogError("Command CmdAnimateWaterPump called on client.");
+            return;
+        }
+        ((PlayerNetworkingChannel4)obj).CmdAnimateWaterPump();
+    }
+    static PlayerNetworkingChannel4()
+    {
+        kCmdCmdSyncArmAngle = 1288372915;
+        NetworkBehaviour.RegisterCommandDelegate(typeof(PlayerNetworkingChannel4), kCmdCmdSyncArmAngle, InvokeCmdCmdSyncArmAngle);
+        kCmdCmdAnimateWaterPump = 1733458471;
+        NetworkBehaviour.RegisterCommandDelegate(typeof(PlayerNetworkingChannel4), kCmdCmdAnimateWaterPump, InvokeCmdCmdAnimateWaterPump);
+        NetworkCRC.RegisterBehaviour("PlayerNetworkingChannel4", 0);
+    }
     void UNetVersion()
     {
     }

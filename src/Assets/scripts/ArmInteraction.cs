@@ -1,0 +1,6 @@
+public enum ArmInteraction
+{
+    swing,
+    aim,
+    pointer = aim
+}

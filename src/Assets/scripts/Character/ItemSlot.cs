@@ -1,0 +1,5 @@
+public enum ItemSlot
+{
+	item1,
+	item2
+}

@@ -1,0 +1,7 @@
+namespace Enums
+{
+    public static class TransitionState
+    {
+        public const int On = 0;
+    }
+}

@@ -1,0 +1,4 @@
+public interface IMoveSpeedEffects
+{
+    void ApplyMoveSpeedMultiplier(float newMultiplier, float timer);
+}

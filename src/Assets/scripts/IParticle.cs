@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public interface IParticle
+{
+    void Initialize();
+    void AddToFactory();
+    GameObject GetGameObject();
+}

@@ -1,0 +1,4 @@
+public enum LeftRight {
+	LEFT = 1,
+	RIGHT = 2
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class MenuButtonToScene : MonoBehaviour
+{
+	public static bool useAwakenedMode;
+}

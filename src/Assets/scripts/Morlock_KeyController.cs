@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class Morlock_KeyController : MonoBehaviour {
+    public static int keyCount;
+}

@@ -1,0 +1,1 @@
+public delegate void MoveSubscription(NPC_ModuleController.MoveMessage input);

@@ -1,0 +1,1 @@
+public delegate void ReviveSubscription(NPC_ModuleController.ReviveMessage input);

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class CustomizationSceneBehavior : MonoBehaviour
+{
+	public static bool lookingAtPet;
+}

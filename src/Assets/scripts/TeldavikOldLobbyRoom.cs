@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class TeldavikOldLobbyRoom : MonoBehaviour
+{
+	public static bool allowMidGameJoining = true;
+}

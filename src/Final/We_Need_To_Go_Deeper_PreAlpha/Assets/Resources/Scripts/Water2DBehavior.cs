@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class Water2DBehavior : MonoBehaviour
+{
+	public enum WATERTYPE
+	{
+		TheWork = Water.gigerWater
+	}
+}

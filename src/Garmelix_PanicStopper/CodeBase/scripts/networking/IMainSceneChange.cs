@@ -1,0 +1,4 @@
+public interface IMainSceneChange
+{
+    void MainSceneChange();
+}

@@ -1,0 +1,26 @@
+public enum PetType
+{
+    None,
+    birdPet1,
+    eyeCatPet,
+    bassetSlugPet,
+    eggEyesPet,
+    fungusPet,
+    globulePet1,
+    globulePet2,
+    limeParrotPet,
+    maggotHamsterPet,
+    peanutDogPet,
+    sharkPet,
+    spilobitePet,
+    squidCatPet,
+    teethBonePet,
+    vineEyePet,
+    goatPet,
+    goldfishPet,
+    robertPet,
+    crabPet,
+    frobbitPet,
+    slimePet,
+    snowPet
+}
