@@ -54,6 +54,11 @@ namespace UnityEngine
         // pivot is given relative to the rect (0..1), kept in pixels.
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)
         {
+            // Unity answers null when there is no texture.
+            if (texture == null)
+            {
+                return null;
+            }
             Sprite sprite = new Sprite();
             sprite.texture = texture;
             sprite.rect = rect;

@@ -186,7 +186,14 @@ namespace UnityEngine
                     }
                 }
             }
-            return found.ToArray();
+            // Like Unity, the array is made of the type asked for, so that `as T[]` works.
+            if (!typeof(Object).IsAssignableFrom(type))
+            {
+                return found.ToArray();
+            }
+            Object[] typed = (Object[])Array.CreateInstance(type, found.Count);
+            found.CopyTo(typed);
+            return typed;
         }
     }
 

@@ -235,7 +235,8 @@ namespace UnityStandIn
             {
                 LoadPendingScene();
             }
-            foreach (MonoBehaviour b in Behaviours())
+            List<MonoBehaviour> behaviours = Behaviours();
+            foreach (MonoBehaviour b in behaviours)
             {
                 if (!b.started && b.awoken && b.isActiveAndEnabled && !b.destroyed)
                 {
@@ -243,22 +244,26 @@ namespace UnityStandIn
                     CallMessage(b, "Start");
                 }
             }
-            CallAll("FixedUpdate");
-            RunCoroutines(Phase.FixedUpdate);
-            CallAll("Update");
-            RunInvocations();
-            RunCoroutines(Phase.Update);
-            CallAll("LateUpdate");
-            RunCoroutines(Phase.EndOfFrame);
+            CallAll(behaviours, "FixedUpdate");
+            RunCoroutines(behaviours, Phase.FixedUpdate);
+            CallAll(behaviours, "Update");
+            RunInvocations(behaviours);
+            RunCoroutines(behaviours, Phase.Update);
+            CallAll(behaviours, "LateUpdate");
+            RunCoroutines(behaviours, Phase.EndOfFrame);
             RunDestroys();
         }
 
         private static List<MonoBehaviour> Behaviours()
         {
             List<MonoBehaviour> all = new List<MonoBehaviour>();
-            foreach (GameObject go in LiveObjects())
+            foreach (GameObject go in live.ToArray())
             {
-                foreach (Component c in go.components.ToList())
+                if (go.destroyed || go.IsAsset)
+                {
+                    continue;
+                }
+                foreach (Component c in go.components)
                 {
                     if (c is MonoBehaviour b && !b.destroyed)
                     {
@@ -269,9 +274,9 @@ namespace UnityStandIn
             return all;
         }
 
-        private static void CallAll(string message)
+        private static void CallAll(List<MonoBehaviour> behaviours, string message)
         {
-            foreach (MonoBehaviour b in Behaviours())
+            foreach (MonoBehaviour b in behaviours)
             {
                 if (b.started && !b.destroyed && b.isActiveAndEnabled)
                 {
@@ -280,9 +285,9 @@ namespace UnityStandIn
             }
         }
 
-        private static void RunInvocations()
+        private static void RunInvocations(List<MonoBehaviour> behaviours)
         {
-            foreach (MonoBehaviour b in Behaviours())
+            foreach (MonoBehaviour b in behaviours)
             {
                 foreach (Invocation i in b.invocations.ToList())
                 {
@@ -303,10 +308,14 @@ namespace UnityStandIn
             }
         }
 
-        private static void RunCoroutines(Phase phase)
+        private static void RunCoroutines(List<MonoBehaviour> behaviours, Phase phase)
         {
-            foreach (MonoBehaviour b in Behaviours())
+            foreach (MonoBehaviour b in behaviours)
             {
+                if (b.coroutines.Count == 0)
+                {
+                    continue;
+                }
                 foreach (Coroutine c in b.coroutines.ToList())
                 {
                     if (!b.destroyed && !c.finished && b.gameObject.activeInHierarchy && c.Ready(phase))

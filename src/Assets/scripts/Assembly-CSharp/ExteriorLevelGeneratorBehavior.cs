@@ -55,12 +55,12 @@ public partial class ExteriorLevelGeneratorBehavior : NetworkBehaviour {
 	private GameObject newChunk;
 	//array of prefabs to sequentially go through
 	private GameObject[] PotentialChunks = new GameObject[2]; //list of all potential chunks
-	private GameObject[] CChunks = new GameObject[2]; //list of all potential claustrophobic chunks
-	private GameObject[] OChunks = new GameObject[2]; //list of all potential open chunks
-	private GameObject[] MChunks = new GameObject[2]; //list of all potential media size chunks
-	private GameObject[] BossChunks = new GameObject[10]; //stores the boss chunks for each water type
-	private GameObject[] PreBossChunks = new GameObject[10]; //stores the pre-boss chunks for each water type
-	private GameObject[] BranchingPathChunks = new GameObject[2]; //stores the branching path chunks for each water type
+	[SerializeField] private GameObject[] CChunks = new GameObject[2]; //list of all potential claustrophobic chunks
+	[SerializeField] private GameObject[] OChunks = new GameObject[2]; //list of all potential open chunks
+	[SerializeField] private GameObject[] MChunks = new GameObject[2]; //list of all potential media size chunks
+	[SerializeField] private GameObject[] BossChunks = new GameObject[10]; //stores the boss chunks for each water type
+	[SerializeField] private GameObject[] PreBossChunks = new GameObject[10]; //stores the pre-boss chunks for each water type
+	[SerializeField] private GameObject[] BranchingPathChunks = new GameObject[2]; //stores the branching path chunks for each water type
 	private GameObject[] waterTiles;
 
 	[Header("RockCluster Sprites")]
