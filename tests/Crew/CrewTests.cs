@@ -69,13 +69,20 @@ public class CrewTests : GameTest
         Assert.Contains(bot, NetworkManagerBehavior.crewMembers);
 
         NPC_ModuleController controller = bot.GetComponent<NPC_ModuleController>();
+        Rigidbody2D body = bot.GetComponent<Rigidbody2D>();
         controller.Publish(new NPC_ModuleController.MoveMessage(new Vector2(4f, 0.5f), true));
-        Walk(bot, () => bot.GetComponent<Rigidbody2D>().velocity.x > 0f);
+        Walk(bot, () => body.velocity.x > 0f);
         Walk(bot, () => controller.blackboard.GetValue("reachedDestination", out bool reached) && reached);
-
         Assert.InRange(bot.transform.position.x, 4f, 4.25f);
         PlayerLoop.Step(2);
-        Assert.Equal(0f, bot.GetComponent<Rigidbody2D>().velocity.x);
+        Assert.Equal(0f, body.velocity.x);
+
+        // Sent back, it turns around; told to stop, it stands where it is.
+        controller.Publish(new NPC_ModuleController.MoveMessage(new Vector2(0f, 0.5f)));
+        Walk(bot, () => body.velocity.x < 0f);
+        controller.Publish(new NPC_ModuleController.MoveMessage(true));
+        PlayerLoop.Step(2);
+        Assert.Equal(0f, body.velocity.x);
     }
 
     [Fact]

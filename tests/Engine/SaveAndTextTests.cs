@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Steamworks;
 using UnityEngine;
 using UnityStandIn;
@@ -55,5 +56,9 @@ public class SaveAndTextTests : GameTest
         Assert.Equal("all hands on deck ", Censor.CensorString("all hands on deck"));
         Censor.allowSwearWords = true;
         Assert.Equal("darn that **** ", Censor.CensorString("darn that slur"));
+        foreach (string list in new[] { "stemmedRacialSlurs", "stemmedSwearWords" })
+        {
+            typeof(Censor).GetField(list, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        }
     }
 }

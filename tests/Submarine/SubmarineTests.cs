@@ -1,10 +1,11 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Networking;
 using UnityStandIn;
 using Xunit;
 
-// The submarine's jobs: its consoles, piloting, the cannon, torpedoes, power, hull damage and flooding, on the in-process host.
+// The submarine's jobs on the in-process host: its consoles, piloting, the cannon, torpedoes, power, hull damage and flooding.
 public class SubmarineTests : GameTest
 {
     private GameObject player;
@@ -19,57 +20,67 @@ public class SubmarineTests : GameTest
         GameControllerBehavior.playerInWeapons = null;
         GameControllerBehavior.mainPowerConsoleSwitch = null;
         GameControllerBehavior.floodSystemController = null;
+        GameControllerBehavior.exteriorCameraFollower = null;
+        GameControllerBehavior.interiorCameraFollower = null;
         GameControllerBehavior.AllConsoles = new System.Collections.ArrayList();
+        GameControllerBehavior.batteriesUsed = 0;
         NetworkManagerBehavior.myLocalPlayer = null;
         NetworkManagerBehavior.myPlayerNetworking = null;
+        ExteriorCameraVariables.extCamera = null;
+        InteriorCameraBehavior.interiorCamera = null;
         MoveCharacter.viewingSub = false;
         ChatBoxSwitch.isChatting = false;
         AIDMBehavior.inCave = false;
-        GameControllerBehavior.batteriesUsed = 0;
         GlobalStats.repairBooster = 0;
-        GameControllerBehavior.exteriorCameraFollower = null;
-        GameControllerBehavior.interiorCameraFollower = null;
-        ExteriorCameraVariables.extCamera = null;
-        InteriorCameraBehavior.interiorCamera = null;
     }
 
-    // The host with its local player (arms free, standing at the origin) and the submarine's stats.
+    // The host with its local player (arms free, at the origin; walking and its own scripts left to the player's tests) and the submarine's stats.
     private void StartHost()
     {
-        GameObject player = PlayerLoop.CreatePrefab("Player", typeof(NetworkIdentity), typeof(PlayerNetworking), typeof(MoveCharacter), typeof(HandleWeapons), typeof(HealthController), typeof(PlayerStats), typeof(BoxCollider2D));
-        player.tag = "Player";
-        GameObject renderers = PlayerLoop.CreatePrefab("Renderers", typeof(SpriteRenderer));
-        GameObject body = PlayerLoop.CreatePrefab("obj_UpperBody");
-        GameObject arm = PlayerLoop.CreatePrefab("obj_ArmRight", typeof(PointArm));
-        GameObject weaponPoint = PlayerLoop.CreatePrefab("obj_WeaponPoint");
-        renderers.transform.SetParent(player.transform);
-        body.transform.SetParent(renderers.transform);
-        arm.transform.SetParent(body.transform);
-        weaponPoint.transform.SetParent(arm.transform);
-        MoveCharacter move = player.GetComponent<MoveCharacter>();
-        move.myHealthController = player.GetComponent<HealthController>();
-        move.myWeaponScript = player.GetComponent<HandleWeapons>();
+        GameObject prefab = PlayerLoop.CreatePrefab("Player", typeof(NetworkIdentity), typeof(PlayerNetworking), typeof(MoveCharacter), typeof(HandleWeapons), typeof(HealthController), typeof(PlayerStats), typeof(BoxCollider2D));
+        prefab.tag = "Player";
+        GameObject arm = Child(Child(Child(prefab, "Renderers", typeof(SpriteRenderer)), "obj_UpperBody"), "obj_ArmRight", typeof(PointArm));
+        Child(arm, "obj_WeaponPoint");
+        arm.GetComponent<PointArm>().enabled = false;
+        MoveCharacter move = prefab.GetComponent<MoveCharacter>();
+        move.myHealthController = prefab.GetComponent<HealthController>();
+        move.myWeaponScript = prefab.GetComponent<HandleWeapons>();
         move.enabled = false;
         move.myHealthController.enabled = false;
-        arm.GetComponent<PointArm>().enabled = false;
-        player.GetComponent<HandleWeapons>().canDisarm = true;
-        player.GetComponent<HandleWeapons>().backpack = PlayerLoop.CreatePrefab("Backpack");
-        player.GetComponent<HandleWeapons>().switchSound = player.AddComponent<AudioSource>();
-        player.GetComponent<PlayerNetworking>().GameSessionOptionsPrefab = PlayerLoop.CreatePrefab("Options", typeof(NetworkIdentity), typeof(GameSessionOptions));
-        player.GetComponent<PlayerNetworking>().LoaderPrefab = PlayerLoop.CreatePrefab("Loader", typeof(NetworkIdentity));
+        move.myWeaponScript.canDisarm = true;
+        move.myWeaponScript.backpack = PlayerLoop.CreatePrefab("Backpack");
+        move.myWeaponScript.switchSound = Sound(move);
+        prefab.GetComponent<PlayerNetworking>().GameSessionOptionsPrefab = PlayerLoop.CreatePrefab("Options", typeof(NetworkIdentity), typeof(GameSessionOptions));
+        prefab.GetComponent<PlayerNetworking>().LoaderPrefab = PlayerLoop.CreatePrefab("Loader", typeof(NetworkIdentity));
 
         Steamworks.SteamAPI.Init();
         NetworkManager manager = new GameObject("NetworkManager", typeof(NetworkDiscovery), typeof(NetworkManagerBehavior)).GetComponent<NetworkManager>();
-        manager.playerPrefab = player;
+        manager.playerPrefab = prefab;
         manager.StartHost();
-
         subStats = Spawn<SubStats>("SubStats");
-        subStats.subAlarmInterior = subStats.gameObject.AddComponent<AudioSource>();
-        subStats.subAlarmExterior = subStats.gameObject.AddComponent<AudioSource>();
+        subStats.subAlarmInterior = subStats.subAlarmExterior = Sound(subStats);
         PlayerLoop.Step(2);
-        this.player = NetworkManagerBehavior.myLocalPlayer;
-        this.player.GetComponent<HandleWeapons>().enabled = false;
-        Assert.NotNull(this.player);
+        player = NetworkManagerBehavior.myLocalPlayer;
+        player.GetComponent<HandleWeapons>().enabled = false;
+    }
+
+    private static GameObject Child(GameObject parent, string name, params Type[] types)
+    {
+        GameObject child = PlayerLoop.CreatePrefab(name, types);
+        child.transform.SetParent(parent.transform);
+        return child;
+    }
+
+    private static AudioSource Sound(Component owner)
+    {
+        return owner.gameObject.AddComponent<AudioSource>();
+    }
+
+    private static GameObject Point(string name, float x, float y, params Type[] types)
+    {
+        GameObject point = new GameObject(name, types);
+        point.transform.position = new Vector3(x, y, 0f);
+        return point;
     }
 
     private static T Spawn<T>(string name, params Type[] more) where T : Component
@@ -82,8 +93,7 @@ public class SubmarineTests : GameTest
     // The submarine out in the water, inside the level's bounds.
     private static MoveSubmarine AddSubmarine()
     {
-        GameObject sub = new GameObject("Submarine", typeof(Rigidbody2D), typeof(SubmarineStateUpdater));
-        sub.transform.position = new Vector3(200f, 0f, 0f);
+        GameObject sub = Point("Submarine", 200f, 0f, typeof(Rigidbody2D), typeof(SubmarineStateUpdater));
         sub.GetComponent<NetworkIdentity>().localPlayerAuthority = true;
         MoveSubmarine move = sub.AddComponent<MoveSubmarine>();
         move.subSpeedScalar = 10f;
@@ -92,22 +102,18 @@ public class SubmarineTests : GameTest
         move.torqueScalar = 1f;
         move.subAngleLimit = 45f;
         move.flipSpeed = 5f;
-        move.engineSound = sub.AddComponent<AudioSource>();
-        move.fuelSound = sub.AddComponent<AudioSource>();
+        move.engineSound = move.fuelSound = Sound(move);
         NetworkServer.Spawn(sub);
         GameControllerBehavior.submarine = sub;
         return move;
     }
 
-    // A console as the submarine's interior holds it at x: its interaction area, its highlight and, for a power console, its sprites and battery slot.
+    // A console at x as the interior holds it: its interaction area and highlight, and what its kind links (battery slot, sprites, sounds).
     private static T AddConsole<T>(string name, float x, params Type[] more) where T : Console
     {
-        T console = new GameObject(name, more).AddComponent<T>();
-        console.transform.position = new Vector3(x, 0f, 0f);
-        console.ULPoint = new GameObject("UL").transform;
-        console.ULPoint.position = new Vector3(x - 1f, 1f, 0f);
-        console.BRPoint = new GameObject("BR").transform;
-        console.BRPoint.position = new Vector3(x + 1f, -1f, 0f);
+        T console = Point(name, x, 0f, more).AddComponent<T>();
+        console.ULPoint = Point("UL", x - 1f, 1f).transform;
+        console.BRPoint = Point("BR", x + 1f, -1f).transform;
         console.interactionHighlight = new GameObject("Highlight");
         if (console is PowerConsole power)
         {
@@ -115,9 +121,8 @@ public class SubmarineTests : GameTest
         }
         if (console is MainPowerConsoleSwitchBehavior mainSwitch)
         {
-            mainSwitch.powerShutdownSound = mainSwitch.gameObject.AddComponent<AudioSource>();
-            mainSwitch.powerStartupSound = mainSwitch.gameObject.AddComponent<AudioSource>();
-            mainSwitch.gameObject.AddComponent<AtomiquePowerSoundsBehavior>().alarmSound = mainSwitch.gameObject.AddComponent<AudioSource>();
+            mainSwitch.powerShutdownSound = mainSwitch.powerStartupSound = Sound(mainSwitch);
+            mainSwitch.gameObject.AddComponent<AtomiquePowerSoundsBehavior>().alarmSound = Sound(mainSwitch);
         }
         NetworkServer.Spawn(console.gameObject);
         return console;
@@ -127,12 +132,9 @@ public class SubmarineTests : GameTest
     {
         T console = AddConsole<T>(name, x, typeof(SpriteRenderer), typeof(Animator));
         Sprite[] sprites = new Sprite[4];
-        EnginePowerConsoleBehavior engine = console as EnginePowerConsoleBehavior;
-        ShieldsPowerConsoleBehavior shields = console as ShieldsPowerConsoleBehavior;
-        WeaponsPowerConsoleBehavior weapons = console as WeaponsPowerConsoleBehavior;
-        if (engine != null) engine.regularSprites = sprites;
-        if (shields != null) shields.regularSprites = sprites;
-        if (weapons != null) weapons.regularSprites = sprites;
+        if (console is EnginePowerConsoleBehavior engine) engine.regularSprites = sprites;
+        if (console is ShieldsPowerConsoleBehavior shields) shields.regularSprites = sprites;
+        if (console is WeaponsPowerConsoleBehavior weapons) weapons.regularSprites = sprites;
         return console;
     }
 
@@ -181,6 +183,33 @@ public class SubmarineTests : GameTest
     }
 
     [Fact]
+    public void ThePilotTiltsTheSubmarineWithSubUpAndTurnsItAroundWithSubLeft()
+    {
+        StartHost();
+        MoveSubmarine sub = AddSubmarine();
+        AddConsole<NavigationConsoleBehavior>("NavigationConsole", 0f);
+        subStats.NetworksubEnginePower = 1;
+        PlayerLoop.Step(2);
+        Tap(KeyCode.A);
+        Assert.Equal(1f, sub.horizDir);
+
+        Tap(KeyCode.E);
+        float spin = sub.rb.angularVelocity;
+        Input.Press(KeyCode.W);
+        PlayerLoop.Step(3);
+        Input.Release(KeyCode.W);
+        Assert.True(sub.syncSubRotation < -1f);
+        Assert.True(sub.rb.angularVelocity < spin);
+
+        Tap(KeyCode.A);
+        PlayerLoop.Step(30);
+        Assert.Equal(-1f, sub.horizDir);
+        Assert.Equal(-1f, sub.transform.localScale.x, 2);
+        Assert.True(sub.subForce > 0f);
+        Assert.True(sub.rb.velocity.x < 0f);
+    }
+
+    [Fact]
     public void PowerConsolesMovePowerFromThePoolIntoEachSubsystemUpToItsCap()
     {
         StartHost();
@@ -205,9 +234,8 @@ public class SubmarineTests : GameTest
     {
         StartHost();
         EnginePowerConsoleBehavior engines = AddPowerConsole<EnginePowerConsoleBehavior>("EnginePower", 10f);
-        GameObject battery = PlayerLoop.CreatePrefab("InsertedBattery", typeof(SpriteRenderer), typeof(BatteryInsertedBehavior));
-        battery.GetComponent<BatteryInsertedBehavior>().pulsatingLight = battery.GetComponent<SpriteRenderer>();
-        engines.batteryInsertedPrefab = battery;
+        engines.batteryInsertedPrefab = PlayerLoop.CreatePrefab("InsertedBattery", typeof(SpriteRenderer), typeof(BatteryInsertedBehavior));
+        engines.batteryInsertedPrefab.GetComponent<BatteryInsertedBehavior>().pulsatingLight = engines.batteryInsertedPrefab.GetComponent<SpriteRenderer>();
         MainPowerConsoleSwitchBehavior mainSwitch = AddConsole<MainPowerConsoleSwitchBehavior>("MainPowerSwitch", 20f, typeof(SpriteRenderer));
         MainPowerConsoleBehavior mainConsole = Spawn<MainPowerConsoleBehavior>("MainPowerConsole", typeof(SpriteRenderer));
         mainConsole.regularSprites = new Sprite[5];
@@ -243,70 +271,34 @@ public class SubmarineTests : GameTest
         Assert.False(engines.occupied);
     }
 
-    [Fact]
-    public void ThePilotTiltsTheSubmarineWithSubUpAndTurnsItAroundWithSubLeft()
-    {
-        StartHost();
-        MoveSubmarine sub = AddSubmarine();
-        NavigationConsoleBehavior nav = AddConsole<NavigationConsoleBehavior>("NavigationConsole", 0f);
-        subStats.NetworksubEnginePower = 1;
-        PlayerLoop.Step(2);
-
-        Tap(KeyCode.A);
-        Assert.Equal(1f, sub.horizDir);
-
-        Tap(KeyCode.E);
-        float spin = sub.rb.angularVelocity;
-        Input.Press(KeyCode.W);
-        PlayerLoop.Step(3);
-        Input.Release(KeyCode.W);
-        Assert.True(sub.syncSubRotation < -1f);
-        Assert.True(sub.rb.angularVelocity < spin);
-
-        Tap(KeyCode.A);
-        PlayerLoop.Step(30);
-        Assert.Equal(-1f, sub.horizDir);
-        Assert.Equal(-1f, sub.transform.localScale.x, 2);
-        Assert.True(sub.subForce > 0f);
-        Assert.True(sub.rb.velocity.x < 0f);
-    }
-
-    // The weapons bay: the weapons power console, three torpedo tubes with their controller, and the cannon worked from the weapons console.
-    private TorpedoTubeController AddWeaponsBay(out WeaponsConsoleBehavior console, out CannonBehaviour cannon)
+    // The weapons bay: the weapons power console, three torpedo tubes and their controller, and the cannon worked from the weapons console.
+    private static TorpedoTubeController AddWeaponsBay(out WeaponsConsoleBehavior console, out CannonBehaviour cannon)
     {
         WeaponsPowerConsoleBehavior power = AddPowerConsole<WeaponsPowerConsoleBehavior>("WeaponsPower", 10f);
         console = AddConsole<WeaponsConsoleBehavior>("WeaponsConsole", 0f, typeof(SpriteRenderer));
-        TorpedoTubeController tubes = new GameObject("obj_TorpedoTubeController").AddComponent<TorpedoTubeController>();
-        tubes.transform.position = new Vector3(20f, 0f, 0f);
-        tubes.ULPointObj = new GameObject("UL");
-        tubes.ULPointObj.transform.position = new Vector3(19f, 1f, 0f);
-        tubes.BRPointObj = new GameObject("BR");
-        tubes.BRPointObj.transform.position = new Vector3(21f, -1f, 0f);
+        TorpedoTubeController tubes = Point("obj_TorpedoTubeController", 20f, 0f).AddComponent<TorpedoTubeController>();
+        tubes.ULPointObj = Point("UL", 19f, 1f);
+        tubes.BRPointObj = Point("BR", 21f, -1f);
         tubes.interactionHighlight = new GameObject("Highlight");
-        tubes.powerConsole = power;
-        tubes.myConsole = console;
+        (tubes.powerConsole, tubes.myConsole) = (power, console);
         TorpedoTubeBehavior[] tube = new TorpedoTubeBehavior[3];
         for (int i = 0; i < 3; i++)
         {
             tube[i] = Spawn<TorpedoTubeBehavior>("Tube" + i, typeof(SpriteRenderer));
-            tube[i].insertSound = tube[i].gameObject.AddComponent<AudioSource>();
+            tube[i].insertSound = Sound(tube[i]);
         }
-        tubes.TBehav1 = tube[0];
-        tubes.TBehav2 = tube[1];
-        tubes.TBehav3 = tube[2];
+        (tubes.TBehav1, tubes.TBehav2, tubes.TBehav3) = (tube[0], tube[1], tube[2]);
         NetworkServer.Spawn(tubes.gameObject);
 
         GameObject cannonObject = new GameObject("Cannon", typeof(NetworkIdentity), typeof(Animator));
         cannonObject.GetComponent<NetworkIdentity>().localPlayerAuthority = true;
         new GameObject("Shot", typeof(LineRenderer), typeof(ShotBehavior)).transform.SetParent(cannonObject.transform);
         cannon = cannonObject.AddComponent<CannonBehaviour>();
-        cannon.rotationSound = cannonObject.AddComponent<AudioSource>();
+        cannon.rotationSound = Sound(cannon);
         cannon.torpedo = PlayerLoop.CreatePrefab("ExteriorTorpedo", typeof(Rigidbody2D), typeof(ExternalTorpedoBehavior));
         cannon.torpedo.GetComponent<ExternalTorpedoBehavior>().upperLeft = cannon.torpedo.transform;
         cannon.torpedo.GetComponent<ExternalTorpedoBehavior>().bottomRight = cannon.torpedo.transform;
-        cannon.torpedoController = tubes;
-        cannon.powerConsole = power;
-        cannon.myConsole = console;
+        (cannon.torpedoController, cannon.powerConsole, cannon.myConsole) = (tubes, power, console);
         NetworkServer.Spawn(cannonObject);
         console.myCannon = cannonObject;
         ExteriorCameraVariables.extCamera = Scene.Add<Camera>("ExteriorCamera");
@@ -318,26 +310,19 @@ public class SubmarineTests : GameTest
     public void APlayerCarriesATorpedoFromTheDispenserIntoAnUnlockedTube()
     {
         StartHost();
-        GameObject held = PlayerLoop.CreatePrefab("InteriorTorpedo", typeof(SpriteRenderer), typeof(UnityEngine.Rendering.SortingGroup), typeof(InteriorTorpedoBehavior));
-        InteriorTorpedoBehavior heldTorpedo = held.GetComponent<InteriorTorpedoBehavior>();
-        heldTorpedo.myRenderer = held.GetComponent<SpriteRenderer>();
-        heldTorpedo.grabSound = held.AddComponent<AudioSource>();
-        GameObject[] mods = new GameObject[6];
-        for (int i = 0; i < mods.Length; i++)
-        {
-            mods[i] = PlayerLoop.CreatePrefab("Mod" + i, typeof(SpriteRenderer));
-            mods[i].transform.SetParent(held.transform);
-        }
-        heldTorpedo.laserMod = mods[0];
-        heldTorpedo.ln2Mod = mods[1];
-        heldTorpedo.acidMod = mods[2];
-        heldTorpedo.homingMod = mods[3];
-        heldTorpedo.rocketMod = mods[4];
-        heldTorpedo.duplicatorMod = mods[5];
-        player.GetComponent<PlayerNetworking>().interiorTorpedoPrefab = held;
-        TorpedoTubeController tubes = AddWeaponsBay(out WeaponsConsoleBehavior console, out CannonBehaviour cannon);
-        TorpedoDispenserBehavior dispenser = new GameObject("TorpedoDispenser").AddComponent<TorpedoDispenserBehavior>();
-        dispenser.transform.position = new Vector3(30f, 0f, 0f);
+        GameObject carried = PlayerLoop.CreatePrefab("InteriorTorpedo", typeof(SpriteRenderer), typeof(UnityEngine.Rendering.SortingGroup), typeof(InteriorTorpedoBehavior));
+        InteriorTorpedoBehavior torpedo = carried.GetComponent<InteriorTorpedoBehavior>();
+        torpedo.myRenderer = carried.GetComponent<SpriteRenderer>();
+        torpedo.grabSound = Sound(torpedo);
+        torpedo.laserMod = Child(carried, "LaserMod", typeof(SpriteRenderer));
+        torpedo.ln2Mod = Child(carried, "Ln2Mod", typeof(SpriteRenderer));
+        torpedo.acidMod = Child(carried, "AcidMod", typeof(SpriteRenderer));
+        torpedo.homingMod = Child(carried, "HomingMod", typeof(SpriteRenderer));
+        torpedo.rocketMod = Child(carried, "RocketMod", typeof(SpriteRenderer));
+        torpedo.duplicatorMod = Child(carried, "DuplicatorMod", typeof(SpriteRenderer));
+        player.GetComponent<PlayerNetworking>().interiorTorpedoPrefab = carried;
+        TorpedoTubeController tubes = AddWeaponsBay(out _, out _);
+        TorpedoDispenserBehavior dispenser = Point("TorpedoDispenser", 30f, 0f).AddComponent<TorpedoDispenserBehavior>();
         dispenser.startingTorpedoes = 5;
         dispenser.torpedoType = PlayerLoop.CreatePrefab("RackTorpedo", typeof(NetworkIdentity));
         dispenser.interactionHighlight = new GameObject("Highlight");
@@ -397,68 +382,65 @@ public class SubmarineTests : GameTest
         Assert.Single(UnityEngine.Object.FindObjectsOfType<ExternalTorpedoBehavior>());
     }
 
-    // The flood system with its sounds and, as Unity's serializer leaves them, empty lists.
-    private static FloodSystemControllerBehavior AddFloodSystem()
+    // The hull: the break zone at (50, y) where SubStats places breaks, the break prefab with its water stream, the flood system (with the empty lists Unity's serializer gives it) and the shaking camera followers.
+    private FloodSystemControllerBehavior AddHull(float zoneY)
     {
+        Point("BreakZone", 50f, zoneY, typeof(BoxCollider2D)).tag = "BreakZone";
+        GameObject breakPrefab = PlayerLoop.CreatePrefab("Break", typeof(SpriteRenderer), typeof(CircleCollider2D), typeof(AudioSourceHandler), typeof(BreakBehavior));
+        breakPrefab.tag = "Break";
+        BreakBehavior hullBreak = breakPrefab.GetComponent<BreakBehavior>();
+        hullBreak.floodSound = hullBreak.subtleRepairSound = Sound(hullBreak);
+        hullBreak.maxScale = Vector3.one;
+        hullBreak.stream = PlayerLoop.CreatePrefab("WaterStream", typeof(BoxCollider2D), typeof(WaterStreamBehavior));
+        hullBreak.stream.GetComponent<WaterStreamBehavior>().waterLayer = ~0;
+        breakPrefab.GetComponent<AudioSourceHandler>().myAudioSources = new[] { hullBreak.floodSound };
+        breakPrefab.GetComponent<AudioSourceHandler>().volumeMultipliers = new[] { 1f };
+        subStats.breakPrefab = breakPrefab;
+
         FloodSystemControllerBehavior flood = Scene.Add<FloodSystemControllerBehavior>("FloodSystem");
-        flood.puddles = new System.Collections.Generic.List<PuddleBehavior>();
-        flood.breaks = new System.Collections.Generic.List<BreakBehavior>();
-        flood.myDrainSound = flood.gameObject.AddComponent<AudioSource>();
-        flood.myFloodSound = flood.gameObject.AddComponent<AudioSource>();
+        flood.puddles = new List<PuddleBehavior>();
+        flood.breaks = new List<BreakBehavior>();
+        flood.myDrainSound = flood.myFloodSound = Sound(flood);
+        (GameControllerBehavior.exteriorCameraFollower = Scene.Add<CameraPositionScript>("ExteriorCameraFollower")).enabled = false;
+        (GameControllerBehavior.interiorCameraFollower = Scene.Add<FollowPlayer>("InteriorCameraFollower")).enabled = false;
         return flood;
     }
 
-    // A hull break as SubStats spawns it, with the water stream it pours out while it is a leak.
-    private static GameObject BreakPrefab()
+    // Puts a hand item (a prefab with its hit or pump area) in the player's first slot, as the loadout does through ItemFactory.
+    private void GiveItem<T>(ItemType item, string prefabName, Action<T, GameObject> link) where T : WeaponParent
     {
-        GameObject breakPrefab = PlayerLoop.CreatePrefab("Break", typeof(SpriteRenderer), typeof(CircleCollider2D), typeof(AudioSourceHandler), typeof(BreakBehavior));
-        breakPrefab.tag = "Break";
-        BreakBehavior prefabBreak = breakPrefab.GetComponent<BreakBehavior>();
-        prefabBreak.floodSound = breakPrefab.AddComponent<AudioSource>();
-        prefabBreak.subtleRepairSound = breakPrefab.AddComponent<AudioSource>();
-        prefabBreak.maxScale = Vector3.one;
-        prefabBreak.stream = PlayerLoop.CreatePrefab("WaterStream", typeof(BoxCollider2D), typeof(WaterStreamBehavior));
-        prefabBreak.stream.GetComponent<WaterStreamBehavior>().waterLayer = ~0;
-        breakPrefab.GetComponent<AudioSourceHandler>().myAudioSources = new[] { prefabBreak.floodSound };
-        breakPrefab.GetComponent<AudioSourceHandler>().volumeMultipliers = new[] { 1f };
-        return breakPrefab;
+        GameObject prefab = PlayerLoop.CreatePrefab(prefabName, typeof(SpriteRenderer), typeof(T));
+        link(prefab.GetComponent<T>(), prefab);
+        Resources.Register(prefabName, prefab);
+        player.GetComponent<HandleWeapons>().SetItem(item, ItemSlot.item1);
     }
 
     [Fact]
     public void HullDamageCostsSubHealthUntilTheSwungWrenchRepairsIt()
     {
         StartHost();
-        AddFloodSystem();
-        GameObject zone = new GameObject("BreakZone", typeof(BoxCollider2D));
-        zone.tag = "BreakZone";
-        zone.transform.position = new Vector3(50f, 0f, 0f);
-        subStats.breakPrefab = BreakPrefab();
-        DentBehavior dent = Spawn<DentBehavior>("Dent", typeof(BoxCollider2D));
+        AddHull(0f);
+        DentBehavior dent = Point("Dent", 50f, 0f, typeof(BoxCollider2D)).AddComponent<DentBehavior>();
         dent.tag = "Dent";
-        dent.transform.position = zone.transform.position;
+        NetworkServer.Spawn(dent.gameObject);
         PlayerLoop.Step(2);
-
         subStats.MakeBreakOrDent(SubStats.DENT, false, 0);
         PlayerLoop.Step(2);
         BreakBehavior hullBreak = UnityEngine.Object.FindObjectOfType<BreakBehavior>();
         Assert.Equal(20, hullBreak.health);
         Assert.Equal(46, subStats.subHealth);
 
-        GameObject wrench = PlayerLoop.CreatePrefab("obj_wrench", typeof(SpriteRenderer), typeof(WrenchBehavior));
-        WrenchBehavior prefabWrench = wrench.GetComponent<WrenchBehavior>();
-        prefabWrench.damage = 10;
-        prefabWrench.fixSound = wrench.AddComponent<AudioSource>();
-        prefabWrench.upperLeft = PlayerLoop.CreatePrefab("UL");
-        prefabWrench.upperLeft.transform.SetParent(wrench.transform);
-        prefabWrench.upperLeft.transform.localPosition = new Vector3(-0.5f, 0.5f, 0f);
-        prefabWrench.lowerRight = PlayerLoop.CreatePrefab("BR");
-        prefabWrench.lowerRight.transform.SetParent(wrench.transform);
-        prefabWrench.lowerRight.transform.localPosition = new Vector3(0.5f, -0.5f, 0f);
-        Resources.Register("obj_wrench", wrench);
-        HandleWeapons hands = player.GetComponent<HandleWeapons>();
-        hands.SetItem(ItemType.wrench, ItemSlot.item1);
+        GiveItem<WrenchBehavior>(ItemType.wrench, "obj_wrench", (wrench, prefab) =>
+        {
+            wrench.damage = 10;
+            wrench.fixSound = Sound(wrench);
+            wrench.upperLeft = Child(prefab, "UL");
+            wrench.upperLeft.transform.localPosition = new Vector3(-0.5f, 0.5f, 0f);
+            wrench.lowerRight = Child(prefab, "BR");
+            wrench.lowerRight.transform.localPosition = new Vector3(0.5f, -0.5f, 0f);
+        });
         player.transform.position = hullBreak.transform.position;
-        hands.armMovement.swinging = true;
+        player.GetComponent<HandleWeapons>().armMovement.swinging = true;
         PlayerLoop.Step(30);
         Assert.True(hullBreak == null);
         Assert.True(dent == null);
@@ -469,16 +451,10 @@ public class SubmarineTests : GameTest
     public void ALeakFloodsThePuddleBelowItThePumpLowersItAndTheDrainsEmptyItOnceRepaired()
     {
         StartHost();
-        FloodSystemControllerBehavior flood = AddFloodSystem();
-        GameObject zone = new GameObject("BreakZone", typeof(BoxCollider2D));
-        zone.tag = "BreakZone";
-        zone.transform.position = new Vector3(50f, 5f, 0f);
-        subStats.breakPrefab = BreakPrefab();
-        GameObject room = new GameObject("Room");
-        PuddleBehavior puddle = new GameObject("Puddle", typeof(PolygonCollider2D), typeof(SpriteRenderer), typeof(PuddleStateUpdate)).AddComponent<PuddleBehavior>();
+        FloodSystemControllerBehavior flood = AddHull(5f);
+        PuddleBehavior puddle = Point("Puddle", 50f, 0f, typeof(PolygonCollider2D), typeof(SpriteRenderer), typeof(PuddleStateUpdate)).AddComponent<PuddleBehavior>();
         puddle.tag = "Puddle";
-        puddle.transform.SetParent(room.transform);
-        puddle.transform.position = new Vector3(50f, 0f, 0f);
+        puddle.transform.SetParent(new GameObject("Room").transform);
         new GameObject("PuddleTrigger", typeof(PuddleTriggerBehavior)).transform.SetParent(puddle.transform);
         puddle.maxYScale = 10f;
         NetworkServer.Spawn(puddle.gameObject);
@@ -486,10 +462,6 @@ public class SubmarineTests : GameTest
         puddle.OnRigged();
         PlayerLoop.Step(15);
 
-        GameControllerBehavior.exteriorCameraFollower = Scene.Add<CameraPositionScript>("ExteriorCameraFollower");
-        GameControllerBehavior.interiorCameraFollower = Scene.Add<FollowPlayer>("InteriorCameraFollower");
-        GameControllerBehavior.exteriorCameraFollower.enabled = false;
-        GameControllerBehavior.interiorCameraFollower.enabled = false;
         subStats.MakeBreakOrDent(SubStats.BREAK, true, 30);
         PlayerLoop.Step(40);
         BreakBehavior leak = UnityEngine.Object.FindObjectOfType<BreakBehavior>();
@@ -498,19 +470,18 @@ public class SubmarineTests : GameTest
         float flooded = puddle.volume;
         Assert.True(flooded > 5f);
 
-        GameObject pump = PlayerLoop.CreatePrefab("obj_WaterPump", typeof(SpriteRenderer), typeof(WaterPumpBehavior));
-        GameObject nozzle = PlayerLoop.CreatePrefab("Nozzle", typeof(CircleCollider2D), typeof(PumpWaterTriggerBehavior));
-        nozzle.transform.SetParent(pump.transform);
-        PumpWaterTriggerBehavior trigger = nozzle.GetComponent<PumpWaterTriggerBehavior>();
-        trigger.myTrigger = nozzle.GetComponent<CircleCollider2D>();
-        trigger.waterLayer = ~0;
-        trigger.myPumpBehavior = pump.GetComponent<WaterPumpBehavior>();
-        Resources.Register("obj_WaterPump", pump);
-        player.GetComponent<HandleWeapons>().SetItem(ItemType.waterPump, ItemSlot.item1);
+        GiveItem<WaterPumpBehavior>(ItemType.waterPump, "obj_WaterPump", (pump, prefab) =>
+        {
+            PumpWaterTriggerBehavior nozzle = Child(prefab, "Nozzle", typeof(CircleCollider2D), typeof(PumpWaterTriggerBehavior)).GetComponent<PumpWaterTriggerBehavior>();
+            nozzle.myTrigger = nozzle.GetComponent<CircleCollider2D>();
+            nozzle.waterLayer = ~0;
+            nozzle.myPumpBehavior = pump;
+        });
         player.transform.position = puddle.transform.position;
         PlayerLoop.Step(40);
         Assert.True(puddle.volume < flooded - 5f);
 
+        player.transform.position = Vector3.zero;
         leak.ApplyDamage(30, true, leak.transform.position, player);
         PlayerLoop.Step(40);
         Assert.Empty(flood.breaks);
