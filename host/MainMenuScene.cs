@@ -87,7 +87,9 @@ public static class MainMenuScene
         networking.GameSessionOptionsPrefab = PlayerLoop.CreatePrefab("GameSessionOptions", typeof(NetworkIdentity), typeof(GameSessionOptions));
         networking.LoaderPrefab = PlayerLoop.CreatePrefab("SubmarineInteriorLoader", typeof(NetworkIdentity), typeof(SubmarineInteriorLoaderBehavior));
         GameObject manager = Add("NetworkManager", null, typeof(NetworkDiscovery), typeof(SteamManager), typeof(TeldavikNATHelper));
-        manager.AddComponent<NetworkManagerBehavior>().playerPrefab = player;
+        NetworkManagerBehavior behavior = manager.AddComponent<NetworkManagerBehavior>();
+        behavior.playerPrefab = player;
+        behavior.hasDisabled = false;
     }
 
     private static GameObject Add(string name, GameObject parent, params System.Type[] components)
