@@ -10,7 +10,7 @@ using UnityEngine.SceneManagement;
 
 public class DiscordBehavior : MonoBehaviour
 {
-    public const string applicationId = "566061470153375754";
+    private static readonly string applicationId = Environment.GetEnvironmentVariable("DISCORD_APPLICATION_ID") ?? "0";
     public const string defaultLargeImage = "wntgdlargeimage";
 
     public static DiscordBehavior singleton;
