@@ -243,6 +243,58 @@ namespace UnityEngine.Networking
             }
         }
 
+        private static readonly Dictionary<Type, List<KeyValuePair<FieldInfo, MethodInfo>>> sourceHooks = new Dictionary<Type, List<KeyValuePair<FieldInfo, MethodInfo>>>();
+
+        private Dictionary<FieldInfo, object> hookedValues;
+
+        // A SyncVar with a hook in a script that no weaver ran on (no Network<field> property): the weaver would turn each
+        // assignment into a setter that runs the hook on the host. Here the host's client runs the hook once a frame for each such value that changed.
+        internal void RunSourceFormHooks()
+        {
+            if (!sourceHooks.TryGetValue(GetType(), out List<KeyValuePair<FieldInfo, MethodInfo>> hooks))
+            {
+                hooks = new List<KeyValuePair<FieldInfo, MethodInfo>>();
+                for (Type t = GetType(); t != typeof(NetworkBehaviour); t = t.BaseType)
+                {
+                    foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    {
+                        SyncVarAttribute sync = f.GetCustomAttribute<SyncVarAttribute>();
+                        MethodInfo hook = sync?.hook == null || t.GetProperty("Network" + f.Name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) != null ? null : t.GetMethod(sync.hook, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new[] { f.FieldType }, null);
+                        if (hook != null)
+                        {
+                            hooks.Add(new KeyValuePair<FieldInfo, MethodInfo>(f, hook));
+                        }
+                    }
+                }
+                sourceHooks[GetType()] = hooks;
+            }
+            if (hooks.Count == 0)
+            {
+                return;
+            }
+            bool first = hookedValues == null;
+            hookedValues = hookedValues ?? new Dictionary<FieldInfo, object>();
+            foreach (KeyValuePair<FieldInfo, MethodInfo> hook in hooks)
+            {
+                object value = hook.Key.GetValue(this);
+                if (!first && !Equals(hookedValues[hook.Key], value))
+                {
+                    syncVarHookGuard = true;
+                    try
+                    {
+                        hook.Value.Invoke(this, new[] { value });
+                    }
+                    catch (TargetInvocationException e)
+                    {
+                        Debug.LogException(e.InnerException);
+                    }
+                    syncVarHookGuard = false;
+                    value = hook.Key.GetValue(this);
+                }
+                hookedValues[hook.Key] = value;
+            }
+        }
+
         // The server sends a behaviour's changed SyncVars once its send interval has passed.
         internal bool IsDirtyForSend()
         {

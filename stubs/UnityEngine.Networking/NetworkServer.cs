@@ -406,6 +406,10 @@ namespace UnityEngine.Networking
                 }
                 foreach (NetworkBehaviour comp in identity.NetworkBehaviours)
                 {
+                    if (comp != null && s_LocalClientActive)
+                    {
+                        comp.RunSourceFormHooks();
+                    }
                     if (comp == null || !comp.IsDirtyForSend())
                     {
                         continue;

@@ -145,6 +145,8 @@ public class LobbyTests : GameTest
         bot.GetComponent<NPC_ModuleController>().blackboard.GetValue("item", out int item);
         Assert.Equal(ItemType.pirateSword, (ItemType)item);
         Assert.Equal("sword", slots[1].myBotTypeButton.GetComponent<Image>().sprite.name);
+        PlayerLoop.Step();
+        Assert.Equal(ItemType.pirateSword, bot.GetComponent<NPC_Module_AI>().myItem);
 
         slots[1].RemoveBotFromGame();
         PlayerLoop.Step();
