@@ -12,13 +12,11 @@ namespace UnityEngine.Networking
     [AttributeUsage(AttributeTargets.Method)]
     public class CommandAttribute : Attribute
     {
-        public int channel;
     }
 
     [AttributeUsage(AttributeTargets.Method)]
     public class ClientRpcAttribute : Attribute
     {
-        public int channel;
     }
 
     [AttributeUsage(AttributeTargets.Method)]

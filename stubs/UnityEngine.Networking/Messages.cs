@@ -30,11 +30,6 @@ namespace UnityEngine.Networking
             msg.Deserialize(reader);
             return msg;
         }
-
-        public void ReadMessage<TMsg>(TMsg msg) where TMsg : MessageBase
-        {
-            msg.Deserialize(reader);
-        }
     }
 
     // UNET's message ids. Not sealed: libraries add their own ids above Highest.

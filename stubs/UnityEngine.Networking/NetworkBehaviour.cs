@@ -52,11 +52,6 @@ namespace UnityEngine.Networking
             }
         }
 
-        public bool localPlayerAuthority
-        {
-            get { return !ReferenceEquals(myView, null) && myView.localPlayerAuthority; }
-        }
-
         public bool isServer
         {
             get { return !ReferenceEquals(myView, null) && myView.isServer; }
@@ -85,11 +80,6 @@ namespace UnityEngine.Networking
         public NetworkConnection connectionToServer
         {
             get { return !ReferenceEquals(myView, null) ? myView.connectionToServer : null; }
-        }
-
-        public NetworkConnection connectionToClient
-        {
-            get { return !ReferenceEquals(myView, null) ? myView.connectionToClient : null; }
         }
 
         public short playerControllerId
@@ -172,17 +162,6 @@ namespace UnityEngine.Networking
             }
             writer.FinishMessage();
             NetworkServer.SendWriterToReady(gameObject, writer, channelId);
-        }
-
-        protected void SendTargetRPCInternal(NetworkConnection conn, NetworkWriter writer, int channelId, string rpcName)
-        {
-            if (!isServer)
-            {
-                Debug.LogWarning("TargetRpc call on un-spawned object");
-                return;
-            }
-            writer.FinishMessage();
-            conn.SendWriter(writer, channelId);
         }
 
         protected void SetSyncVarGameObject(GameObject newGameObject, ref GameObject gameObjectField, uint dirtyBit, ref NetworkInstanceId netIdField)

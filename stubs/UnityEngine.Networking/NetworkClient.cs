@@ -68,11 +68,6 @@ namespace UnityEngine.Networking
             m_Handlers[msgType] = handler;
         }
 
-        public void UnregisterHandler(short msgType)
-        {
-            m_Handlers.Remove(msgType);
-        }
-
         // Connects to a server at an address. No server listens at any address here, so the attempt fails at the next update.
         public void Connect(string serverIp, int serverPort)
         {
@@ -95,26 +90,6 @@ namespace UnityEngine.Networking
         private void RegisterSystemHandlers()
         {
             m_Handlers[MsgType.Rpc] = ClientScene.OnRPCMessage;
-        }
-
-        public bool Send(short msgType, MessageBase msg)
-        {
-            return SendByChannel(msgType, msg, 0);
-        }
-
-        public bool SendByChannel(short msgType, MessageBase msg, int channelId)
-        {
-            if (m_Connection == null)
-            {
-                Debug.LogError("NetworkClient SendByChannel with no connection");
-                return false;
-            }
-            if (!m_Connected)
-            {
-                Debug.LogError("NetworkClient SendByChannel when not connected to a server");
-                return false;
-            }
-            return m_Connection.SendByChannel(msgType, msg, channelId);
         }
 
         public void Disconnect()

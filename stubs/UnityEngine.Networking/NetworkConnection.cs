@@ -79,21 +79,11 @@ namespace UnityEngine.Networking
             get { return m_ClientOwnedObjects; }
         }
 
-        public bool isConnected
-        {
-            get { return m_Peer != null; }
-        }
-
         public void Disconnect()
         {
             address = string.Empty;
             isReady = false;
             ClientScene.HandleClientDisconnect(this);
-        }
-
-        public bool Send(short msgType, MessageBase msg)
-        {
-            return SendByChannel(msgType, msg, 0);
         }
 
         public bool SendByChannel(short msgType, MessageBase msg, int channelId)

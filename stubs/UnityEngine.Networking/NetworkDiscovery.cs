@@ -14,8 +14,6 @@ namespace UnityEngine.Networking
     {
         private const int kMaxBroadcastMsgSize = 1024;
 
-        public int broadcastPort = 47777;
-
         public int broadcastInterval = 1000;
 
         public string broadcastData = "HELLO";
@@ -106,10 +104,6 @@ namespace UnityEngine.Networking
             m_IsServer = false;
             m_IsClient = false;
             m_Initialized = false;
-        }
-
-        public virtual void OnReceivedBroadcast(string fromAddress, string data)
-        {
         }
     }
 }

@@ -10,9 +10,6 @@ namespace UnityEngine.Networking
         private static uint s_NextNetworkId = 1;
 
         [SerializeField]
-        private bool m_ServerOnly;
-
-        [SerializeField]
         private bool m_LocalPlayerAuthority;
 
         private NetworkInstanceId m_NetId;
@@ -75,12 +72,6 @@ namespace UnityEngine.Networking
         public short playerControllerId
         {
             get { return m_PlayerId; }
-        }
-
-        public bool serverOnly
-        {
-            get { return m_ServerOnly; }
-            set { m_ServerOnly = value; }
         }
 
         public bool localPlayerAuthority
@@ -263,15 +254,6 @@ namespace UnityEngine.Networking
             });
         }
 
-        internal void SetNotLocalPlayer()
-        {
-            m_IsLocalPlayer = false;
-            if (!NetworkServer.active || !NetworkServer.localClientActive)
-            {
-                m_HasAuthority = false;
-            }
-        }
-
         internal void SetConnectionToServer(NetworkConnection conn)
         {
             m_ConnectionToServer = conn;
@@ -291,11 +273,6 @@ namespace UnityEngine.Networking
             }
             m_ClientAuthorityOwner = conn;
             m_ClientAuthorityOwner.AddOwnedObject(this);
-        }
-
-        internal void ClearClientOwner()
-        {
-            m_ClientAuthorityOwner = null;
         }
 
         public bool AssignClientAuthority(NetworkConnection conn)

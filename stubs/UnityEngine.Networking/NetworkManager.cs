@@ -34,11 +34,7 @@ namespace UnityEngine.Networking
 
         public GameObject playerPrefab;
 
-        public List<GameObject> spawnPrefabs = new List<GameObject>();
-
         public bool autoCreatePlayer = true;
-
-        public int maxConnections = 4;
 
         public NetworkClient client;
 
@@ -301,11 +297,6 @@ namespace UnityEngine.Networking
         public bool IsClientConnected()
         {
             return client != null && client.isConnected;
-        }
-
-        public void StartMatchMaker()
-        {
-            matchMaker = gameObject.AddComponent<NetworkMatch>();
         }
 
         public void StopMatchMaker()

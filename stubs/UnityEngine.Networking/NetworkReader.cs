@@ -20,10 +20,6 @@ namespace UnityEngine.Networking
         {
         }
 
-        public NetworkReader(NetworkWriter writer) : this(writer.ToArray())
-        {
-        }
-
         public NetworkReader(byte[] buffer)
         {
             m_Buffer = buffer;
@@ -33,16 +29,6 @@ namespace UnityEngine.Networking
         public uint Position
         {
             get { return (uint)m_Pos; }
-        }
-
-        public int Length
-        {
-            get { return m_Length; }
-        }
-
-        public void SeekZero()
-        {
-            m_Pos = 0;
         }
 
         public byte ReadByte()
@@ -98,16 +84,6 @@ namespace UnityEngine.Networking
             return new NetworkInstanceId(ReadPackedUInt32());
         }
 
-        public sbyte ReadSByte()
-        {
-            return (sbyte)ReadByte();
-        }
-
-        public char ReadChar()
-        {
-            return (char)ReadByte();
-        }
-
         public bool ReadBoolean()
         {
             return ReadByte() == 1;
@@ -126,21 +102,6 @@ namespace UnityEngine.Networking
         public int ReadInt32()
         {
             return (int)ReadLittleEndian(4);
-        }
-
-        public uint ReadUInt32()
-        {
-            return (uint)ReadLittleEndian(4);
-        }
-
-        public long ReadInt64()
-        {
-            return (long)ReadLittleEndian(8);
-        }
-
-        public ulong ReadUInt64()
-        {
-            return ReadLittleEndian(8);
         }
 
         public float ReadSingle()
@@ -181,12 +142,6 @@ namespace UnityEngine.Networking
             return value;
         }
 
-        public byte[] ReadBytesAndSize()
-        {
-            ushort count = ReadUInt16();
-            return count == 0 ? new byte[0] : ReadBytes(count);
-        }
-
         public Vector2 ReadVector2()
         {
             return new Vector2(ReadSingle(), ReadSingle());
@@ -197,19 +152,9 @@ namespace UnityEngine.Networking
             return new Vector3(ReadSingle(), ReadSingle(), ReadSingle());
         }
 
-        public Vector4 ReadVector4()
-        {
-            return new Vector4(ReadSingle(), ReadSingle(), ReadSingle(), ReadSingle());
-        }
-
         public Quaternion ReadQuaternion()
         {
             return new Quaternion(ReadSingle(), ReadSingle(), ReadSingle(), ReadSingle());
-        }
-
-        public Color ReadColor()
-        {
-            return new Color(ReadSingle(), ReadSingle(), ReadSingle(), ReadSingle());
         }
 
         // An object is found by its netId among the server's objects (on a server) or the client's.
@@ -221,25 +166,6 @@ namespace UnityEngine.Networking
                 return null;
             }
             return NetworkServer.active ? NetworkServer.FindLocalObject(netId) : ClientScene.FindLocalObject(netId);
-        }
-
-        public Transform ReadTransform()
-        {
-            GameObject go = ReadGameObject();
-            return go == null ? null : go.transform;
-        }
-
-        public NetworkIdentity ReadNetworkIdentity()
-        {
-            GameObject go = ReadGameObject();
-            return go == null ? null : go.GetComponent<NetworkIdentity>();
-        }
-
-        public TMsg ReadMessage<TMsg>() where TMsg : MessageBase, new()
-        {
-            TMsg msg = new TMsg();
-            msg.Deserialize(this);
-            return msg;
         }
 
         public override string ToString()

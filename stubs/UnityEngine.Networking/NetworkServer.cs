@@ -102,11 +102,6 @@ namespace UnityEngine.Networking
             s_Handlers[msgType] = handler;
         }
 
-        public static void UnregisterHandler(short msgType)
-        {
-            s_Handlers.Remove(msgType);
-        }
-
         // The local client joins: its connection is the server's connection 0, and the server handles its Connect at once.
         internal static NetworkConnection AddLocalClient(NetworkConnection clientSide)
         {
@@ -214,19 +209,6 @@ namespace UnityEngine.Networking
             }
         }
 
-        public static void UnSpawn(GameObject obj)
-        {
-            if (obj == null)
-            {
-                return;
-            }
-            NetworkIdentity identity = GetNetworkIdentity(obj);
-            if (identity != null)
-            {
-                DestroyObject(identity, false);
-            }
-        }
-
         internal static void DestroyObject(NetworkIdentity identity, bool destroyServerObject)
         {
             s_Objects.Remove(identity.netId);
@@ -281,24 +263,6 @@ namespace UnityEngine.Networking
             identity.ForceAuthority(true);
             identity.SetLocalPlayer(playerControllerId);
             return true;
-        }
-
-        public static bool ReplacePlayerForConnection(NetworkConnection conn, GameObject player, short playerControllerId)
-        {
-            NetworkIdentity identity = player == null ? null : player.GetComponent<NetworkIdentity>();
-            if (identity == null)
-            {
-                Debug.LogError("ReplacePlayer: playerGameObject has no NetworkIdentity. Please add a NetworkIdentity to " + player);
-                return false;
-            }
-            PlayerController previous;
-            if (conn.GetPlayerController(playerControllerId, out previous) && previous.unetView != null)
-            {
-                previous.unetView.SetNotLocalPlayer();
-                previous.unetView.ClearClientOwner();
-            }
-            conn.playerControllers.RemoveAll(p => p.playerControllerId == playerControllerId);
-            return AddPlayerForConnection(conn, player, playerControllerId);
         }
 
         public static void SetClientReady(NetworkConnection conn)

@@ -19,11 +19,6 @@ namespace UnityEngine.Networking
             m_Buffer = new byte[64];
         }
 
-        public NetworkWriter(byte[] buffer)
-        {
-            m_Buffer = buffer;
-        }
-
         public short Position
         {
             get { return (short)m_Pos; }
@@ -34,11 +29,6 @@ namespace UnityEngine.Networking
             byte[] copy = new byte[m_Pos];
             Array.Copy(m_Buffer, copy, m_Pos);
             return copy;
-        }
-
-        public byte[] AsArray()
-        {
-            return m_Buffer;
         }
 
         public void SeekZero()
@@ -113,21 +103,6 @@ namespace UnityEngine.Networking
             }
         }
 
-        public void Write(char value)
-        {
-            Put((byte)value);
-        }
-
-        public void Write(byte value)
-        {
-            Put(value);
-        }
-
-        public void Write(sbyte value)
-        {
-            Put((byte)value);
-        }
-
         public void Write(bool value)
         {
             Put((byte)(value ? 1 : 0));
@@ -146,21 +121,6 @@ namespace UnityEngine.Networking
         public void Write(int value)
         {
             PutLittleEndian((uint)value, 4);
-        }
-
-        public void Write(uint value)
-        {
-            PutLittleEndian(value, 4);
-        }
-
-        public void Write(long value)
-        {
-            PutLittleEndian((ulong)value, 8);
-        }
-
-        public void Write(ulong value)
-        {
-            PutLittleEndian(value, 8);
         }
 
         public void Write(float value)
@@ -203,22 +163,6 @@ namespace UnityEngine.Networking
             }
         }
 
-        public void WriteBytesAndSize(byte[] buffer, int count)
-        {
-            if (buffer == null || count == 0)
-            {
-                Write((ushort)0);
-                return;
-            }
-            Write((ushort)count);
-            Write(buffer, count);
-        }
-
-        public void WriteBytesFull(byte[] buffer)
-        {
-            WriteBytesAndSize(buffer, buffer == null ? 0 : buffer.Length);
-        }
-
         public void Write(Vector2 value)
         {
             Write(value.x);
@@ -232,14 +176,6 @@ namespace UnityEngine.Networking
             Write(value.z);
         }
 
-        public void Write(Vector4 value)
-        {
-            Write(value.x);
-            Write(value.y);
-            Write(value.z);
-            Write(value.w);
-        }
-
         public void Write(Quaternion value)
         {
             Write(value.x);
@@ -248,32 +184,9 @@ namespace UnityEngine.Networking
             Write(value.w);
         }
 
-        public void Write(Color value)
-        {
-            Write(value.r);
-            Write(value.g);
-            Write(value.b);
-            Write(value.a);
-        }
-
         public void Write(NetworkInstanceId value)
         {
             WritePackedUInt32(value.Value);
-        }
-
-        public void Write(NetworkIdentity value)
-        {
-            if (value == null)
-            {
-                WritePackedUInt32(0);
-                return;
-            }
-            Write(value.netId);
-        }
-
-        public void Write(Transform value)
-        {
-            Write(value == null ? null : value.gameObject);
         }
 
         public void Write(GameObject value)
@@ -293,11 +206,6 @@ namespace UnityEngine.Networking
                 Debug.LogWarning("NetworkWriter " + value + " has no NetworkIdentity");
                 WritePackedUInt32(0);
             }
-        }
-
-        public void Write(MessageBase msg)
-        {
-            msg.Serialize(this);
         }
     }
 }

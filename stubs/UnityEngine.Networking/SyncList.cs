@@ -65,11 +65,6 @@ namespace UnityEngine.Networking
 
         public abstract T DeserializeItem(NetworkReader reader);
 
-        public void InitializeBehaviour(NetworkBehaviour beh, int cmdHash)
-        {
-            m_Behaviour = beh;
-        }
-
         void ISyncListBinding.BindOwner(NetworkBehaviour owner)
         {
             if (m_Behaviour == null)
@@ -151,11 +146,6 @@ namespace UnityEngine.Networking
         {
             m_Objects.RemoveAt(index);
             SendMsg(Operation.OP_REMOVEAT, index);
-        }
-
-        public void Dirty(int index)
-        {
-            SendMsg(Operation.OP_DIRTY, index);
         }
 
         public IEnumerator<T> GetEnumerator()

@@ -55,11 +55,6 @@ namespace UnityEngine.Networking
             get { lock (gate) { return !networkError && code >= 400; } }
         }
 
-        public long responseCode
-        {
-            get { lock (gate) { return code; } }
-        }
-
         public string error
         {
             get { lock (gate) { return errorText; } }
@@ -147,11 +142,6 @@ namespace UnityEngine.Networking
     public class DownloadHandler
     {
         private byte[] received;
-
-        public byte[] data
-        {
-            get { return received; }
-        }
 
         public string text
         {

@@ -18,19 +18,9 @@ namespace UnityEngine
             get { return !request.isDone; }
         }
 
-        public bool isDone
-        {
-            get { return request.isDone; }
-        }
-
         public string error
         {
             get { return request.isDone ? request.error : null; }
-        }
-
-        public string text
-        {
-            get { return request.isDone && request.downloadHandler.text != null ? request.downloadHandler.text : string.Empty; }
         }
     }
 }

@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Steamworks;
 using UnityEngine;
 using UnityEngine.Networking;
@@ -30,6 +31,7 @@ public class ProgressTests : GameTest
         NetworkManagerBehavior.myPlayerNetworking = null;
         NetworkManagerBehavior.allPlayersInGame.Clear();
         LoadoutPlayerPanelBehavior.ClearAllStatics();
+        typeof(Censor).GetField("stemmedSwearWords", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
     }
 
     [Fact]

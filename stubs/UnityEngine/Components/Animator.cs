@@ -86,31 +86,6 @@ namespace UnityEngine
             return (int)Get(StringToHash(name));
         }
 
-        public int GetInteger(int id)
-        {
-            return (int)Get(id);
-        }
-
-        public void SetFloat(string name, float value)
-        {
-            Set(StringToHash(name), value);
-        }
-
-        public void SetFloat(int id, float value)
-        {
-            Set(id, value);
-        }
-
-        public float GetFloat(string name)
-        {
-            return Get(StringToHash(name));
-        }
-
-        public float GetFloat(int id)
-        {
-            return Get(id);
-        }
-
         // No state machine consumes a trigger: it stays set until ResetTrigger.
         public void SetTrigger(string name)
         {
@@ -125,11 +100,6 @@ namespace UnityEngine
         public void ResetTrigger(string name)
         {
             Set(StringToHash(name), 0f);
-        }
-
-        public void ResetTrigger(int id)
-        {
-            Set(id, 0f);
         }
 
         // normalizedTime negative infinity: start a new state at 0, keep the time of the state already playing.
@@ -242,14 +212,6 @@ namespace UnityEngine
     public abstract class StateMachineBehaviour : ScriptableObject
     {
         public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
-        {
-        }
-
-        public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
-        {
-        }
-
-        public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
         {
         }
     }

@@ -62,25 +62,11 @@ namespace UnityEngine
             return new Vector3(eye.x + (position.x * 2f - 1f) * halfWidth, eye.y + (position.y * 2f - 1f) * halfHeight, eye.z + position.z);
         }
 
-        public Vector3 WorldToViewportPoint(Vector3 position)
-        {
-            Vector3 eye = transform.position;
-            float halfHeight = orthographicSize;
-            float halfWidth = orthographicSize * aspect;
-            return new Vector3(((position.x - eye.x) / halfWidth + 1f) * 0.5f, ((position.y - eye.y) / halfHeight + 1f) * 0.5f, position.z - eye.z);
-        }
-
         public Vector3 ScreenToWorldPoint(Vector3 position)
         {
             float vx = pixelWidth > 0 ? (position.x - rect.x * TargetWidth()) / pixelWidth : 0f;
             float vy = pixelHeight > 0 ? (position.y - rect.y * TargetHeight()) / pixelHeight : 0f;
             return ViewportToWorldPoint(new Vector3(vx, vy, position.z));
-        }
-
-        public Vector3 WorldToScreenPoint(Vector3 position)
-        {
-            Vector3 v = WorldToViewportPoint(position);
-            return new Vector3(rect.x * TargetWidth() + v.x * pixelWidth, rect.y * TargetHeight() + v.y * pixelHeight, v.z);
         }
 
         public void RenderWithShader(Shader shader, string replacementTag)

@@ -1,5 +1,4 @@
 // Stand-in for UnityEngine.Input (Unity engine): no device; keys, buttons, axes and the mouse are set by the host or a test through Press/Release/SetAxis/MoveMouse.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -11,7 +10,6 @@ namespace UnityEngine
         private static readonly Dictionary<KeyCode, int> pressedAt = new Dictionary<KeyCode, int>();
         private static readonly Dictionary<KeyCode, int> releasedAt = new Dictionary<KeyCode, int>();
         private static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
-        private static readonly Dictionary<string, KeyCode> keyNames = BuildKeyNames();
         private static Vector3 mouse;
 
         [System.Runtime.CompilerServices.ModuleInitializer]
@@ -66,21 +64,6 @@ namespace UnityEngine
             get { return held.Count > 0; }
         }
 
-        public static bool anyKeyDown
-        {
-            get
-            {
-                foreach (KeyCode key in pressedAt.Keys)
-                {
-                    if (GetKeyDown(key))
-                    {
-                        return true;
-                    }
-                }
-                return false;
-            }
-        }
-
         public static bool GetKey(KeyCode key)
         {
             return held.Contains(key);
@@ -96,34 +79,9 @@ namespace UnityEngine
             return InWindow(releasedAt, key);
         }
 
-        public static bool GetKey(string name)
-        {
-            return GetKey(KeyFromName(name));
-        }
-
-        public static bool GetKeyDown(string name)
-        {
-            return GetKeyDown(KeyFromName(name));
-        }
-
-        public static bool GetKeyUp(string name)
-        {
-            return GetKeyUp(KeyFromName(name));
-        }
-
-        public static bool GetMouseButton(int button)
-        {
-            return GetKey(KeyCode.Mouse0 + button);
-        }
-
         public static bool GetMouseButtonDown(int button)
         {
             return GetKeyDown(KeyCode.Mouse0 + button);
-        }
-
-        public static bool GetMouseButtonUp(int button)
-        {
-            return GetKeyUp(KeyCode.Mouse0 + button);
         }
 
         // Horizontal and Vertical follow the arrow keys and WASD unless set; any other axis is 0 unless set.
@@ -164,65 +122,6 @@ namespace UnityEngine
         {
             int frame;
             return frames.TryGetValue(key, out frame) && UnityStandIn.PlayerLoop.FrameCount - frame <= 1;
-        }
-
-        private static KeyCode KeyFromName(string name)
-        {
-            KeyCode key;
-            if (name != null && keyNames.TryGetValue(name.ToLowerInvariant(), out key))
-            {
-                return key;
-            }
-            throw new ArgumentException("Input Key named: " + name + " is unknown");
-        }
-
-        // Unity's key names: "a", "1", "[1]", "f1", "up", "left shift", "mouse 0", "joystick button 0", ...
-        private static Dictionary<string, KeyCode> BuildKeyNames()
-        {
-            Dictionary<string, KeyCode> names = new Dictionary<string, KeyCode>();
-            foreach (KeyCode key in Enum.GetValues(typeof(KeyCode)))
-            {
-                string n = key.ToString();
-                if (n.Length == 1)
-                {
-                    names[n.ToLowerInvariant()] = key;
-                }
-                else if (n.StartsWith("Alpha"))
-                {
-                    names[n.Substring(5)] = key;
-                }
-                else if (n.StartsWith("Keypad") && n.Length == 7)
-                {
-                    names["[" + n.Substring(6) + "]"] = key;
-                }
-                else if (n.StartsWith("Mouse"))
-                {
-                    names["mouse " + n.Substring(5)] = key;
-                }
-                else if (n.StartsWith("JoystickButton"))
-                {
-                    names["joystick button " + n.Substring(14)] = key;
-                }
-                else
-                {
-                    names[n.ToLowerInvariant()] = key;
-                }
-            }
-            names["up"] = KeyCode.UpArrow;
-            names["down"] = KeyCode.DownArrow;
-            names["left"] = KeyCode.LeftArrow;
-            names["right"] = KeyCode.RightArrow;
-            names["enter"] = KeyCode.KeypadEnter;
-            names["left shift"] = KeyCode.LeftShift;
-            names["right shift"] = KeyCode.RightShift;
-            names["left ctrl"] = KeyCode.LeftControl;
-            names["right ctrl"] = KeyCode.RightControl;
-            names["left alt"] = KeyCode.LeftAlt;
-            names["right alt"] = KeyCode.RightAlt;
-            names["caps lock"] = KeyCode.CapsLock;
-            names["page up"] = KeyCode.PageUp;
-            names["page down"] = KeyCode.PageDown;
-            return names;
         }
     }
 }

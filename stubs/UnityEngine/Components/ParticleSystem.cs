@@ -20,11 +20,6 @@ namespace UnityEngine
             get { return playing && (looping || Time.time - playStart < Duration); }
         }
 
-        public bool isStopped
-        {
-            get { return !isPlaying; }
-        }
-
         public MainModule main
         {
             get { return new MainModule(this); }
@@ -122,14 +117,6 @@ namespace UnityEngine
 
         public struct Burst
         {
-            public Burst(float time, short count)
-            {
-                this.time = time;
-                this.count = count;
-            }
-
-            public float time { get; set; }
-            public short count { get; set; }
         }
     }
 }

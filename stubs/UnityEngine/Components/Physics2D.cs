@@ -129,12 +129,6 @@ namespace UnityEngine
 
     public struct ContactPoint2D
     {
-        public ContactPoint2D(Vector2 point, Vector2 normal)
-        {
-            this.point = point;
-            this.normal = normal;
-        }
-
         public Vector2 point { get; private set; }
         public Vector2 normal { get; private set; }
     }

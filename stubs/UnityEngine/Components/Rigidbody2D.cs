@@ -25,7 +25,6 @@ namespace UnityEngine
         private Vector2 linearVelocity;
         private float spin;
         private float bodyMass = 1f;
-        private bool sleeping;
 
         public float drag { get; set; }
         public float angularDrag { get; set; } = 0.05f;
@@ -45,7 +44,6 @@ namespace UnityEngine
             set
             {
                 linearVelocity = value;
-                sleeping = false;
             }
         }
 
@@ -55,7 +53,6 @@ namespace UnityEngine
             set
             {
                 spin = value;
-                sleeping = false;
             }
         }
 
@@ -70,11 +67,6 @@ namespace UnityEngine
         {
             get { return transform.eulerAngles.z; }
             set { transform.rotation = Quaternion.Euler(0f, 0f, value); }
-        }
-
-        public void MovePosition(Vector2 target)
-        {
-            position = target;
         }
 
         // Force adds force / mass over one fixed step; Impulse adds impulse / mass at once. A kinematic body is not pushed.
@@ -112,17 +104,10 @@ namespace UnityEngine
 
         public void Sleep()
         {
-            sleeping = true;
         }
 
         public void WakeUp()
         {
-            sleeping = false;
-        }
-
-        public bool IsSleeping()
-        {
-            return sleeping;
         }
 
         private static float Step(ForceMode2D mode)

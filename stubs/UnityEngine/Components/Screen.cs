@@ -45,11 +45,6 @@ namespace UnityEngine
             get { return current.height; }
         }
 
-        public static float dpi
-        {
-            get { return 96f; }
-        }
-
         public static bool fullScreen
         {
             get { return full; }
@@ -88,7 +83,6 @@ namespace UnityEngine
     public static class Cursor
     {
         private static CursorLockMode lockMode;
-        private static bool shown = true;
 
         [System.Runtime.CompilerServices.ModuleInitializer]
         internal static void Init()
@@ -96,7 +90,6 @@ namespace UnityEngine
             UnityStandIn.PlayerLoop.Resetting += () =>
             {
                 lockMode = CursorLockMode.None;
-                shown = true;
             };
         }
 
@@ -104,12 +97,6 @@ namespace UnityEngine
         {
             get { return lockMode; }
             set { lockMode = value; }
-        }
-
-        public static bool visible
-        {
-            get { return shown; }
-            set { shown = value; }
         }
     }
 
@@ -123,11 +110,6 @@ namespace UnityEngine
         internal static void Init()
         {
             UnityStandIn.PlayerLoop.Resetting += () => level = DefaultLevel;
-        }
-
-        public static string[] names
-        {
-            get { return (string[])levelNames.Clone(); }
         }
 
         public static int GetQualityLevel()

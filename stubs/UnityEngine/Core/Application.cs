@@ -37,11 +37,6 @@ namespace UnityEngine
             get { return false; }
         }
 
-        public static bool isPlaying
-        {
-            get { return true; }
-        }
-
         public static bool isQuitting { get; internal set; }
 
         public static void Quit()
@@ -53,12 +48,6 @@ namespace UnityEngine
         public static void OpenURL(string url)
         {
             Debug.Log("Application.OpenURL " + url);
-        }
-
-        [Obsolete]
-        public static void LoadLevel(string name)
-        {
-            SceneManagement.SceneManager.LoadScene(name);
         }
 
         [Obsolete]

@@ -1,7 +1,4 @@
 // Stand-in for UnityEngine.Component and UnityEngine.Behaviour (Unity engine): a part of a GameObject.
-using System;
-using System.Collections.Generic;
-
 namespace UnityEngine
 {
     public class Component : Object
@@ -30,24 +27,9 @@ namespace UnityEngine
             set { gameObjectField.tag = value; }
         }
 
-        public bool CompareTag(string tag)
-        {
-            return gameObjectField.tag == tag;
-        }
-
         public T GetComponent<T>()
         {
             return gameObjectField.GetComponent<T>();
-        }
-
-        public Component GetComponent(Type type)
-        {
-            return gameObjectField.GetComponent(type);
-        }
-
-        public Component GetComponent(string type)
-        {
-            return gameObjectField.GetComponent(type);
         }
 
         public T[] GetComponents<T>()
@@ -55,24 +37,9 @@ namespace UnityEngine
             return gameObjectField.GetComponents<T>();
         }
 
-        public Component[] GetComponents(Type type)
-        {
-            return gameObjectField.GetComponents(type);
-        }
-
         public T GetComponentInChildren<T>()
         {
             return gameObjectField.GetComponentInChildren<T>();
-        }
-
-        public T GetComponentInChildren<T>(bool includeInactive)
-        {
-            return gameObjectField.GetComponentInChildren<T>(includeInactive);
-        }
-
-        public Component GetComponentInChildren(Type type)
-        {
-            return gameObjectField.GetComponentInChildren(type);
         }
 
         public T[] GetComponentsInChildren<T>()
@@ -85,44 +52,14 @@ namespace UnityEngine
             return gameObjectField.GetComponentsInChildren<T>(includeInactive);
         }
 
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> result)
-        {
-            gameObjectField.GetComponentsInChildren(includeInactive, result);
-        }
-
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
-        {
-            return gameObjectField.GetComponentsInChildren(type, includeInactive);
-        }
-
         public T GetComponentInParent<T>()
         {
             return gameObjectField.GetComponentInParent<T>();
         }
 
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            return gameObjectField.GetComponentsInParent<T>(includeInactive);
-        }
-
-        public void SendMessage(string methodName)
-        {
-            gameObjectField.SendMessage(methodName);
-        }
-
         public void SendMessage(string methodName, object value)
         {
             gameObjectField.SendMessage(methodName, value);
-        }
-
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
-        {
-            gameObjectField.SendMessage(methodName, value, options);
-        }
-
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            gameObjectField.BroadcastMessage(methodName, value, options);
         }
     }
 

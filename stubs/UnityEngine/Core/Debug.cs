@@ -20,11 +20,6 @@ namespace UnityEngine
 
         public static bool Quiet { get; set; }
 
-        public static bool isDebugBuild
-        {
-            get { return true; }
-        }
-
         private static void Write(LogType type, object message)
         {
             string text = (type == LogType.Log ? string.Empty : type + ": ") + (message ?? "Null");
@@ -48,22 +43,7 @@ namespace UnityEngine
             Write(LogType.Log, message);
         }
 
-        public static void Log(object message, Object context)
-        {
-            Write(LogType.Log, message);
-        }
-
-        public static void LogFormat(string format, params object[] args)
-        {
-            Write(LogType.Log, string.Format(format, args));
-        }
-
         public static void LogWarning(object message)
-        {
-            Write(LogType.Warning, message);
-        }
-
-        public static void LogWarning(object message, Object context)
         {
             Write(LogType.Warning, message);
         }
@@ -71,16 +51,6 @@ namespace UnityEngine
         public static void LogError(object message)
         {
             Write(LogType.Error, message);
-        }
-
-        public static void LogError(object message, Object context)
-        {
-            Write(LogType.Error, message);
-        }
-
-        public static void LogErrorFormat(string format, params object[] args)
-        {
-            Write(LogType.Error, string.Format(format, args));
         }
 
         public static void LogException(Exception exception)
@@ -97,10 +67,6 @@ namespace UnityEngine
         }
 
         public static void DrawRay(Vector3 start, Vector3 dir)
-        {
-        }
-
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0f)
         {
         }
     }

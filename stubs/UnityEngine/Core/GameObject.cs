@@ -90,13 +90,6 @@ namespace UnityEngine
             }
         }
 
-        public bool isStatic { get; set; }
-
-        public SceneManagement.Scene scene
-        {
-            get { return new SceneManagement.Scene(sceneName); }
-        }
-
         internal bool IsAsset
         {
             get { return transformField.root.gameObject.isPrefabAsset; }
@@ -128,11 +121,6 @@ namespace UnityEngine
             }
         }
 
-        public bool CompareTag(string tag)
-        {
-            return this.tag == tag;
-        }
-
         public T GetComponent<T>()
         {
             return (T)(object)GetComponent(typeof(T));
@@ -160,11 +148,6 @@ namespace UnityEngine
             return components.Where(c => !c.destroyed && c is T).Cast<T>().ToArray();
         }
 
-        public Component[] GetComponents(Type type)
-        {
-            return components.Where(c => !c.destroyed && type.IsInstanceOfType(c)).ToArray();
-        }
-
         public T GetComponentInChildren<T>()
         {
             return GetComponentInChildren<T>(false);
@@ -173,11 +156,6 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool includeInactive)
         {
             return (T)(object)GetComponentInChildren(typeof(T), includeInactive);
-        }
-
-        public Component GetComponentInChildren(Type type)
-        {
-            return GetComponentInChildren(type, false);
         }
 
         public Component GetComponentInChildren(Type type, bool includeInactive)
@@ -195,17 +173,6 @@ namespace UnityEngine
             return ComponentsInChildren(typeof(T), includeInactive).Cast<T>().ToArray();
         }
 
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> result)
-        {
-            result.Clear();
-            result.AddRange(GetComponentsInChildren<T>(includeInactive));
-        }
-
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
-        {
-            return ComponentsInChildren(type, includeInactive).ToArray();
-        }
-
         public T GetComponentInParent<T>()
         {
             for (Transform t = transformField; t != null; t = t.parent)
@@ -220,19 +187,6 @@ namespace UnityEngine
                 }
             }
             return default(T);
-        }
-
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            List<T> found = new List<T>();
-            for (Transform t = transformField; t != null; t = t.parent)
-            {
-                if (includeInactive || t.gameObject.activeInHierarchy)
-                {
-                    found.AddRange(t.gameObject.GetComponents<T>());
-                }
-            }
-            return found.ToArray();
         }
 
         private IEnumerable<Component> ComponentsInChildren(Type type, bool includeInactive)
@@ -313,11 +267,6 @@ namespace UnityEngine
             SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
         }
 
-        public void SendMessage(string methodName, SendMessageOptions options)
-        {
-            SendMessage(methodName, null, options);
-        }
-
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
             bool received = false;
@@ -359,11 +308,6 @@ namespace UnityEngine
                 return null;
             }
             return UnityStandIn.PlayerLoop.LiveObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
-        }
-
-        public static GameObject FindWithTag(string tag)
-        {
-            return FindGameObjectWithTag(tag);
         }
 
         public static GameObject FindGameObjectWithTag(string tag)

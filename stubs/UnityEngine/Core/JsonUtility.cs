@@ -1,5 +1,4 @@
 // Stand-in for UnityEngine.JsonUtility (Unity engine): hands on to System.Text.Json with fields included.
-using System;
 using System.Text.Json;
 
 namespace UnityEngine
@@ -19,16 +18,6 @@ namespace UnityEngine
         public static string ToJson(object obj, bool prettyPrint)
         {
             return obj == null ? string.Empty : JsonSerializer.Serialize(obj, obj.GetType(), Options(prettyPrint));
-        }
-
-        public static T FromJson<T>(string json)
-        {
-            return JsonSerializer.Deserialize<T>(json, Options(false));
-        }
-
-        public static object FromJson(string json, Type type)
-        {
-            return JsonSerializer.Deserialize(json, type, Options(false));
         }
     }
 }

@@ -16,8 +16,6 @@ namespace UnityEngine
 
         internal readonly List<UnityStandIn.PlayerLoop.Invocation> invocations = new List<UnityStandIn.PlayerLoop.Invocation>();
 
-        public bool useGUILayout { get; set; } = true;
-
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             if (!gameObjectField.activeInHierarchy)
@@ -57,28 +55,6 @@ namespace UnityEngine
             routine?.Stop();
         }
 
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (Coroutine c in coroutines.ToArray())
-            {
-                if (c.routine == routine)
-                {
-                    c.Stop();
-                }
-            }
-        }
-
-        public void StopCoroutine(string methodName)
-        {
-            foreach (Coroutine c in coroutines.ToArray())
-            {
-                if (c.methodName == methodName)
-                {
-                    c.Stop();
-                }
-            }
-        }
-
         public void StopAllCoroutines()
         {
             foreach (Coroutine c in coroutines.ToArray())
@@ -105,21 +81,6 @@ namespace UnityEngine
         public void CancelInvoke(string methodName)
         {
             invocations.RemoveAll(i => i.methodName == methodName);
-        }
-
-        public bool IsInvoking()
-        {
-            return invocations.Count > 0;
-        }
-
-        public bool IsInvoking(string methodName)
-        {
-            return invocations.Exists(i => i.methodName == methodName);
-        }
-
-        public static void print(object message)
-        {
-            Debug.Log(message);
         }
     }
 }

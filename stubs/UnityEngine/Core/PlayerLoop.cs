@@ -179,11 +179,6 @@ namespace UnityStandIn
             }
         }
 
-        internal static int BuildIndex(string name)
-        {
-            return buildOrder.IndexOf(name);
-        }
-
         internal static string SceneName(int index)
         {
             return index >= 0 && index < buildOrder.Count ? buildOrder[index] : "scene " + index;

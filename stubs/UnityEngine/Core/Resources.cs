@@ -34,11 +34,6 @@ namespace UnityEngine
             return (T)Load(path, typeof(T));
         }
 
-        public static Object[] LoadAll(string path)
-        {
-            return LoadAll(path, typeof(Object));
-        }
-
         public static Object[] LoadAll(string path, Type systemTypeInstance)
         {
             string folder = path.TrimEnd('/') + "/";

@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.SceneManagement (Unity engine): scenes are built by the builder registered for their name in UnityStandIn.PlayerLoop.
 using System;
-using System.Linq;
 
 namespace UnityEngine.SceneManagement
 {
@@ -22,27 +21,6 @@ namespace UnityEngine.SceneManagement
         public string name
         {
             get { return sceneName ?? string.Empty; }
-        }
-
-        public int buildIndex
-        {
-            get { return UnityStandIn.PlayerLoop.BuildIndex(name); }
-        }
-
-        public bool isLoaded
-        {
-            get { return name == UnityStandIn.PlayerLoop.ActiveScene || name == "DontDestroyOnLoad"; }
-        }
-
-        public bool IsValid()
-        {
-            return sceneName != null;
-        }
-
-        public GameObject[] GetRootGameObjects()
-        {
-            string n = name;
-            return UnityStandIn.PlayerLoop.LiveObjects().Where(g => g.transform.parent == null && g.scene.name == n).ToArray();
         }
 
         public static bool operator ==(Scene a, Scene b)
@@ -72,11 +50,6 @@ namespace UnityEngine.SceneManagement
 
         public static event Action<Scene, Scene> activeSceneChanged;
 
-        public static int sceneCount
-        {
-            get { return 1; }
-        }
-
         public static Scene GetActiveScene()
         {
             return new Scene(UnityStandIn.PlayerLoop.ActiveScene);
@@ -105,11 +78,6 @@ namespace UnityEngine.SceneManagement
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {
             return UnityStandIn.PlayerLoop.RequestScene(sceneName);
-        }
-
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex)
-        {
-            return UnityStandIn.PlayerLoop.RequestScene(UnityStandIn.PlayerLoop.SceneName(sceneBuildIndex));
         }
 
         internal static void RaiseLoaded(Scene previous, Scene scene)

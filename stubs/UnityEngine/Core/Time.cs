@@ -18,16 +18,6 @@ namespace UnityEngine
             get { return Step * scale; }
         }
 
-        public static float smoothDeltaTime
-        {
-            get { return deltaTime; }
-        }
-
-        public static float unscaledDeltaTime
-        {
-            get { return Step; }
-        }
-
         public static float fixedDeltaTime { get; set; } = Step;
 
         public static float time { get; internal set; }
@@ -42,11 +32,6 @@ namespace UnityEngine
         public static float realtimeSinceStartup
         {
             get { return unscaledTime; }
-        }
-
-        public static float timeSinceLevelLoad
-        {
-            get { return time - levelLoadTime; }
         }
 
         internal static float levelLoadTime;

@@ -77,20 +77,10 @@ namespace UnityEngine
             get { return rotation * Vector3.up; }
         }
 
-        public Vector3 forward
-        {
-            get { return rotation * Vector3.forward; }
-        }
-
         public Vector3 TransformPoint(Vector3 point)
         {
             Vector3 local = localPosition + localRotation * Vector3.Scale(localScale, point);
             return parentField == null ? local : parentField.TransformPoint(local);
-        }
-
-        public Vector3 TransformPoint(float x, float y, float z)
-        {
-            return TransformPoint(new Vector3(x, y, z));
         }
 
         public Vector3 InverseTransformPoint(Vector3 point)
@@ -98,16 +88,6 @@ namespace UnityEngine
             Vector3 inParent = parentField == null ? point : parentField.InverseTransformPoint(point);
             Vector3 unrotated = Quaternion.Inverse(localRotation) * (inParent - localPosition);
             return new Vector3(Divide(unrotated.x, localScale.x), Divide(unrotated.y, localScale.y), Divide(unrotated.z, localScale.z));
-        }
-
-        public Vector3 TransformDirection(Vector3 direction)
-        {
-            return rotation * direction;
-        }
-
-        public Vector3 InverseTransformDirection(Vector3 direction)
-        {
-            return Quaternion.Inverse(rotation) * direction;
         }
 
         private static float Divide(float a, float b)
@@ -178,60 +158,6 @@ namespace UnityEngine
             return current;
         }
 
-        public bool IsChildOf(Transform other)
-        {
-            for (Transform t = this; t != null; t = t.parentField)
-            {
-                if (t == other)
-                {
-                    return true;
-                }
-            }
-            return false;
-        }
-
-        public void DetachChildren()
-        {
-            foreach (Transform child in children.ToArray())
-            {
-                child.SetParent(null, true);
-            }
-        }
-
-        public int GetSiblingIndex()
-        {
-            return parentField == null ? 0 : parentField.children.IndexOf(this);
-        }
-
-        public void SetSiblingIndex(int index)
-        {
-            if (parentField != null)
-            {
-                parentField.children.Remove(this);
-                parentField.children.Insert(Mathf.Clamp(index, 0, parentField.children.Count), this);
-            }
-        }
-
-        public void SetAsFirstSibling()
-        {
-            SetSiblingIndex(0);
-        }
-
-        public void SetAsLastSibling()
-        {
-            SetSiblingIndex(int.MaxValue);
-        }
-
-        public void Translate(Vector3 translation, Space relativeTo = Space.Self)
-        {
-            position += relativeTo == Space.Self ? TransformDirection(translation) : translation;
-        }
-
-        public void Translate(float x, float y, float z, Space relativeTo = Space.Self)
-        {
-            Translate(new Vector3(x, y, z), relativeTo);
-        }
-
         public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
         {
             Quaternion turn = Quaternion.Euler(eulers);
@@ -248,19 +174,6 @@ namespace UnityEngine
         public void Rotate(float x, float y, float z, Space relativeTo = Space.Self)
         {
             Rotate(new Vector3(x, y, z), relativeTo);
-        }
-
-        public void Rotate(Vector3 axis, float angle, Space relativeTo = Space.Self)
-        {
-            Quaternion turn = Quaternion.AngleAxis(angle, axis);
-            if (relativeTo == Space.Self)
-            {
-                localRotation = localRotation * turn;
-            }
-            else
-            {
-                rotation = turn * rotation;
-            }
         }
 
         public IEnumerator GetEnumerator()

@@ -100,25 +100,6 @@ namespace UnityEngine.UI
 
         public SliderEvent onValueChanged { get; set; } = new SliderEvent();
 
-        // Changing the range or wholeNumbers brings the value back into it.
-        public float minValue
-        {
-            get { return low; }
-            set { low = value; Set(current); }
-        }
-
-        public float maxValue
-        {
-            get { return high; }
-            set { high = value; Set(current); }
-        }
-
-        public bool wholeNumbers
-        {
-            get { return whole; }
-            set { whole = value; Set(current); }
-        }
-
         // Clamped to minValue..maxValue (rounded with wholeNumbers); onValueChanged fires when it changes.
         public float value
         {
