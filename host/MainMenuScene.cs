@@ -23,7 +23,9 @@ public static class MainMenuScene
         built.Clear();
         BuildNetworkManager();
         Add("EventSystem", null, typeof(EventSystem));
+        GameObject leaderBoard = BuildLeaderBoardWindow();
         GameObject canvas = Add("MainMenuCanvas", null, typeof(Canvas), typeof(AudioSource));
+        leaderBoard.transform.SetParent(canvas.transform, false);
         MainMenuManagerBehavior menu = canvas.AddComponent<MainMenuManagerBehavior>();
         menu.curtainSound = canvas.GetComponent<AudioSource>();
         Add("Curtains", canvas, typeof(Animator));
@@ -36,7 +38,6 @@ public static class MainMenuScene
         Add("ControlOptionsWindow", canvas);
         Add("AccessCodeInput", Add("ExtrasWindow", canvas), typeof(InputField));
         Add("CreditsWindow", canvas);
-        Add("LeaderBoardWindow", canvas);
         GameObject help = Add("HelpWindow", canvas);
         Add("GamepadControlWindow", canvas);
         Add("ControlsWindow", canvas);
@@ -79,6 +80,18 @@ public static class MainMenuScene
         techLog.imageComponent2 = Add("TechLogImage2", techLog.gameObject, typeof(Image)).GetComponent<Image>();
     }
 
+    // Made before the canvas, so that its Start (which readies the Steam call results) runs before the menu hides it.
+    private static GameObject BuildLeaderBoardWindow()
+    {
+        GameObject window = Add("LeaderBoardWindow", null);
+        LeaderboardWindowBehavior leaderboard = window.AddComponent<LeaderboardWindowBehavior>();
+        leaderboard.vesselText = Add("VesselText", window, typeof(Text)).GetComponent<Text>();
+        leaderboard.vesselNames = new[] { "Crevette", "Requin", "Perle", "Espadon", "Poubelle", "Atomique" };
+        leaderboard.leaderboardEntryPrefab = PlayerLoop.CreatePrefab("LeaderBoardEntry", typeof(Text), typeof(LeaderBoardEntryBehavior));
+        leaderboard.leaderboardContentParent = Add("LeaderBoardContent", window);
+        return window;
+    }
+
     private static void BuildNetworkManager()
     {
         GameObject player = PlayerLoop.CreatePrefab("Player", typeof(NetworkIdentity), typeof(PlayerNetworking));
@@ -90,6 +103,7 @@ public static class MainMenuScene
         NetworkManagerBehavior behavior = manager.AddComponent<NetworkManagerBehavior>();
         behavior.playerPrefab = player;
         behavior.hasDisabled = false;
+        manager.AddComponent<SteamBehavior>().discordBehav = manager.AddComponent<DiscordBehavior>();
     }
 
     private static GameObject Add(string name, GameObject parent, params System.Type[] components)

@@ -1,8 +1,10 @@
 // The start: what Unity's player does when the game starts. It loads the first scene, MainMenu, through its builder,
 // runs frames, then delivers each line of standard input, "ObjectName Method [argument]", as a click or a value change
-// would (SendMessage on that object), and runs frames again. It stops at end of input or on "quit".
+// would (SendMessage on that object), and runs frames again; "ObjectName type TEXT" types TEXT into that object's input
+// field. It stops at end of input, on "quit", or once the game has quit (Application.Quit).
 using System;
 using UnityEngine;
+using UnityEngine.UI;
 using UnityStandIn;
 
 public static class Program
@@ -13,7 +15,7 @@ public static class Program
     {
         StartGame();
         string line;
-        while ((line = System.Console.ReadLine()) != null && line.Trim() != "quit")
+        while (!Application.isQuitting && (line = System.Console.ReadLine()) != null && line.Trim() != "quit")
         {
             Deliver(line.Trim());
             PlayerLoop.Step(FramesPerLine);
@@ -43,7 +45,24 @@ public static class Program
             return;
         }
         System.Console.WriteLine("> " + line);
+        if (parts[1] == "type")
+        {
+            Type(target, parts.Length > 2 ? parts[2] : string.Empty);
+            return;
+        }
         target.SendMessage(parts[1], parts.Length > 2 ? Argument(parts[2]) : null, SendMessageOptions.RequireReceiver);
+    }
+
+    // What the player's typing does: the field's text changes (its onValueChanged fires).
+    private static void Type(GameObject target, string text)
+    {
+        InputField field = target.GetComponent<InputField>();
+        if (field == null)
+        {
+            Debug.LogError(target.name + " holds no input field to type into.");
+            return;
+        }
+        field.text = text;
     }
 
     private static object Argument(string text)

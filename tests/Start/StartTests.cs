@@ -1,3 +1,5 @@
+using System.IO;
+using Steamworks;
 using UnityEngine;
 using UnityEngine.Networking;
 using UnityEngine.UI;
@@ -32,6 +34,24 @@ public class StartTests : GameTest
 
         Assert.False(MainMenuScene.Find("TipsToggle").GetComponent<Toggle>().isOn);
         Assert.True(NetworkServer.active);
+    }
+
+    [Fact]
+    public void TheStartListsTheLeaderboardTakesATypedAccessCodeAndStopsOnceTheGameQuits()
+    {
+        SteamUserStats.SetLeaderboardScoreForTest("RequinLeaderboard", new CSteamID(13), 700);
+        PublicItemVariables.SetPurchased(PublicItemVariables.Items.boglinHat, false);
+        System.Console.SetIn(new StringReader(string.Join("\n", "MainMenuCanvas LeaderBoardOpen", "LeaderBoardWindow NextButton", "MainMenuCanvas ExtrasButton",
+            "AccessCodeInput type GUESTCODEA", "MainMenuCanvas AccessCodeInput", "MainMenuCanvas ExitReally", "MainMenuCanvas OptionsButton")));
+
+        Program.Main();
+
+        Assert.Equal("Vessel: Requin", MainMenuScene.Find("VesselText").GetComponent<Text>().text);
+        Assert.EndsWith("700", Assert.Single(MainMenuScene.Find("LeaderBoardContent").GetComponentsInChildren<Text>()).text);
+        PublicItemVariables.SetPurchased(PublicItemVariables.Items.boglinHat, false);
+        PublicItemVariables.LoadItemData();
+        Assert.True(PublicItemVariables.GetPurchased(PublicItemVariables.Items.boglinHat));
+        Assert.False(GameObject.Find("OptionsWindow"));
     }
 
     [Fact]

@@ -113,7 +113,7 @@ public partial class MainMenuManagerBehavior : MonoBehaviour
                 Screen.SetResolution(OptionsData.screenWidth, OptionsData.screenHeight, Screen.fullScreen, OptionsData.refreshRate);
             }
         }
-        myInputField = extras.GetComponentInChildren<InputField>();
+        myInputField = extras.GetComponentInChildren<InputField>(true);
 
         curtains = GameObject.Find("Curtains");
 
