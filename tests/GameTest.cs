@@ -17,6 +17,7 @@ public abstract class GameTest : IDisposable
         DataFolder = Path.Combine(Path.GetTempPath(), "wntgd-tests", Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(DataFolder);
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", DataFolder);
+        Environment.SetEnvironmentVariable("HOME", DataFolder);
     }
 
     public void Dispose()

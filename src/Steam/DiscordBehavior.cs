@@ -44,6 +44,16 @@ public class DiscordBehavior : MonoBehaviour
         if (client == null)
         {
             client = new DiscordRpcClient(applicationId, -1, null, false);
+            try
+            {
+                // Joining needs the URI scheme that Discord starts the game with, and the join event
+                client.RegisterUriScheme(SteamUtils.GetAppID().ToString());
+                client.Subscribe(EventType.Join);
+            }
+            catch (Exception e)
+            {
+                Debug.LogWarning("Could not register Discord's join scheme: " + e.Message);
+            }
             client.OnJoin += OnDiscordJoin;
             client.Initialize();
         }
@@ -156,10 +166,7 @@ public class DiscordBehavior : MonoBehaviour
 
         string[] splits = secret.Replace("|", "\n").Split('\n');
         string id = Cryptography.DecryptRijndael(splits[0]);
-        if (splits.Length > 1)
-        {
-            joinPassword = Cryptography.DecryptRijndael(splits[1]);
-        }
+        joinPassword = splits.Length > 1 ? Cryptography.DecryptRijndael(splits[1]) : string.Empty;
 
         ulong steamId;
         if (!ulong.TryParse(id, out steamId))
@@ -209,6 +216,7 @@ public class DiscordBehavior : MonoBehaviour
     {
         TeldavikSteamLobbyAttempt.selectedLobbySteamID = lobbyId;
         TeldavikSteamLobbyAttempt.selectedLobbyPassword = joinPassword;
+        NetworkManagerBehavior.plainTextLobbyPassForCheck = joinPassword;
         TeldavikSteamLobbyAttempt.singleton.JoinSelectedSteamLobby();
     }
 }

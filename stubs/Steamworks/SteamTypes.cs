@@ -56,6 +56,11 @@ namespace Steamworks
         {
             m_AppId = value;
         }
+
+        public override string ToString()
+        {
+            return m_AppId.ToString();
+        }
     }
 
     // A game id for a plain Steam application is the application's id.

@@ -221,6 +221,13 @@ public class LobbyTests : GameTest
         PlayerLoop.Step();
         Assert.Equal("Atomique_Interior", SubmarineInteriorLoaderBehavior.singleton.HostSubSceneSynced);
         Assert.Equal("The Atomique", GameObject.Find("Placeholder").GetComponent<Text>().text);
+
+        SteamApps.SetDlcInstalledForTest(new AppId_t(1534780), false);
+        for (int i = 0; i < 30; i++)
+        {
+            lobby.VesselRandomize();
+            Assert.InRange(LobbyManagerBehavior.selectedVesselIndex, 0, 2);
+        }
     }
 
     [Fact]

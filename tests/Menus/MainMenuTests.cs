@@ -1,3 +1,5 @@
+using System.Reflection;
+using DiscordRPC;
 using Elronex.Cryptography;
 using Steamworks;
 using UnityEngine;
@@ -139,19 +141,28 @@ public class MainMenuTests : GameTest
         {
             new GameObject("obj_NetworkManager", typeof(NetworkManagerBehavior), typeof(UnityEngine.Networking.NetworkDiscovery)).GetComponent<NetworkManagerBehavior>().autoCreatePlayer = false;
             Scene.Add<TeldavikSteamLobbyAttempt>("SteamLobbyManager");
+            Scene.Add<DiscordUpdate>("DiscordUpdate");
         });
+        SubmarineInteriorLoaderBehavior.selectedSubmarineScene = null;
         DiscordBehavior discord = Scene.Add<DiscordBehavior>("Discord");
         PlayerLoop.LoadScene("OnlineMenu");
         PlayerLoop.Step(5);
-        string hostingSecret = DiscordBehavior.hostingSecret;
-        Assert.Equal(2, hostingSecret.Split('\n').Length);
+        SubmarineInteriorLoaderBehavior.selectedSubmarineScene = "Perle_Interior";
+        PlayerLoop.Step();
+        DiscordRpcClient client = (DiscordRpcClient)typeof(DiscordBehavior).GetField("client", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        string joinSecret = client.CurrentPresence.Secrets.JoinSecret;
+        Assert.Equal(2, joinSecret.Split('|').Length);
+        NetworkManagerBehavior.plainTextLobbyPassForCheck = "Nil";
 
-        discord.Join(hostingSecret.Replace("\n", "|"));
+        discord.Join(joinSecret);
 
         Assert.NotEqual(0UL, TeldavikSteamLobbyAttempt.lobbyID);
         Assert.Equal(TeldavikSteamLobbyAttempt.lobbyID, TeldavikSteamLobbyAttempt.selectedLobbySteamID.m_SteamID);
-        Assert.Equal("swordfish", TeldavikSteamLobbyAttempt.selectedLobbyPassword);
+        Assert.Equal("swordfish", NetworkManagerBehavior.plainTextLobbyPassForCheck);
         Assert.True(DiscordBehavior.attemptingToJoin);
+
+        discord.Join(Cryptography.EncryptRijndael(TeldavikSteamLobbyAttempt.lobbyID.ToString()));
+        Assert.Equal(string.Empty, NetworkManagerBehavior.plainTextLobbyPassForCheck);
     }
 
     [Fact]

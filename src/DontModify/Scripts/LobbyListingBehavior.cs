@@ -44,7 +44,7 @@ public class LobbyListingBehavior : MonoBehaviour {
         myButton = GetComponent<Button>();
 
         //"Nil" no lock, check if password is empty or matches the empty-password hash
-        if (string.IsNullOrEmpty(lobbyPassword) || lobbyPassword == "Nil" || lobbyPassword == "e115d4a43cca6c68189b29a5c065f86c20b258b7d01a4c767f082932e35c4ece")
+        if (string.IsNullOrEmpty(lobbyPassword) || lobbyPassword == "Nil" || lobbyPassword == TeldavikSteamLobbyAttempt.GetHashSha256("Nil"))
         {
             lockImage.gameObject.SetActive(false);
         }

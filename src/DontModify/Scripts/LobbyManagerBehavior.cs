@@ -398,6 +398,7 @@ public partial class LobbyManagerBehavior : MonoBehaviour
             selectedVesselIndex = UnityEngine.Random.Range(0, scenesForVessels.Length);
 
             SetVesselSprite(selectedVesselIndex);
+            CheckUnlockedSubmarine(false);
         }
     }
 

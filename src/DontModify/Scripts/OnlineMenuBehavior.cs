@@ -3,6 +3,7 @@ using System.Text;
 using Steamworks;
 using UnityEngine;
 using UnityEngine.Networking;
+using UnityEngine.UI;
 
 public class OnlineMenuBehavior : MonoBehaviour
 {
@@ -12,6 +13,7 @@ public class OnlineMenuBehavior : MonoBehaviour
     public static bool isBusy = false;
 
     public LANLobbyHandlerBehavior lanLobbyHandler;
+    public InputField passwordInputField;
 
     private NetworkManagerBehavior managerBehavior;
     private NetworkDiscovery myNetworkDiscovery;
@@ -103,6 +105,17 @@ public class OnlineMenuBehavior : MonoBehaviour
             {
                 Debug.LogError("TeldavikSteamLobbyAttempt.singleton was null when running OnlineMenuBehavior.JoinButton()");
                 return;
+            }
+
+            string passwordHash = TeldavikSteamLobbyAttempt.selectedLobbyPassword;
+            if (!string.IsNullOrEmpty(passwordHash) && passwordHash != "Nil" && passwordHash != TeldavikSteamLobbyAttempt.GetHashSha256("Nil"))
+            {
+                if (TeldavikSteamLobbyAttempt.GetHashSha256(passwordInputField.text) != passwordHash)
+                {
+                    TechLogCanvasBehavior.SetDisplayString("Wrong password for this game", 120);
+                    return;
+                }
+                NetworkManagerBehavior.plainTextLobbyPassForCheck = passwordInputField.text;
             }
 
             isBusy = true;
