@@ -138,7 +138,7 @@ public class InsightsLogger : MonoBehaviour {
     private IEnumerator GetCredentials() {
         while (standardCredentials.steamId == string.Empty && standardCredentials.steamName == string.Empty) {
             GameObject player = NetworkManagerBehavior.myLocalPlayer;
-            if (player != null && SteamManager.Initialized == false) {
+            if (player != null && SteamManager.Initialized) {
                 PlayerIdentification pid = player.GetComponent<PlayerIdentification>();
                 standardCredentials.steamId = pid.mySteamID.m_SteamID.ToString();
                 standardCredentials.steamName = pid.playerSteamName;

@@ -90,6 +90,36 @@ public class PlayerTests : GameTest
     }
 
     [Fact]
+    public void AFlintlockShotTakesOnlyTheFirstTaggedTargetInItsLine()
+    {
+        RegisterItem<FlintlockBehavior>("obj_flintlock");
+        GameObject flintlockPrefab = Resources.Load<GameObject>("obj_flintlock");
+        FlintlockBehavior flintlock = flintlockPrefab.GetComponent<FlintlockBehavior>();
+        flintlock.flintlockEnd = Child(flintlockPrefab, "FlintlockEnd").transform;
+        flintlock.myBulletTrail = Child(flintlockPrefab, "BulletTrail", typeof(LineRenderer), typeof(ShotBehavior)).GetComponent<ShotBehavior>();
+        Child(flintlockPrefab, "MuzzleFlash", typeof(Animator));
+        flintlock.smokeParticle = PlayerLoop.CreatePrefab("FlintlockSmoke", typeof(SpriteRenderer), typeof(Rigidbody2D), typeof(FlintlockSmokeParticleBehavior));
+        new GameObject("Particle effects");
+        GameObject player = HostWithPlayer(ItemType.flintlock);
+        InteractableWallDamageController untagged = Target("Untagged", 1);
+        InteractableWallDamageController enemy = Target("InteriorEnemy", 1);
+        InteractableWallDamageController behind = Target("InteriorEnemy", 1);
+        untagged.transform.position = player.transform.position + new Vector3(1f, 0f, 0f);
+        enemy.transform.position = player.transform.position + new Vector3(2.5f, 0f, 0f);
+        behind.transform.position = player.transform.position + new Vector3(3.5f, 0f, 0f);
+        PlayerLoop.Step(2);
+
+        Input.Press(KeyCode.Mouse0);
+        PlayerLoop.Step();
+        Input.Release(KeyCode.Mouse0);
+        PlayerLoop.Step();
+
+        Assert.False(enemy.gameObject.activeSelf);
+        Assert.True(behind.gameObject.activeSelf);
+        Assert.Equal(1, untagged.health);
+    }
+
+    [Fact]
     public void LethalDamageLeavesASkeletonWhereThePlayerFell()
     {
         GameObject player = HostWithPlayer();

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Physics2D, RaycastHit2D, Collision2D and ContactPoint2D (Unity engine): there is no physics engine; OverlapAreaAll, OverlapCircleAll and LinecastAll find the enabled colliders whose bounds meet the area, circle or segment, every other query finds nothing; collisions exist only when the host or a test makes one.
+// Stand-in for UnityEngine.Physics2D, RaycastHit2D, Collision2D and ContactPoint2D (Unity engine): there is no physics engine; OverlapAreaAll, OverlapCircleAll, OverlapPointAll, LinecastAll and RaycastAll find the enabled colliders whose bounds meet the area, circle, point, segment or ray, every other query finds nothing; collisions exist only when the host or a test makes one.
 using System.Linq;
 
 namespace UnityEngine
@@ -71,7 +71,7 @@ namespace UnityEngine
 
         public static Collider2D[] OverlapPointAll(Vector2 point, int layerMask = DefaultRaycastLayers)
         {
-            return new Collider2D[0];
+            return OverlapAreaAll(point, point, layerMask);
         }
 
         public static RaycastHit2D Linecast(Vector2 start, Vector2 end, int layerMask = DefaultRaycastLayers)
@@ -95,9 +95,10 @@ namespace UnityEngine
             return new RaycastHit2D();
         }
 
+        // The ray as a segment; an endless one is cut far beyond any level.
         public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
         {
-            return new RaycastHit2D[0];
+            return LinecastAll(origin, origin + direction.normalized * Mathf.Min(distance, 100000f), layerMask);
         }
     }
 
