@@ -32,11 +32,13 @@ public abstract class GameTest : IDisposable
     protected GameTest()
     {
         PlayerLoop.Reset();
+        GameControllerBehavior.activityLog = null;
         UnityEngine.Debug.Quiet = true;
         DataFolder = Path.Combine(Path.GetTempPath(), "wntgd-tests", Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(DataFolder);
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", DataFolder);
         Environment.SetEnvironmentVariable("HOME", DataFolder);
+        Environment.SetEnvironmentVariable("UNITY_DATA_PATH", Path.Combine(DataFolder, "data"));
     }
 
     public void Dispose()

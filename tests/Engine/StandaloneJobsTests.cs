@@ -44,6 +44,22 @@ public class StandaloneJobsTests : GameTest
     }
 
     [Fact]
+    public void TheTechLogShowsAMessageForItsFramesThenHidesIt()
+    {
+        TechLogCanvasBehavior log = Scene.Add<TechLogCanvasBehavior>("TechLogCanvas");
+        log.textComponent = Scene.Add<Text>("TechLogText");
+        log.imageComponent = Scene.Add<Image>("TechLogImage");
+        log.imageComponent2 = Scene.Add<Image>("TechLogImage2");
+
+        TechLogCanvasBehavior.SetDisplayString("Joining LAN game...", 3);
+        PlayerLoop.Step(3);
+        Assert.True(log.textComponent.enabled && log.imageComponent.enabled);
+        Assert.Equal("Joining LAN game...", log.textComponent.text);
+        PlayerLoop.Step();
+        Assert.False(log.textComponent.enabled || log.imageComponent2.enabled);
+    }
+
+    [Fact]
     public void ControlButtonShowsTheBoundKeyAndLightsWhileItIsHeld()
     {
         Image image = Scene.Add<Image>("InteractKey");

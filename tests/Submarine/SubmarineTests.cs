@@ -10,6 +10,7 @@ public class SubmarineTests : GameTest
 {
     private GameObject player;
     private SubStats subStats;
+    private ToolTipsBehavior toolTips;
 
     public SubmarineTests()
     {
@@ -34,17 +35,21 @@ public class SubmarineTests : GameTest
         GlobalStats.repairBooster = 0;
     }
 
-    // The host with its local player (arms free, at the origin; walking and its own scripts left to the player's tests) and the submarine's stats.
+    // The host with its local player (arms free, at the origin; walking and its own scripts left to the player's tests, its main scene's links made as the main scene's load makes them), the submarine's stats and the tool tips canvas with its prompts.
     private void StartHost()
     {
         GameObject prefab = PlayerLoop.CreatePrefab("Player", typeof(NetworkIdentity), typeof(PlayerNetworking), typeof(MoveCharacter), typeof(HandleWeapons), typeof(HealthController), typeof(PlayerStats), typeof(BoxCollider2D));
         prefab.tag = "Player";
-        GameObject arm = Child(Child(Child(prefab, "Renderers", typeof(SpriteRenderer)), "obj_UpperBody"), "obj_ArmRight", typeof(PointArm));
+        GameObject upperBody = Child(Child(prefab, "Renderers", typeof(SpriteRenderer)), "obj_UpperBody");
+        Child(upperBody, "obj_Head");
+        GameObject arm = Child(upperBody, "obj_ArmRight", typeof(PointArm));
         Child(arm, "obj_WeaponPoint");
         arm.GetComponent<PointArm>().enabled = false;
         MoveCharacter move = prefab.GetComponent<MoveCharacter>();
         move.myHealthController = prefab.GetComponent<HealthController>();
         move.myWeaponScript = prefab.GetComponent<HandleWeapons>();
+        move.myBodyCollider = prefab.GetComponent<BoxCollider2D>();
+        move.periscope = PlayerLoop.CreatePrefab("Periscope");
         move.enabled = false;
         move.myHealthController.enabled = false;
         move.myWeaponScript.canDisarm = true;
@@ -59,9 +64,20 @@ public class SubmarineTests : GameTest
         manager.StartHost();
         subStats = Spawn<SubStats>("SubStats");
         subStats.subAlarmInterior = subStats.subAlarmExterior = Sound(subStats);
+        toolTips = Scene.Add<ToolTipsBehavior>("ToolTipsCanvas");
+        foreach (System.Reflection.FieldInfo prompt in typeof(ToolTipsBehavior).GetFields())
+        {
+            if (prompt.FieldType == typeof(GameObject))
+            {
+                GameObject shown = Child(toolTips.gameObject, prompt.Name, typeof(UnityEngine.UI.Image));
+                Child(shown, "Text", typeof(UnityEngine.UI.Text));
+                prompt.SetValue(toolTips, shown);
+            }
+        }
         PlayerLoop.Step(2);
         player = NetworkManagerBehavior.myLocalPlayer;
         player.GetComponent<HandleWeapons>().enabled = false;
+        player.GetComponent<MoveCharacter>().MainSceneChange();
     }
 
     private static GameObject Child(GameObject parent, string name, params Type[] types)
@@ -180,6 +196,25 @@ public class SubmarineTests : GameTest
         Assert.False(nav.occupied);
         Assert.Null(GameControllerBehavior.playerInNavigation);
         Assert.False(sub.hasAuthority);
+    }
+
+    [Fact]
+    public void EngagingTheNavigationConsoleShowsTheDrivingPromptOnlyWhileToolTipsAreOn()
+    {
+        StartHost();
+        AddSubmarine();
+        AddConsole<NavigationConsoleBehavior>("NavigationConsole", 0f);
+        OptionsData.toolTips = false;
+        PlayerLoop.Step(2);
+        Tap(KeyCode.E);
+        Assert.False(toolTips.drivingControls.activeSelf);
+
+        PlayerLoop.Step(12);
+        Tap(KeyCode.E);
+        OptionsData.toolTips = true;
+        PlayerLoop.Step(12);
+        Tap(KeyCode.E);
+        Assert.True(toolTips.drivingControls.activeSelf);
     }
 
     [Fact]
@@ -369,6 +404,7 @@ public class SubmarineTests : GameTest
         Assert.True(cannon.angularVel < 0f);
         Assert.NotEqual(0f, cannon.transform.eulerAngles.z);
 
+        PlayerLoop.Step(5);
         Tap(KeyCode.Z);
         Assert.Equal(WeaponsConsoleBehavior.AmmoType.TORPEDO, console.currentAmmoType);
         PlayerLoop.Step(25);
