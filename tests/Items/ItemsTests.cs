@@ -187,6 +187,16 @@ public class ItemsTests : GameTest
     }
 
     [Fact]
+    public void TheRelicEditorSavesARelicThatLoadsBackAndAnUnsavedOneReadsAsNotFound()
+    {
+        RelicEditorUIController.SaveData(RelicsController.RELIC_TYPE.Frozen, "Frozen_Traveller", "Found in the ice.");
+
+        RelicData loaded = RelicEditorUIController.LoadData("Frozen_Traveller");
+        Assert.Equal((RelicsController.RELIC_TYPE.Frozen, "Frozen_Traveller", "Found in the ice."), (loaded.relicType, loaded.relicName, loaded.relicDescription));
+        Assert.Equal("Not Found...", RelicEditorUIController.LoadData("SOS").relicName);
+    }
+
+    [Fact]
     public void TreasureChestOpensForTheLocalPlayersInteractKeyAndDropsItsLoot()
     {
         StartGame();

@@ -17,15 +17,17 @@ public class LobbyTests : GameTest
 
     private LobbyManagerBehavior lobby;
 
+    private PlayMenuManagerBehavior playMenu;
+
     private readonly List<PlayerSlot> slots = new List<PlayerSlot>();
 
     public LobbyTests()
     {
-        // What the play menu's Host LAN button leaves behind, and what an earlier game may have left in the statics.
-        NetworkManagerBehavior.LANGame = true;
-        NetworkManagerBehavior.isLANHost = true;
+        // What an earlier game may have left in the statics.
+        NetworkManagerBehavior.LANGame = false;
+        NetworkManagerBehavior.isLANHost = false;
         NetworkManagerBehavior.onlineGame = false;
-        NetworkManagerBehavior.LANLobbyName = "Deep Crew";
+        NetworkManagerBehavior.LANLobbyName = null;
         NetworkManagerBehavior.privateIP = null;
         NetworkManagerBehavior.crewMembers.Clear();
         NetworkManagerBehavior.allPlayersInGame.Clear();
@@ -50,9 +52,37 @@ public class LobbyTests : GameTest
         botPrefab = PlayerLoop.CreatePrefab("CrewBot", typeof(NetworkIdentity), typeof(CrewMember), typeof(NPC_ModuleController), typeof(NPC_Module_AI));
         botPrefab.GetComponent<CrewMember>().isBot = true;
 
+        // The persistent network manager that the main menu made; then the player names a LAN game in the play menu, picks the network interface and hosts it.
+        NetworkManagerBehavior manager = new GameObject("obj_NetworkManager", typeof(SteamManager), typeof(NetworkDiscovery)).AddComponent<NetworkManagerBehavior>();
+        manager.playerPrefab = playerPrefab;
+        manager.hasDisabled = false;
+        PlayerLoop.RegisterScene("PlayMenu", BuildPlayMenu);
         PlayerLoop.RegisterScene("OnlineMenu", BuildOnlineMenu);
-        PlayerLoop.LoadScene("OnlineMenu");
-        PlayerLoop.Step(30);
+        PlayerLoop.LoadScene("PlayMenu");
+        PlayerLoop.Step();
+        playMenu.HostButton();
+        GameObject.Find("HostLanLobbyNameField").GetComponent<InputField>().text = "Deep Crew";
+        playMenu.HostLAN();
+        playMenu.ConfirmedNetworkInterface();
+        PlayerLoop.Step(90);
+    }
+
+    // The PlayMenu scene as its file holds it.
+    private void BuildPlayMenu()
+    {
+        playMenu = Scene.Add<PlayMenuManagerBehavior>("PlayMenuCanvas");
+        playMenu.curtainSound = playMenu.gameObject.AddComponent<AudioSource>();
+        Named<Animator>("Curtains");
+        foreach (string panel in new[] { "Join-OpenPanel", "Host-OpenPanel", "HostONLINEButton", "HostONLINEPasswordButton" })
+        {
+            new GameObject(panel);
+        }
+        Named<Dropdown>("NetworkInterfaceDropdown", new GameObject("PickNetworkInterface").transform);
+        foreach (string field in new[] { "HostLanLobbyNameField", "HostLobbyNameField", "HostLobbyPasswordField" })
+        {
+            Named<InputField>(field);
+        }
+        Named<Toggle>("PasswordCheckbox");
     }
 
     private static T Named<T>(string name, Transform parent = null) where T : Component
@@ -62,14 +92,9 @@ public class LobbyTests : GameTest
         return c;
     }
 
-    // The persistent network manager (with Steam) and the OnlineMenu scene as its file would hold it.
+    // The OnlineMenu scene as its file would hold it.
     private void BuildOnlineMenu()
     {
-        GameObject manager = new GameObject("obj_NetworkManager", typeof(SteamManager), typeof(NetworkDiscovery));
-        NetworkManagerBehavior behavior = manager.AddComponent<NetworkManagerBehavior>();
-        behavior.playerPrefab = playerPrefab;
-        behavior.hasDisabled = false;
-
         Named<Animator>("Curtains");
         GameObject chatField = new GameObject("ChatField");
         Named<InputField>("ChatInputField");
@@ -128,6 +153,18 @@ public class LobbyTests : GameTest
         NetworkDiscovery discovery = NetworkManager.singleton.GetComponent<NetworkDiscovery>();
         Assert.True(discovery.isServer);
         Assert.Contains("|Deep Crew|1|OnlineMenu|", discovery.broadcastData);
+    }
+
+    [Fact]
+    public void ThePlayMenuHostsNoLanGameWithoutAName()
+    {
+        PlayerLoop.LoadScene("PlayMenu");
+        PlayerLoop.Step();
+        playMenu.HostButton();
+        playMenu.HostLAN();
+
+        Assert.Equal("You have to name your game!", TechLogCanvasBehavior.displayString);
+        Assert.Null(GameObject.Find("PickNetworkInterface"));
     }
 
     [Fact]

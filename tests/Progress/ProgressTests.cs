@@ -320,6 +320,24 @@ public class ProgressTests : GameTest
     }
 
     [Fact]
+    public void GoldChangedBehindItsCheckValueMarksTheGameCheatedAndCustomSoNothingIsSaved()
+    {
+        GlobalStats.globalGold = 300;
+        Scene.Add<CheatCheckerBehavior>("CheatChecker");
+        PlayerLoop.Step(3);
+        Assert.False(CheatCheckerBehavior.cheatedOrCustomGame);
+
+        typeof(GlobalStats).GetField("globalGoldActual", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 90000);
+        PlayerLoop.Step();
+        Assert.True(CheatCheckerBehavior.cheated);
+        Assert.True(GameSessionOptions.customGameStatic);
+        GlobalStats.mostRecentLoadSucceeded = true;
+        GlobalStats.SaveStatData();
+        PublicItemVariables.SaveItemData(false);
+        Assert.False(Directory.Exists(Path.Combine(DataFolder, SteamUser.GetSteamID().ToString())));
+    }
+
+    [Fact]
     public void EndOfRunScreenCountsTheExperienceAndCommitsTheNewRank()
     {
         GlobalStats.LoadStatData();
