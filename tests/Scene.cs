@@ -3,9 +3,11 @@ using UnityEngine;
 // Builds what a scene file would hold: objects with their components and links.
 public static class Scene
 {
-    public static T Add<T>(string name) where T : Component
+    public static T Add<T>(string name, Component parent = null) where T : Component
     {
-        return new GameObject(name).AddComponent<T>();
+        T component = new GameObject(name).AddComponent<T>();
+        component.transform.SetParent(parent != null ? parent.transform : null);
+        return component;
     }
 
     public static Sprite Sprite(string name)

@@ -72,48 +72,41 @@ public class LobbyTests : GameTest
     {
         playMenu = Scene.Add<PlayMenuManagerBehavior>("PlayMenuCanvas");
         playMenu.curtainSound = playMenu.gameObject.AddComponent<AudioSource>();
-        Named<Animator>("Curtains");
+        Scene.Add<Animator>("Curtains");
         foreach (string panel in new[] { "Join-OpenPanel", "Host-OpenPanel", "HostONLINEButton", "HostONLINEPasswordButton" })
         {
             new GameObject(panel);
         }
-        Named<Dropdown>("NetworkInterfaceDropdown", new GameObject("PickNetworkInterface").transform);
+        Scene.Add<Dropdown>("NetworkInterfaceDropdown", new GameObject("PickNetworkInterface").transform);
         foreach (string field in new[] { "HostLanLobbyNameField", "HostLobbyNameField", "HostLobbyPasswordField" })
         {
-            Named<InputField>(field);
+            Scene.Add<InputField>(field);
         }
-        Named<Toggle>("PasswordCheckbox");
-    }
-
-    private static T Named<T>(string name, Transform parent = null) where T : Component
-    {
-        T c = Scene.Add<T>(name);
-        c.transform.SetParent(parent);
-        return c;
+        Scene.Add<Toggle>("PasswordCheckbox");
     }
 
     // The OnlineMenu scene as its file would hold it.
     private void BuildOnlineMenu()
     {
-        Named<Animator>("Curtains");
+        Scene.Add<Animator>("Curtains");
         GameObject chatField = new GameObject("ChatField");
-        Named<InputField>("ChatInputField");
-        Named<Image>("VesselPanel").gameObject.AddComponent<Button>();
-        Named<Button>("VesselRightButton");
-        Named<Button>("VesselLeftButton");
-        Named<Text>("VesselDescription");
-        Named<Text>("Placeholder", new GameObject("VesselNameInput").transform);
-        Named<Text>("Label", Named<Button>("StartButton").transform);
-        Named<Button>("LobbyBackButton");
+        Scene.Add<InputField>("ChatInputField");
+        Scene.Add<Image>("VesselPanel").gameObject.AddComponent<Button>();
+        Scene.Add<Button>("VesselRightButton");
+        Scene.Add<Button>("VesselLeftButton");
+        Scene.Add<Text>("VesselDescription");
+        Scene.Add<Text>("Placeholder", new GameObject("VesselNameInput").transform);
+        Scene.Add<Text>("Label", Scene.Add<Button>("StartButton").transform);
+        Scene.Add<Button>("LobbyBackButton");
         new GameObject("CustomOptionsPanel");
         new GameObject("KickPlayerConfirmPopup");
-        Named<Toggle>("LockGameToggle");
+        Scene.Add<Toggle>("LockGameToggle");
         new GameObject("SetPasswordPopup");
         new GameObject("NetworkStartPosition", typeof(NetworkStartPosition));
 
         lobby = Scene.Add<LobbyManagerBehavior>("LobbyMenuCanvas");
-        lobby.steamInviteButton = Named<Button>("InviteButton");
-        lobby.kickPlayerConfirmationText = Named<Text>("KickText");
+        lobby.steamInviteButton = Scene.Add<Button>("InviteButton");
+        lobby.kickPlayerConfirmationText = Scene.Add<Text>("KickText");
         lobby.scenesForVessels = Vessels;
         lobby.descriptionsForVessels = Vessels;
         lobby.spritesForVessels = System.Array.ConvertAll(Vessels, Scene.Sprite);
@@ -121,13 +114,13 @@ public class LobbyTests : GameTest
         panel.SetParent(lobby.transform);
         for (int i = 0; i < 4; i++)
         {
-            PlayerSlot slot = Named<Image>("PlayerSlot" + i, panel).gameObject.AddComponent<PlayerSlot>();
-            slot.botButton = Named<Button>("BotButton", slot.transform);
-            slot.undoButton = Named<Button>("UndoButton", slot.transform);
-            slot.kickButton = Named<Button>("KickButton", slot.transform);
-            slot.muteButton = Named<Toggle>("MuteButton", slot.transform);
-            slot.playerText = Named<Text>("Name", slot.transform);
-            slot.myBotTypeButton = Named<Image>("BotType", slot.transform).gameObject;
+            PlayerSlot slot = Scene.Add<Image>("PlayerSlot" + i, panel).gameObject.AddComponent<PlayerSlot>();
+            slot.botButton = Scene.Add<Button>("BotButton", slot.transform);
+            slot.undoButton = Scene.Add<Button>("UndoButton", slot.transform);
+            slot.kickButton = Scene.Add<Button>("KickButton", slot.transform);
+            slot.muteButton = Scene.Add<Toggle>("MuteButton", slot.transform);
+            slot.playerText = Scene.Add<Text>("Name", slot.transform);
+            slot.myBotTypeButton = Scene.Add<Image>("BotType", slot.transform).gameObject;
             slot.myBotTypePanel = new GameObject("BotTypePanel");
             slot.slotSprites = new[] { Scene.Sprite("human"), Scene.Sprite("bot"), Scene.Sprite("empty") };
             slot.botTypeSprites = new[] { Scene.Sprite("wrench"), Scene.Sprite("sword"), Scene.Sprite("kit"), Scene.Sprite("book"), Scene.Sprite("phonograph") };
@@ -274,7 +267,7 @@ public class LobbyTests : GameTest
         censor.racialSlurs = new List<string>();
         censor.swearWords = new List<string> { "darn" };
         ChatBoxSwitch chat = Scene.Add<ChatBoxSwitch>("ChatBox");
-        chat.chatInputField = Named<InputField>("ChatBoxInput");
+        chat.chatInputField = Scene.Add<InputField>("ChatBoxInput");
         PlayerLoop.Step();
         Assert.False(chat.chatInputField.gameObject.activeSelf);
         Input.Press(KeyCode.Return);
@@ -300,7 +293,7 @@ public class LobbyTests : GameTest
     public void AKickedPlayerCannotKickItselfSeesTheReasonAndReturnsToThePlayMenu()
     {
         KickButtonBehavior ownRow = Scene.Add<KickButtonBehavior>("KickRow");
-        ownRow.myButton = Named<Button>("KickRowButton");
+        ownRow.myButton = Scene.Add<Button>("KickRowButton");
         ownRow.myPlayer = NetworkManagerBehavior.myLocalPlayer;
         PlayerLoop.Step();
         Assert.False(ownRow.myButton.interactable);

@@ -44,28 +44,21 @@ public class OnlineMenuTests : GameTest
         steamLobbies.lobbyListingParent = new GameObject("SteamListings");
         steamLobbies.lobbyListingPrefab = PlayerLoop.CreatePrefab("SteamListing", typeof(Button), typeof(LobbyListingBehavior));
         LobbyListingBehavior steam = steamLobbies.lobbyListingPrefab.GetComponent<LobbyListingBehavior>();
-        steam.lobbyNameText = Child<Text>(steam, "Name");
-        steam.lobbyPlayersText = Child<Text>(steam, "Players");
-        steam.lobbyPingText = Child<Text>(steam, "Ping");
-        steam.lobbySubmarineText = Child<Text>(steam, "Vessel");
-        steam.lockImage = Child<Image>(steam, "Lock");
-        steam.customGameImage = Child<Image>(steam, "Custom");
+        steam.lobbyNameText = Scene.Add<Text>("Name", steam);
+        steam.lobbyPlayersText = Scene.Add<Text>("Players", steam);
+        steam.lobbyPingText = Scene.Add<Text>("Ping", steam);
+        steam.lobbySubmarineText = Scene.Add<Text>("Vessel", steam);
+        steam.lockImage = Scene.Add<Image>("Lock", steam);
+        steam.customGameImage = Scene.Add<Image>("Custom", steam);
 
         lanLobbies = menu.lanLobbyHandler = Scene.Add<LANLobbyHandlerBehavior>("LANLobbyHandler");
         lanLobbies.lobbyListingParent = new GameObject("LANListings");
         lanLobbies.lobbyListingPrefab = PlayerLoop.CreatePrefab("LANListing", typeof(Button), typeof(LobbyListingLANBehavior));
         LobbyListingLANBehavior lan = lanLobbies.lobbyListingPrefab.GetComponent<LobbyListingLANBehavior>();
-        lan.lobbyNameText = Child<Text>(lan, "Name");
-        lan.lobbyPlayersText = Child<Text>(lan, "Players");
-        lan.lobbySubText = Child<Text>(lan, "Vessel");
-        lan.lobbyPingText = Child<Text>(lan, "Ping");
-    }
-
-    private static T Child<T>(Component parent, string name) where T : Component
-    {
-        T child = new GameObject(name).AddComponent<T>();
-        child.transform.SetParent(parent.transform);
-        return child;
+        lan.lobbyNameText = Scene.Add<Text>("Name", lan);
+        lan.lobbyPlayersText = Scene.Add<Text>("Players", lan);
+        lan.lobbySubText = Scene.Add<Text>("Vessel", lan);
+        lan.lobbyPingText = Scene.Add<Text>("Ping", lan);
     }
 
     // A Steam lobby another host keeps, with the data its TeldavikSteamLobbyAttempt writes.
