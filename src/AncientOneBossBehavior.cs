@@ -279,7 +279,7 @@ public partial class AncientOneBossBehavior : NetworkBehaviour, IDamageable
         {
             if (!AIDMBehavior.inCave)
             {
-                timeSinceLeftCave += Time.time - timeCaveWasLeft;
+                timeSinceLeftCave = Time.time - timeCaveWasLeft;
             }
             else
             {
@@ -289,6 +289,7 @@ public partial class AncientOneBossBehavior : NetworkBehaviour, IDamageable
             if (timeSinceLeftCave >= timeBetweenPortalSpawns)
             {
                 SpawnPortal();
+                timeCaveWasLeft = Time.time;
             }
             float randWaitForEval = Random.Range(4f, 8f);
             yield return new WaitForSeconds(randWaitForEval);
