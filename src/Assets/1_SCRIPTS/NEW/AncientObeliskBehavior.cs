@@ -48,7 +48,7 @@ public class AncientObeliskBehavior : IZRotation {
 
 	void OnTriggerEnter2D(Collider2D collision) {
 		if (this.isServer && !this.orbGrabbed) {
-			this.orbGrabbed = true;
+			this.SetDirtyBit(4u);
 			this.SetOrbGrabbed(true);
 			bossBehavior.HitObelisk(this.myObeliskType);
 		}
