@@ -185,6 +185,7 @@ public abstract partial class BasicParticle : MonoBehaviour, IParticle
 
     void OnDestroy()
     {
+        SceneManager.activeSceneChanged -= SceneManager_activeSceneChanged;
         CancelInvoke();
     }
 }
