@@ -93,6 +93,7 @@ public partial class BatteryFollowPlayer : NetworkBehaviour
     private IEnumerator FailsafeGiveBackBatteryToPlayer()
     {
         yield return new WaitForSeconds(3);
+        sentToDestroy = false;
         SetPlayerToFollow(playerToFollow);
     }
 }
