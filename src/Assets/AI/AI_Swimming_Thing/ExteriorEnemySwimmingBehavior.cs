@@ -119,6 +119,10 @@ public partial class ExteriorEnemySwimmingBehavior : NetworkBehaviour, IMoveSpee
         upperLeftTargetBound = new Vector2(180, topChunkLoader.transform.position.y);
         lowerRightTargetBound = new Vector2(360, bottomChunkLoader.transform.position.y);
         myHealthBehavior = GetComponent<ExteriorEnemyHealth>();
+        if (myHealthBehavior != null)
+        {
+            origHealth = myHealthBehavior.health;
+        }
         stateUpdater = GetComponent<ExteriorEnemyStateUpdater>();
         fleeBackoffTimer = 1f;
 
