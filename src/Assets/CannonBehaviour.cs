@@ -412,7 +412,7 @@ public partial class CannonBehaviour : NetworkBehaviour, IExteriorWeapon
                 float tempCannonRotation = transform.localEulerAngles.z;
 
                 float angleSpread = 0f;
-                if(numTorpedoesToShoot > 0)
+                if(numTorpedoesToShoot > 1)
                 {
                     if(i == 0)
                     {
@@ -516,7 +516,7 @@ public partial class CannonBehaviour : NetworkBehaviour, IExteriorWeapon
         }
         for(int i = 0; i < numShotgunShots; i++)
         {
-            int tempShot = i - Mathf.RoundToInt(totalShots / 2f);
+            int tempShot = i - totalShots / 2;
             float angle = transform.localEulerAngles.z + (shotgunAngleSpread * tempShot);
             ShootOnPath(angle, shootDamage, enemyPushForce, shootDistance);
         }
@@ -675,10 +675,6 @@ public partial class CannonBehaviour : NetworkBehaviour, IExteriorWeapon
                                 if (rock != null)
                                 {
                                     rock.SetScaleAndForce(scale, velocity);
-                                }
-                                else
-                                {
-                                    break;
                                 }
                             }
 							
