@@ -308,7 +308,7 @@ public partial class ExteriorEnemyGrabInjectBehavior : MonoBehaviour {
 
                                 GameObject objectToInject = injectionPrefabs[i];
                                 if (injectRandomPrefab) {
-                                    objectToInject = injectionPrefabs[Random.Range(1, injectionPrefabs.Length)];
+                                    objectToInject = injectionPrefabs[Random.Range(0, injectionPrefabs.Length)];
                                 }
 
                                 if (randomRotationOfInjectedObject) {
@@ -341,8 +341,8 @@ public partial class ExteriorEnemyGrabInjectBehavior : MonoBehaviour {
                     if (injectRandomPrefab) {
                         numPrefabs = 1;
                     }
+                    injectedObjectsRemaining = numPrefabs;
                     StartCoroutine(CreateBreaksAndInjectionPrefabs(numPrefabs));
-                    injectedObjectsRemaining = injectionPrefabs.Length;
 
                 }
 
@@ -407,6 +407,9 @@ public partial class ExteriorEnemyGrabInjectBehavior : MonoBehaviour {
             }
 
             int tentacleDamage = Mathf.CeilToInt(dentToInject / 12f);
+            if (tentacleDamage > GameControllerBehavior.subStats.subHealth) {
+                injectedObjectsRemaining--;
+            }
             if( tentacleDamage <= GameControllerBehavior.subStats.subHealth ) {
                 GameObject insertedBreak = myNetworkingScript.CreateObject(breakPrefab);
                 BreakBehavior breakScript = insertedBreak.GetComponent<BreakBehavior>();
@@ -414,7 +417,7 @@ public partial class ExteriorEnemyGrabInjectBehavior : MonoBehaviour {
 
                 GameObject objectToInject = injectionPrefabs[i];
                 if (injectRandomPrefab) {
-                    objectToInject = injectionPrefabs[Random.Range(1, injectionPrefabs.Length)];
+                    objectToInject = injectionPrefabs[Random.Range(0, injectionPrefabs.Length)];
                 }
 
 
