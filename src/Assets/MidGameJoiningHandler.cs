@@ -95,6 +95,8 @@ public class MidGameJoiningHandler : MonoBehaviour {
 	private void OnDestroy () {
 		StopAllCoroutines ();
 		CancelInvoke ();
+		NetworkManagerBehavior.OnGameEndEarly -= ResetAllStatics;
+		NetworkManagerBehavior.OnGameEndLate -= DestroySelf;
 		if (MidGameJoiningHandler.singleton == this && subscribedToMidgameJoiningEvents) {
 			MidGameJoiningHandler.singleton = null;
 			SceneManager.sceneLoaded -= SetLoadingComplete;
@@ -148,6 +150,7 @@ public class MidGameJoiningHandler : MonoBehaviour {
 			TechLogCanvasBehavior.SetDisplayString ("Something went wrong gathering host data. Backing you out now...", 180);
 			NetworkManager.singleton.GetComponent<NetworkManagerBehavior> ().CallFireOnGameEnd ("PlayMenu");
 		} else {
+			submarineSceneOfHost = NetworkManagerBehavior.submarineScene;
 			SceneManager.LoadScene (submarineSceneOfHost);
 		}
 	}
