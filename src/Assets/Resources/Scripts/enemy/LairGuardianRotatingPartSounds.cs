@@ -39,7 +39,7 @@ public class LairGuardianRotatingPartSounds : MonoBehaviour {
         float finalVolume = Mathf.Clamp(lerpedAngleDiff * maxVolumeMultiplier, 0f, maxVolumeMultiplier);
         rotationSound.volume = Mathf.Lerp(rotationSound.volume, finalVolume, Time.deltaTime * lerpSpeed);
 
-        float rotationPitch = (lerpedAngleDiff - minPitch) / ((maxPitch - minPitch));
+        float rotationPitch = Mathf.Lerp(minPitch, maxPitch, lerpedAngleDiff);
         rotationSound.pitch = Mathf.Lerp(rotationSound.pitch, rotationPitch, Time.deltaTime * lerpSpeed);
 
         
