@@ -156,7 +156,7 @@ public partial class LairGuardianSmallArmBehavior : MonoBehaviour, IDamageable {
             return true;
         }
         else {
-            return true;
+            return false;
         }
     }
 
