@@ -25,7 +25,7 @@ public class LeaderBoardEntryBehavior : MonoBehaviour {
     void SetMyText() {
         myText.text = globalRank.ToString() + ". " + mySteamName;
 
-        int numDots = 65 - myText.text.Length - myDepth.ToString().Length;
+        int numDots = 65 - myDepth.ToString().Length;
         while(myText.text.Length < numDots) {
             myText.text += ".";
         }
