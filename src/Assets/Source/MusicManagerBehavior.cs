@@ -109,8 +109,8 @@ public class MusicManagerBehavior : NetworkBehaviour {
         {
             try
             {
-                NetworkManagerBehavior.OnAllPlayersLoadoutReady -= ChangeMusicToSea;
-                NetworkManagerBehavior.OnAllPlayersLoadoutReady -= SubscribeToWaterLayerChange;
+                NetworkManagerBehavior.OnStartGame -= ChangeMusicToSea;
+                NetworkManagerBehavior.OnStartGame -= SubscribeToWaterLayerChange;
 
                 AIDMBehavior.WaterLayerChange -= ChangeMusicToSea;
 				
