@@ -55,6 +55,18 @@ namespace UnityEngine
             routine?.Stop();
         }
 
+        // Stops every coroutine started by that method name, as Unity does.
+        public void StopCoroutine(string methodName)
+        {
+            foreach (Coroutine c in coroutines.ToArray())
+            {
+                if (c.methodName == methodName)
+                {
+                    c.Stop();
+                }
+            }
+        }
+
         public void StopAllCoroutines()
         {
             foreach (Coroutine c in coroutines.ToArray())

@@ -66,6 +66,7 @@ public partial class ToolTipsBehavior : MonoBehaviour
 
             currentObject = basicControls;
             currentObject.SetActive(true);
+            StopPendingFades();
 
             StartCoroutine("Reappear");
             Invoke("StartDisappear", screenTime);
@@ -83,6 +84,7 @@ public partial class ToolTipsBehavior : MonoBehaviour
 
             currentObject = drivingControls;
             currentObject.SetActive(true);
+            StopPendingFades();
 
             StartCoroutine("Reappear");
             Invoke("StartDisappear", screenTime);
@@ -100,6 +102,7 @@ public partial class ToolTipsBehavior : MonoBehaviour
 
             currentObject = weaponControls;
             currentObject.SetActive(true);
+            StopPendingFades();
 
             StartCoroutine("Reappear");
             Invoke("StartDisappear", screenTime);
@@ -117,6 +120,7 @@ public partial class ToolTipsBehavior : MonoBehaviour
 
             currentObject = periscopePrompt;
             currentObject.SetActive(true);
+            StopPendingFades();
 
             StartCoroutine("Reappear");
             Invoke("StartDisappear", screenTime);
@@ -134,6 +138,7 @@ public partial class ToolTipsBehavior : MonoBehaviour
 
             currentObject = interactPrompt;
             currentObject.SetActive(true);
+            StopPendingFades();
 
             StartCoroutine("Reappear");
             Invoke("StartDisappear", screenTime);
@@ -151,6 +156,7 @@ public partial class ToolTipsBehavior : MonoBehaviour
 
             currentObject = commandPrompt;
             currentObject.SetActive(true);
+            StopPendingFades();
 
             StartCoroutine("Reappear");
             Invoke("StartDisappear", screenTime);
@@ -168,6 +174,7 @@ public partial class ToolTipsBehavior : MonoBehaviour
 
             currentObject = revivePrompt;
             currentObject.SetActive(true);
+            StopPendingFades();
 
             StartCoroutine("Reappear");
             Invoke("StartDisappear", screenTime);
@@ -185,6 +192,7 @@ public partial class ToolTipsBehavior : MonoBehaviour
 
             currentObject = itemPrompt;
             currentObject.SetActive(true);
+            StopPendingFades();
 
             StartCoroutine("Reappear");
             Invoke("StartDisappear", screenTime);
@@ -202,6 +210,7 @@ public partial class ToolTipsBehavior : MonoBehaviour
 
             currentObject = itemSwapPrompt;
             currentObject.SetActive(true);
+            StopPendingFades();
 
             StartCoroutine("Reappear");
             Invoke("StartDisappear", screenTime);
@@ -211,6 +220,13 @@ public partial class ToolTipsBehavior : MonoBehaviour
     public void StartDisappear()
     {
         StartCoroutine("Disappear");
+    }
+
+    private void StopPendingFades()
+    {
+        CancelInvoke("StartDisappear");
+        StopCoroutine("Disappear");
+        StopCoroutine("Reappear");
     }
 
     IEnumerator Disappear()
