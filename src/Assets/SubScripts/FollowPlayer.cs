@@ -126,14 +126,14 @@ public partial class FollowPlayer : MonoBehaviour
                 SwitchPlayerSpectating(true);
             }
 
-            if (objectFollowing != null || skeleton != null)
+            if (objectFollowing != null)
             {
                 if (((Vector2)(transform.position - objectFollowing.transform.position)).sqrMagnitude > 36) // 36 == 6 * 6
                     transform.position = objectFollowing.transform.position;
                 bool found = false;
                 foreach (SkeletonBehavior body in NetworkManagerBehavior.deadBodies)
                 {
-                    if (body.gameObject == skeleton) found = true;
+                    if (body.gameObject == skeleton || body.myPlayer == skeleton) found = true;
                 }
                 if (found)
                 {
