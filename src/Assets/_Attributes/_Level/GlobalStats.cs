@@ -640,7 +640,7 @@ public class GlobalStats : MonoBehaviour
 
         if (initialRankNum == totalRanks)
         {
-            return new Rank(rank, subranks + 1, initialRank.percentToNextSubRank + (earnedExperience) / (GetExperienceToNextRank(currentTestRank)));
+            return new Rank(rank, subranks + 1, initialRank.percentToNextSubRank + (earnedExperience) / (GetExperienceToNextRank(new Rank(rank, subranks, 0))));
         }
 
         float experienceForPercent = GetExperienceToNextRank(currentTestRank);
