@@ -60,9 +60,6 @@ public partial class AStar : MonoBehaviour {
     public void FindPath(Vector2 start, Vector2 end, out AStarGrid grid, bool inSub, bool inCiv, out Action[,] policy, PathfindingCallback callback) {
         grid = null;
         policy = null;
-        if (BadPoint(start) || BadPoint(end)) {
-            callback(policy);
-        }
 		//Find the grid that owns our start and end points.
 		//Make sure both the start and end are defined in our grid, otherwise no path!
 		if(inSub){
@@ -107,6 +104,10 @@ public partial class AStar : MonoBehaviour {
 			else {
 				civGrid = grid;
 			}
+		}
+		if (BadPoint(start) || BadPoint(end)) {
+			callback(policy);
+			return;
 		}
 		AStarGrid.GridSquare destSquare = grid.GetSquare(end);
 		if (destSquare != null) {
