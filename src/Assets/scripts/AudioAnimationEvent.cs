@@ -70,7 +70,7 @@ public class AudioAnimationEvent : MonoBehaviour
 
     public void FadeOutAudioSource2()
     {
-    	StartCoroutine(FadeAudioSource(1, audioSource2MaxVolume, audioSource2FadeOutSpeed, true));
+    	StartCoroutine(FadeAudioSource(1, 0f, audioSource2FadeOutSpeed, true));
     }
 
     IEnumerator FadeAudioSource(int volMultiplierInd, float desiredFinal, float fadeSpeed, bool stopOnEndCoroutine = false)
