@@ -103,6 +103,7 @@ public class AudioManagerBehavior : MonoBehaviour
 	{
 		changingToInteriorAudio = true;
 		changingToExteriorAudio = false;
+		changingToCaveAudio = false;
 		StartCoroutine("LerpCutoffToInterior");
 	}
 
@@ -111,6 +112,7 @@ public class AudioManagerBehavior : MonoBehaviour
 	{
 		changingToExteriorAudio = true;
 		changingToInteriorAudio = false;
+		changingToCaveAudio = false;
 		StartCoroutine("LerpCutoffToExterior");
 	}
 
