@@ -511,14 +511,6 @@ public partial class CatalogManagerBehavior : MonoBehaviour
         {
             InstantiateCatalogButton(cultSuitButton);
         }
-        if (NeedsInstantiation(PublicItemVariables.Items.cultSuit))
-        {
-            InstantiateCatalogButton(cultSuitButton);
-        }
-        if (NeedsInstantiation(PublicItemVariables.Items.cultHat))
-        {
-            InstantiateCatalogButton(cultHatButton);
-        }
         if (NeedsInstantiation(PublicItemVariables.Items.icyHat))
         {
             InstantiateCatalogButton(icyHatButton);
@@ -1041,12 +1033,6 @@ public partial class CatalogManagerBehavior : MonoBehaviour
 
 
         }
-        if (NeedsInstantiation(PublicItemVariables.Items.tragedyMask))
-        {
-            InstantiateCatalogButton(tragedyMaskButton);
-
-
-        }
         if (NeedsInstantiation(PublicItemVariables.Items.rivetGun))
         {
             InstantiateCatalogButton(rivetGunButton);
@@ -1418,10 +1404,6 @@ public partial class CatalogManagerBehavior : MonoBehaviour
         if (NeedsInstantiation(PublicItemVariables.Items.shieldgenerator))
         {
             InstantiateCatalogButton(shieldGeneratorButton);
-        }
-        if (NeedsInstantiation(PublicItemVariables.Items.phonograph))
-        {
-            InstantiateCatalogButton(phonographButton);
         }
         if (NeedsInstantiation(PublicItemVariables.Items.portholegun))
         {
