@@ -44,7 +44,7 @@ public partial class CaveChunkSpawner : MonoBehaviour
         
             CaveGenerationAdvisorBehavior.seed += 12345; //to keep layer 1 and 2 spawns synced
         CaveGenerationAdvisorBehavior.random = new Random(CaveGenerationAdvisorBehavior.seed);
-        randomChunk = CaveGenerationAdvisorBehavior.random.Next(0, myChunks.Length - 1);
+        randomChunk = CaveGenerationAdvisorBehavior.random.Next(0, myChunks.Length);
 
 
         chosenChunk = myChunks[randomChunk]; //chunk that was picked for this spawn point
@@ -64,7 +64,7 @@ public partial class CaveChunkSpawner : MonoBehaviour
     {
         CaveGenerationAdvisorBehavior.seed += 12345; //to keep layer 1 and 2 spawns synced
         CaveGenerationAdvisorBehavior.random = new Random(CaveGenerationAdvisorBehavior.seed);
-        randomDownChunk = CaveGenerationAdvisorBehavior.random.Next(0, myDownChunks.Length - 1);
+        randomDownChunk = CaveGenerationAdvisorBehavior.random.Next(0, myDownChunks.Length);
 
         chosenDownChunk = myDownChunks[randomDownChunk];
 
@@ -87,7 +87,7 @@ public partial class CaveChunkSpawner : MonoBehaviour
     {
         CaveGenerationAdvisorBehavior.seed += 12345; //to keep layer 1 and 2 spawns synced
         CaveGenerationAdvisorBehavior.random = new Random(CaveGenerationAdvisorBehavior.seed);
-        randomUpChunk = CaveGenerationAdvisorBehavior.random.Next(0, myUpChunks.Length - 1);
+        randomUpChunk = CaveGenerationAdvisorBehavior.random.Next(0, myUpChunks.Length);
 
         chosenUpChunk = myUpChunks[randomUpChunk];
 
