@@ -64,7 +64,7 @@ public partial class GigerBossBehavior : NetworkBehaviour
 			{
 				target = GetTarget();
 
-				bool destinationIsDoor = target != null && target.name.Contains("door");
+				bool destinationIsDoor = target != null && target.name.IndexOf("door", StringComparison.OrdinalIgnoreCase) >= 0;
 				if (target != null)
 				{
 					myWalkerBehavior.SetDestination(target.transform, !destinationIsDoor);
@@ -144,7 +144,7 @@ public partial class GigerBossBehavior : NetworkBehaviour
 		{
 			target = GetTarget();
 
-			bool destinationIsDoor = target != null && target.name.Contains("door");
+			bool destinationIsDoor = target != null && target.name.IndexOf("door", StringComparison.OrdinalIgnoreCase) >= 0;
 			if (target != null)
 			{
 				myWalkerBehavior.SetDestination(target.transform, !destinationIsDoor);
