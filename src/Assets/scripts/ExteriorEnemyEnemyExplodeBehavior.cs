@@ -94,8 +94,8 @@ using UnityEngine;
             xScalar *= explosionForceScalar;
             yScalar *= explosionForceScalar;
 
-            xScalar = Mathf.Clamp(xScalar, 0, explosionForceScalar);
-            yScalar = Mathf.Clamp(yScalar, 0, explosionForceScalar);
+            xScalar = Mathf.Clamp(xScalar, -explosionForceScalar, explosionForceScalar);
+            yScalar = Mathf.Clamp(yScalar, -explosionForceScalar, explosionForceScalar);
 
             Vector2 explosionVector = new Vector2(xScalar, yScalar);
                 NetworkManagerBehavior.myPlayerNetworking.CallRpcAddForceToSub(explosionVector);
