@@ -31,7 +31,7 @@ public class ExteriorEnemySlower : MonoBehaviour
 				}
 			}
 			//Check for the untrigger
-			else if (myNetworkingScript.isServer && subSlowed && mySubScript != null)
+			else if (!myTriggerChecker.subInTrigger && myNetworkingScript.isServer && subSlowed && mySubScript != null)
 			{
 				//Unslow the sub
 				mySubScript.SetSpeedModifier(1);
