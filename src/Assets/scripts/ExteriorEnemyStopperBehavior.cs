@@ -68,7 +68,7 @@ public partial class ExteriorEnemyStopperBehavior : MonoBehaviour, IMoveSpeedEff
 		{	
 			foreach (Collider2D c in colliders)
 			{
-				if (c.gameObject.tag == "Submarine")
+				if (c != null && c.gameObject.tag == "Submarine")
 				{
 					if (hasRequestedCaughtSubTrue == false)
 					{
@@ -96,6 +96,10 @@ public partial class ExteriorEnemyStopperBehavior : MonoBehaviour, IMoveSpeedEff
 	private void OnTriggerExit2D(Collider2D col)
 	{
 		isInCollider = false;
+		if (col != null && col.gameObject.tag == "Submarine")
+		{
+			colliders = new Collider2D[0];
+		}
 	}
 
 	void FixedUpdate()
