@@ -10,7 +10,11 @@ public class ExteriorWeaponPointBehavior : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        GameControllerBehavior.ExteriorWeaponPoints.Insert(pointIndex,this.gameObject);
+        while (GameControllerBehavior.ExteriorWeaponPoints.Count <= pointIndex)
+        {
+            GameControllerBehavior.ExteriorWeaponPoints.Add(null);
+        }
+        GameControllerBehavior.ExteriorWeaponPoints[pointIndex] = this.gameObject;
        
     }
 
