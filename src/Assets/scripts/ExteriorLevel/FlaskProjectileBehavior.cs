@@ -140,7 +140,7 @@ public partial class FlaskProjectileBehavior : MonoBehaviour
                     }
 
                     Destroy(gameObject);
-
+                    break;
                 }
 
             }
