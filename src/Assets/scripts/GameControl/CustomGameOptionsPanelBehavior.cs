@@ -65,7 +65,7 @@ public partial class CustomGameOptionsPanelBehavior : MonoBehaviour {
     }
 
     public void Toggled(bool state) {
-        bool interactibilitiy = !GameSessionOptions.customGameStatic;
+        bool interactibilitiy = state;
         foreach (GameObject i in interactableElements) {
             // if it is a slider:
             Slider maybeSlider = i.GetComponent<Slider>();
@@ -94,7 +94,7 @@ public partial class CustomGameOptionsPanelBehavior : MonoBehaviour {
 
     public void MidgameJoinToggle(bool state) {
         if (GameControllerBehavior.gameSessionOptions != null) {
-            GameControllerBehavior.gameSessionOptions.NetworkallowMidGameJoining = !GameControllerBehavior.gameSessionOptions.allowMidGameJoining;
+            GameControllerBehavior.gameSessionOptions.NetworkallowMidGameJoining = state;
             GameSessionOptions.staticAllowMidgameJoining = GameControllerBehavior.gameSessionOptions.allowMidGameJoining;
         }
     }
