@@ -241,6 +241,7 @@ public class RelicsController : MonoBehaviour
         else if (singleton != this)
         {
             GameObject.Destroy(this.gameObject);
+            return;
         }
         DontDestroyOnLoad(gameObject);
 
@@ -298,9 +299,11 @@ public class RelicsController : MonoBehaviour
         if (!loadedData)
             LoadRelicData();
 
-        GameControllerBehavior.achievementManager.UnlockAchievement("Curator");
+        bool foundAll = GetRandomUnseenRelic() == null;
+        if (foundAll)
+            GameControllerBehavior.achievementManager.UnlockAchievement("Curator");
 
-        return GetRandomUnseenRelic() == null;
+        return foundAll;
     }
 
     public static bool FoundAllRelics(RELIC_TYPE r)
