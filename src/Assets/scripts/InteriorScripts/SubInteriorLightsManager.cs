@@ -27,7 +27,7 @@ public partial class SubInteriorLightsManager : MonoBehaviour {
 		}
 		else {
 
-            GameControllerBehavior.subInteriorLightsManager = null;
+            GameControllerBehavior.subInteriorLightsManager = this;
 
 			Destroy(singleton.gameObject);
 
@@ -126,11 +126,15 @@ public partial class SubInteriorLightsManager : MonoBehaviour {
 
 					lightsOff = true;
 				}
-				else {
+				else if(GameControllerBehavior.subStats.subHealth < subHealth) {
+
+					subHealth = GameControllerBehavior.subStats.subHealth;
+
+					subHealthPrevious = subHealth;
 
 					SwingAllLights(50f);
 
-					StartCoroutine(FlickerLights(0.25f, 0f));
+					StartCoroutine(FlickerThenTurnOffLights());
 				}
 			}
 		}
@@ -287,6 +291,13 @@ public partial class SubInteriorLightsManager : MonoBehaviour {
 
 			yield return null;
 		}
+	}
+
+	private IEnumerator FlickerThenTurnOffLights () {
+
+		yield return StartCoroutine(FlickerLights(0.25f, 0f));
+
+		yield return StartCoroutine(TurnOffLights(0f));
 	}
 
 	public void SwingAllLights (float maxForce) {
