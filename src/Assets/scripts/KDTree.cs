@@ -68,15 +68,19 @@ public class KDTree : MonoBehaviour {
 		TreeNode node = new TreeNode(sortedByX[mid], 0);
 		WaterDropBehavior[] temp = new WaterDropBehavior[end - start];
 		int ti = 0;
+		HashSet<WaterDropBehavior> leftSet = new HashSet<WaterDropBehavior>();
+		for (int i = start; i < mid; i++) {
+			leftSet.Add(sortedByX[i]);
+		}
 
 		for (int i = start; i < end; i++) {
-			if (sortedByY[i].transform.position.x < sortedByX[mid].transform.position.x) {
+			if (leftSet.Contains(sortedByY[i])) {
 				temp[ti++] = sortedByY[i];
 			}
 		}
 		temp[ti++] = sortedByX[mid];
 		for (int i = start; i < end; i++) {
-			if (sortedByY[i].transform.position.x > sortedByX[mid].transform.position.x) {
+			if (!leftSet.Contains(sortedByY[i]) && !ReferenceEquals(sortedByY[i], sortedByX[mid])) {
 				temp[ti++] = sortedByY[i];
 			}
 		}
@@ -101,17 +105,25 @@ public class KDTree : MonoBehaviour {
 		TreeNode node = new TreeNode(sortedByY[mid], 1);
 		WaterDropBehavior[] temp = new WaterDropBehavior[end - start];
 		int ti = 0;
+		HashSet<WaterDropBehavior> leftSet = new HashSet<WaterDropBehavior>();
+		for (int i = start; i < mid; i++) {
+			leftSet.Add(sortedByY[i]);
+		}
 
 		for (int i = start; i < end; i++) {
-			if (sortedByX[i].transform.position.y < sortedByY[mid].transform.position.y) {
+			if (leftSet.Contains(sortedByX[i])) {
 				temp[ti++] = sortedByX[i];
 			}
 		}
 		temp[ti++] = sortedByY[mid];
 		for (int i = start; i < end; i++) {
-			if (sortedByX[i].transform.position.y > sortedByY[mid].transform.position.y) {
+			if (!leftSet.Contains(sortedByX[i]) && !ReferenceEquals(sortedByX[i], sortedByY[mid])) {
 				temp[ti++] = sortedByX[i];
 			}
+		}
+
+		for (int i = 0; i < temp.Length; i++) {
+			sortedByX[start + i] = temp[i];
 		}
 
 		node.left = BuildTreeX(sortedByX, sortedByY, start, mid);
