@@ -390,6 +390,7 @@ public class NPC_Module_PowerManagement : NPC_Module
 		int powerChange = -1;
 		Console targetConsole = null;
 
+		List<PowerConsole> allPowerConsoles = new List<PowerConsole>(this.allPowerConsoles);
 		allPowerConsoles.Remove(overallGoal.desiredConsole.gameObject.GetComponent<PowerConsole>());//We shouldn't need this if we're using it to remove power
 
 		Console removeConsole = GetPowerConsoleForCannonWithNoPlayers();
