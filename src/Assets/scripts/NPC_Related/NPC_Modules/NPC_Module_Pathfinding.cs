@@ -269,7 +269,7 @@ public class NPC_Module_Pathfinding : NPC_Module
                     if (destSquare != null &&
                         (lastFailedAttempt.myGridSquare == null ||
                          lastFailedAttempt.destGridSquare == null ||
-                            curGrid == null ||
+                            curGrid == null || curSquare == null ||
                         (lastFailedAttempt.myGridSquare != null &&
                          lastFailedAttempt.destGridSquare != null &&
                         (lastFailedAttempt.myGridSquare.xIndex != curSquare.xIndex ||
@@ -313,7 +313,7 @@ public class NPC_Module_Pathfinding : NPC_Module
                         // Must get grid in order to get current grid square
                         AStar.AStarGrid.GridSquare myGridSquare = curGrid.GetSquare(transform.position);
 
-                        if (!stopMovingDebug)
+                        if (!stopMovingDebug && myGridSquare != null)
                         {
 
                             if (myGridSquare.GetBlockType() == AStar.AStarGrid.BlockType.ForcedAction &&
@@ -459,7 +459,7 @@ public class NPC_Module_Pathfinding : NPC_Module
                 AStar.AStarGrid.GridSquare curGridSquare = curGrid.GetSquare(transform.position);
                 AStar.AStarGrid.GridSquare destGridSquare = curGrid.GetSquare(destination);
 
-                if (destGridSquare != null && curGridSquare.xIndex == destGridSquare.xIndex)
+                if (destGridSquare != null && curGridSquare != null && curGridSquare.xIndex == destGridSquare.xIndex)
                 {
                     if (Mathf.Abs(transform.position.y - destination.y) > duck_jumpThreshold)
                     {
