@@ -35,9 +35,9 @@ public partial class ParallaxLayerBehavior : MonoBehaviour {
     void Update() {
         if (exteriorCamera != null) {
             // Set position to an offset from the exterior camera
-            Vector3 nextPosition = exteriorCamera.transform.position - transform.position - initialDistToSub;
+            Vector3 nextPosition = exteriorCamera.transform.position - initialPosition - initialDistToSub;
             nextPosition *= (1 - myMoveReduction);
-            transform.position = nextPosition;
+            transform.position = new Vector3(initialPosition.x + nextPosition.x, initialPosition.y + nextPosition.y, transform.position.z);
 
         }
         else {
