@@ -162,13 +162,10 @@ public partial class PickupManagerBehavior : MonoBehaviour
 			{
 				if(allLists.Count > 1)
 				{
-					while(chosenList == allLists[randomIndex])
-					{
-						int moreRandomIndex = Random.Range(0, allLists.Count);
-						chosenList = allLists[moreRandomIndex];
-					}
-					chosenObject = GetSubUpgradeFromChosenList(chosenList, disallowRepeatOfLastUpgrade);
 					allLists.Remove(chosenList);
+					int moreRandomIndex = Random.Range(0, allLists.Count);
+					chosenList = allLists[moreRandomIndex];
+					chosenObject = GetSubUpgradeFromChosenList(chosenList, disallowRepeatOfLastUpgrade);
 				}
 				else if(allLists.Count > 0)
 				{
