@@ -173,7 +173,7 @@ public class PointArm : MonoBehaviour, IMainSceneChange
 			{
 				this.ArmAction();
 			}
-			if (!this.moveCharacterScript.moveLock && !ChatBoxSwitch.isChatting && this.weaponScript.canUseArms)
+			if (!this.moveCharacterScript.moveLock && !ChatBoxSwitch.isChatting && this.weaponScript != null && this.weaponScript.canUseArms)
 			{
 				if (hardInput.GetKeyDown("Action") && this.weaponScript != null)
 				{
