@@ -125,7 +125,7 @@ public partial class DoorBehaviorScript : NetworkBehaviour, IDamageable {
 
 			if (isMyPlayer == true) {
 				if (isServer) {
-					health = health - damage;
+					Networkhealth = health - damage;
 				} else {
 					NetworkManagerBehavior.myPlayerNetworking.CmdRequestApplyDamageDoor (gameObject, damage);
 				}
@@ -278,8 +278,9 @@ public void SetAnimatorDoorOpen(bool val){
 	[ClientRpc]
 	public void RpcMakeDoorOpenable(){
 		if (isServer) {
-			openable = true;
+			Networkopenable = true;
 		}
+		openable = true;
 	}
 
 	private void UNetVersion()
