@@ -88,7 +88,10 @@ public class ExternalTorpedoBehavior : Ammo
                             Vector2 finalPush = new Vector2(pushX, pushY);
                             
                             ExteriorEnemySwimmingBehavior enemy = otherRB.GetComponent<ExteriorEnemySwimmingBehavior>();
-                            enemy.CallRpcAddQuickForce(finalPush);
+                            if (enemy != null)
+                            {
+                                enemy.CallRpcAddQuickForce(finalPush);
+                            }
                         }
                     }
                     else
