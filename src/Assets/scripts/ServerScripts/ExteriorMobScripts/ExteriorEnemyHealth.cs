@@ -54,7 +54,8 @@ public class ExteriorEnemyHealth : NetworkBehaviour, IDamageable
 
     private void OnDestroy()
     {
-        GameControllerBehavior.currentExteriorBoss = null;
+        if (GameControllerBehavior.currentExteriorBoss == gameObject)
+            GameControllerBehavior.currentExteriorBoss = null;
         CancelInvoke();
         StopAllCoroutines();
     }
