@@ -272,7 +272,7 @@ public partial class ShopCaseBehavior : NetworkBehaviour {
 
 	public void CaseBroken () {
 		if (NetworkManagerBehavior.myPlayerNetworking.isServer && currentPrice > 0) {
-			currentPrice = 0;
+			NetworkcurrentPrice = 0;
 			CasePaid();
 			CallRpcCaseBroken ();
 
@@ -471,7 +471,7 @@ public partial class ShopCaseBehavior : NetworkBehaviour {
 		priceText.transform.position = priceText.transform.position + myShop.priceTextOffset;
 
 		if (NetworkManagerBehavior.myPlayerNetworking.isServer) {
-			currentPrice = originalPrice;
+			NetworkcurrentPrice = originalPrice;
 		}
 	}
 
