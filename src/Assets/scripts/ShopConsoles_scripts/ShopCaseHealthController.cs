@@ -40,6 +40,7 @@ public class ShopCaseHealthController : NetworkBehaviour, IDamageable {
         prevHealth = health;
 
         if (health < 1 && !dead) {
+            dead = true;
             Die();
         }
     }
