@@ -16,7 +16,7 @@ public partial class KickPopupBehavior : MonoBehaviour
     public void Kick()
     {
         tabCanvasBehavior.KickPlayer(player, "Kicked: Host has removed you from the game");
-        StartCoroutine(ForceKickPlayer());
+        NetworkManagerBehavior.myPlayerNetworking.StartCoroutine(ForceKickPlayer());
         Close();
     }
 
