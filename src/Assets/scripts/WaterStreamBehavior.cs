@@ -69,7 +69,7 @@ public partial class WaterStreamBehavior : NetworkBehaviour
         {
             syncBreakParent = o;
             breakParent = o;
-            breakBehavior = o.GetComponent<BreakBehavior>();
+            breakBehavior = o != null ? o.GetComponent<BreakBehavior>() : null;
             breakParentSet = true;
         }
     }
