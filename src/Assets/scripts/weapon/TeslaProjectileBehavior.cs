@@ -73,7 +73,7 @@ public partial class TeslaProjectileBehavior : MonoBehaviour
                     //This check is a hacky way to not allow the player to hit the doors on the sub, need somethins more robust and condense to our setup
                     if (damageable != null && !hit.name.Contains("door"))
                     {
-                        damageable.ApplyDamage((int)Mathf.Ceil(damage * Mathf.Abs(transform.localScale.x)), true, transform.position, gameObject, false);
+                        damageable.ApplyDamage((int)Mathf.Ceil(damage * Mathf.Abs(transform.localScale.x)), myPlayer != null, transform.position, gameObject, false);
                     }
                     Destroy(gameObject);
                 }
