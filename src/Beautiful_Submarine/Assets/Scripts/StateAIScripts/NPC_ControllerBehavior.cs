@@ -345,6 +345,7 @@ public partial class NPC_ControllerBehavior : MonoBehaviour {
         NPCWithTask npcWithTask = this.npcsAndTasks[npc];
         npcWithTask.completedTask = false;
         this.tasksToNPCs[this.npcsAndTasks[npc].currentTask].Remove(npc);
+        npcWithTask.currentTask = Task.Dead;
         this.tasksToNPCs[Task.Dead].Add(npc);
         npc.SetTask(Task.Dead, false);
     }
