@@ -44,6 +44,7 @@ public class InteriorEnemySlower : MonoBehaviour {
         {
             entry.Key.RemoveSpeedEffect(entry.Value);
         }
+        slowingDictionary.Clear();
         slowed = false;
     }
 }
