@@ -46,6 +46,21 @@ namespace UnityEngine
         }
     }
 
+    public sealed class WaitUntil : CustomYieldInstruction
+    {
+        private readonly Func<bool> predicate;
+
+        public WaitUntil(Func<bool> predicate)
+        {
+            this.predicate = predicate;
+        }
+
+        public override bool keepWaiting
+        {
+            get { return !predicate(); }
+        }
+    }
+
     public class AsyncOperation : YieldInstruction
     {
         private bool done;

@@ -24,10 +24,6 @@ public partial class InteriorEnemySpawnerBehavior : MonoBehaviour {
 
     private void Start () {
 
-        if (intervalSpawns) //if we're doing intervalSpawns...
-        {
-            IntervalSpawn();
-        }
         StartCoroutine(KeepMySpawnsListClean());
     }
 
@@ -36,6 +32,11 @@ public partial class InteriorEnemySpawnerBehavior : MonoBehaviour {
     }
 
     IEnumerator KeepMySpawnsListClean() {
+        yield return new WaitUntil(() => NetworkManagerBehavior.myPlayerNetworking != null);
+        if (intervalSpawns) //if we're doing intervalSpawns...
+        {
+            IntervalSpawn();
+        }
         while (NetworkManagerBehavior.myPlayerNetworking.isServer) {
             if (mySpawns != null) {
                 mySpawns = mySpawns.Where(item => item != null).ToList();
