@@ -33,6 +33,10 @@ public partial class InvisibleUntilCloseToPlayer : MonoBehaviour {
 	
     // Update is called once per frame
     void Update() {
+        if (myPlayer == null) {
+            myPlayer = NetworkManagerBehavior.myLocalPlayer;
+            if (myPlayer == null) return;
+        }
 
         if ((transform.position - myPlayer.transform.position).sqrMagnitude < distForFadeIn) {
             FadeIn();
