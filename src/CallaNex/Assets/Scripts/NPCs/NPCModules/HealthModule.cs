@@ -178,7 +178,7 @@ public class NPC_Module_Health : NPC_Module, IDamageable {
 	}
 
 	public void ResetModule () {
-		health = 10;
+		health = maxHealth;
 		skeletonInstance = null;
 
 		blackboard.SetValue("dead", false);
