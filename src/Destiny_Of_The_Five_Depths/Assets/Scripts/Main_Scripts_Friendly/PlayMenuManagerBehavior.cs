@@ -348,6 +348,8 @@ public partial class PlayMenuManagerBehavior : MonoBehaviour {
                 {
                     Debug.LogWarning("Found MULTIPLE optimal IPs to bind to for host! IP used is: " + optimalIPs[0].ip + " whose interface name is: " + optimalIPs[0].name);
                 }
+                NetworkManager.singleton.serverBindToIP = true;
+                NetworkManager.singleton.serverBindAddress = optimalIPs[0].ip;
             }
             else
             {
@@ -436,7 +438,7 @@ public partial class PlayMenuManagerBehavior : MonoBehaviour {
     {
         if (Input.GetKeyDown(KeyCode.Return) || Input.GetKeyDown(KeyCode.KeypadEnter))
         {
-            ShowPasswordButton();
+            HostONLINE();
         }
     }
 
