@@ -286,7 +286,8 @@ public partial class LobbyManagerBehavior : MonoBehaviour
     private void StartButtonCountdown()
     {
         countdown--;
-        Invoke("StartButtonCountdown", 1);
+        if (countdown > 0)
+            Invoke("StartButtonCountdown", 1);
         if (countdown < 2)
         {
             curtains.GetComponent<Animator>().SetBool("open", false);
