@@ -68,6 +68,7 @@ public partial class ShieldBehavior : NetworkBehaviour {
     }
     public override void OnStartClient() {
         base.OnStartClient();
+        myRenderer = GetComponent<SpriteRenderer>();
         SetSprites(syncVesselIndex);
         SetInvincibility(isInvincible);
     }
