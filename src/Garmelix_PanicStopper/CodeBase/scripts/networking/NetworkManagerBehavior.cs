@@ -644,6 +644,8 @@ public partial class NetworkManagerBehavior : NobleConnect.UNet.NobleNetworkMana
 
         if (allInterfaces.Length > 0)
         {
+            bool foundPrivateIP = false;
+            bool foundPrivateIPv6 = false;
             // Go through all the interfaces to find one that's connected
             foreach (NetworkInterface netInterface in allInterfaces)
             {
@@ -667,7 +669,11 @@ public partial class NetworkManagerBehavior : NobleConnect.UNet.NobleNetworkMana
                                         tempPrivateIP = ip.Address.ToString();
                                         if (!string.IsNullOrEmpty(tempPrivateIP))
                                         {
-                                            privateIP = tempPrivateIP;
+                                            if (!foundPrivateIP && !IPAddress.IsLoopback(ip.Address))
+                                            {
+                                                privateIP = tempPrivateIP;
+                                                foundPrivateIP = true;
+                                            }
                                         }
                                         else
                                         {
@@ -681,7 +687,11 @@ public partial class NetworkManagerBehavior : NobleConnect.UNet.NobleNetworkMana
                                             tempPrivateIPv6 = ip.Address.ToString();
                                             if (!string.IsNullOrEmpty(tempPrivateIPv6))
                                             {
-                                                privateIPv6 = tempPrivateIPv6;
+                                                if (!foundPrivateIPv6 && !IPAddress.IsLoopback(ip.Address))
+                                                {
+                                                    privateIPv6 = tempPrivateIPv6;
+                                                    foundPrivateIPv6 = true;
+                                                }
                                             }
                                             else
                                             {
