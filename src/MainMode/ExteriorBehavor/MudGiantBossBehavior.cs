@@ -93,6 +93,7 @@ public partial class MudGiantBossBehavior : NetworkBehaviour {
 
             spawnedCurrentsObj.SetActive(false);
             SetAllCurrentsPullSpeed(0);
+            currentPullSpeed = 0;
         }
 
 
