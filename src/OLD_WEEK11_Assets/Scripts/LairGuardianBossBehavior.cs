@@ -494,7 +494,7 @@ public partial class LairGuardianBossBehavior : NetworkBehaviour {
 			} else {
 				realMoveSpeed = moveSpeed;
 			}
-			transform.position = new Vector3(transform.position.x + realMoveSpeed, transform.position.y, transform.position.z);
+			transform.position = new Vector3(transform.position.x + Mathf.Clamp(realMoveSpeed, -Mathf.Abs(dir.x), Mathf.Abs(dir.x)), transform.position.y, transform.position.z);
 		}
 	}
 
@@ -516,7 +516,7 @@ public partial class LairGuardianBossBehavior : NetworkBehaviour {
 			} else {
 				realMoveSpeed = moveSpeed;
 			}
-			transform.position = new Vector3(transform.position.x + realMoveSpeed, transform.position.y, transform.position.z);
+			transform.position = new Vector3(transform.position.x + Mathf.Clamp(realMoveSpeed, -Mathf.Abs(dir.x), Mathf.Abs(dir.x)), transform.position.y, transform.position.z);
 		}
 	}
 
