@@ -40,7 +40,7 @@ namespace Pathfinding {
 							minNode = node;
 						}
 
-						if (constraint == null || ((dist < minConstDist && dist < maxDistSqr) && constraint.Suitable(node))) {
+						if (dist < minConstDist && dist < maxDistSqr && (constraint == null || constraint.Suitable(node))) {
 							minConstDist = dist;
 							minConstNode = node;
 						}
