@@ -23,7 +23,7 @@ public class UpgradePickupBehavior : PickupParent
 
     protected virtual bool HasUpgrade()
     {
-        if (!stackable)
+        if (stackable)
         {
             return false;
         }
