@@ -145,6 +145,7 @@ public partial class CaveChunkBehavior : NetworkBehaviour {
 		}
 		
 		decorationSpawnPoints.AddRange(extraDecorationSpawnPoints);
+		extraDecorationSpawnPoints.Clear();
 		
 		for (int i = 0; i < decorationCount && spawnPoints.Count > 0; i++) {
 
