@@ -152,21 +152,21 @@ public partial class CaveSceneBehavior : MonoBehaviour {
 				_net.gameObject.transform.position.y > BRPoint.transform.position.y && 
 				_net.gameObject.transform.position.y < ULPoint.transform.position.y){//if the object is within your cave region at all
 
-				if(_net.gameObject.layer == enemyLayer){//has to be on a unit layer to be considered for destruction.
+				if(((1 << _net.gameObject.layer) & enemyLayer.value) != 0){//has to be on a unit layer to be considered for destruction.
 					
 					if(_net.gameObject != null){
 						Debug.LogWarning("Destroying networked object in cave region "+_net.gameObject);
 						NetworkManagerBehavior.myPlayerNetworking.CallCmdRequestDestroyObject(_net.gameObject);	
 					}
 					continue;
-				}else if(_net.gameObject.layer == defaultLayer){//if it is at default layer, it MIGHT be a skeleton, move it to hatch.
+				}else if(((1 << _net.gameObject.layer) & defaultLayer.value) != 0){//if it is at default layer, it MIGHT be a skeleton, move it to hatch.
 					if(_net.gameObject.name == "Skeleton"){
 						Debug.LogWarning("Moving skeleton from cave zone to hatch "+_net.gameObject);
 						_net.gameObject.transform.position = new Vector2(GameControllerBehavior.hatchBehavior.transform.position.x, GameControllerBehavior.hatchBehavior.transform.position.y-1.5f);
 					}
 					continue;
 					
-				}else if(_net.gameObject.layer == playerLayer){//move the player out of the cave to the hatch 
+				}else if(((1 << _net.gameObject.layer) & playerLayer.value) != 0){//move the player out of the cave to the hatch 
 					Vector2 _tempHatchSpawn = new Vector2(GameControllerBehavior.hatchBehavior.transform.position.x, GameControllerBehavior.hatchBehavior.transform.position.y-1.5f);
 					PlayerNetworking _isPlayer = _net.gameObject.GetComponent<PlayerNetworking>();
 					if(_isPlayer != null){
