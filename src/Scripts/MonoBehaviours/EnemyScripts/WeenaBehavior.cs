@@ -34,7 +34,7 @@ public partial class WeenaBehavior : MonoBehaviour
 	{
 		if (col.gameObject.tag == "Player" && canHit)
 		{
-			myTarget.SendMessage("ApplyDamage", heal);
+			col.gameObject.SendMessage("ApplyDamage", heal);
 			myAnimator.SetBool("hasHealed", value: true);
 			if (myParticles != null)
 			{
