@@ -203,7 +203,7 @@ public partial class PlayerNetworking : NetworkBehaviour
         {
             if (TeldavikSteamManager.singleton.steamBannedIds.Contains(steamId))
             {
-                KickPlayer(this.gameObject);
+                this.KickPlayersWithSteamId(steamId);
             }
         }
 
@@ -224,7 +224,7 @@ public partial class PlayerNetworking : NetworkBehaviour
             if (String.IsNullOrEmpty(steamId)
              || !TeldavikSteamManager.singleton.steamIdAllowed(steamId))
             {
-                this.KickPlayer(this.gameObject);
+                this.KickPlayersWithSteamId(steamId);
             }
         }
 
@@ -283,6 +283,18 @@ public partial class PlayerNetworking : NetworkBehaviour
         if (conn != null)
         {
             conn.Disconnect();
+        }
+    }
+
+    private void KickPlayersWithSteamId(string steamId)
+    {
+        foreach (GameObject player in NetworkManagerBehavior.allPlayersInGame.ToList())
+        {
+            PlayerIdentification temp = player.GetComponent<PlayerIdentification>();
+            if (temp != null && (temp.playerSteamId ?? "") == (steamId ?? ""))
+            {
+                this.KickPlayer(player);
+            }
         }
     }
 
