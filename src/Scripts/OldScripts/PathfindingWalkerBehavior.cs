@@ -131,6 +131,7 @@ public partial class PathfindingWalkerBehavior : MonoBehaviour
                 {
                     if (myGridSquare.position.x == destGridSquare.position.x && myGridSquare.position.y == destGridSquare.position.y && continuouslyFollow)
                     {
+                        MovementUpdate(false, false, false, false);
                         return;
                     }
                 }
