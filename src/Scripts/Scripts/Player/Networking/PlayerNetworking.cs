@@ -622,7 +622,7 @@ public partial class PlayerNetworking : NetworkBehaviour
             if (theDeadPlayer.gameObject.GetComponent<MoveCharacter>() != null)
             {
                 MoveCharacter theirMovement = theDeadPlayer.gameObject.GetComponent<MoveCharacter>();
-                HealthController deadPlayerHealth = theDeadPlayer.GetComponent<HealthController>();
+                HealthController deadPlayerHealth = theDeadPlayer.GetComponentInChildren<HealthController>();
                 GameObject renderers = theDeadPlayer.transform.Find("Renderers").gameObject;
                 HandleWeapons deadPlayerWeapons = theDeadPlayer.GetComponent<HandleWeapons>();
                 ItemType deadItem1 = deadPlayerWeapons.GetItem(ItemSlot.item1);
@@ -637,7 +637,7 @@ public partial class PlayerNetworking : NetworkBehaviour
                     Debug.LogError("GameObject renderers was null when running PlayerNetworking.RpcRevivePlayerParameters()");
                 }
 
-                if (deadItem1 != ItemType.roseWeapon && deadItem2 != ItemType.roseWeapon)
+                if (deadPlayerHealth != null && deadItem1 != ItemType.roseWeapon && deadItem2 != ItemType.roseWeapon)
                 {
                     deadPlayerHealth.maxHealth--;
                 }
