@@ -18,7 +18,7 @@ public partial class EldritchShrineShootingBehavior : NetworkBehaviour
 
     public void Update()
     {
-        if (canShoot)
+        if (isServer && canShoot)
         {
             GameObject targetSubmarine = GameControllerBehavior.submarine;
             Vector3 targetDir = targetSubmarine.transform.position - transform.position;
