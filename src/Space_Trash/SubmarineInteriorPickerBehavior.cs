@@ -99,7 +99,7 @@ public class SubmarineInteriorPickerBehavior : NetworkBehaviour
             //spawn all network objects tagged on these subscripts
             if (spawnMyPrefabRigger.spawnMyPrefab)
             {
-                GameObject prefab = Instantiate(spawnMyPrefabRigger.myPrefab, spawnMyPrefabRigger.transform.position, spawnMyPrefabRigger.transform.localRotation, null);
+                GameObject prefab = Instantiate(spawnMyPrefabRigger.myPrefab, spawnMyPrefabRigger.transform.position, spawnMyPrefabRigger.transform.rotation, null);
                 NetworkServer.Spawn(prefab);
             }
         }
