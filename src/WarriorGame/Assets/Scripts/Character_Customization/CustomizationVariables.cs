@@ -97,11 +97,13 @@ public partial class CustomizationVariables : MonoBehaviour {
         string randomName = randomNames[randomNameInd];
         if (randomName.Length > maxNameLength)
         {
+            myName = randomName.Substring(0, maxNameLength - 1);
             playerName.text = Censor.CensorString(randomName.Substring(0, maxNameLength - 1));
             networkName.text = randomName.Substring(0, maxNameLength - 1);
         }
         else
         {
+            myName = randomName;
             playerName.text = Censor.CensorString(randomName);
         }
 
@@ -526,6 +528,13 @@ public partial class CustomizationVariables : MonoBehaviour {
         PlayerStats.SetName(playerName.gameObject.transform.parent.parent.gameObject, newName);
 
         Transform petPoint = tempPlayer.GetComponentInChildren<PetPoint>().transform;
+        foreach (PetBehavior oldPet in FindObjectsOfType<PetBehavior>())
+        {
+            if (oldPet.playerPetPointToFollow == petPoint)
+            {
+                Destroy(oldPet.gameObject);
+            }
+        }
         PetFactory.PetInfo petInfo = GameControllerBehavior.petFactory.GetPetInfo(pet);
         if (petInfo != null)
         {
