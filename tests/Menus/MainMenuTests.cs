@@ -153,15 +153,16 @@ public class MainMenuTests : GameTest
         string joinSecret = client.CurrentPresence.Secrets.JoinSecret;
         Assert.Equal(2, joinSecret.Split('|').Length);
         NetworkManagerBehavior.plainTextLobbyPassForCheck = "Nil";
+        ulong hostedLobby = TeldavikSteamLobbyAttempt.lobbyID;
 
         discord.Join(joinSecret);
 
-        Assert.NotEqual(0UL, TeldavikSteamLobbyAttempt.lobbyID);
-        Assert.Equal(TeldavikSteamLobbyAttempt.lobbyID, TeldavikSteamLobbyAttempt.selectedLobbySteamID.m_SteamID);
+        Assert.NotEqual(0UL, hostedLobby);
+        Assert.Equal(hostedLobby, TeldavikSteamLobbyAttempt.selectedLobbySteamID.m_SteamID);
         Assert.Equal("swordfish", NetworkManagerBehavior.plainTextLobbyPassForCheck);
         Assert.True(DiscordBehavior.attemptingToJoin);
 
-        discord.Join(Cryptography.EncryptRijndael(TeldavikSteamLobbyAttempt.lobbyID.ToString()));
+        discord.Join(Cryptography.EncryptRijndael(hostedLobby.ToString()));
         Assert.Equal(string.Empty, NetworkManagerBehavior.plainTextLobbyPassForCheck);
     }
 

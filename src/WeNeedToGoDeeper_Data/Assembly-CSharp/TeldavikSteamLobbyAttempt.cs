@@ -177,7 +177,7 @@ public partial class TeldavikSteamLobbyAttempt : MonoBehaviour
     {
 		try
         {
-			if (singleton == this)
+			if (singleton == this || singleton == null)
 			{
 				ResetAllStatics();
 
@@ -1404,6 +1404,7 @@ public partial class TeldavikSteamLobbyAttempt : MonoBehaviour
 				CSteamID checkLobbyID = new CSteamID(lobbyID);
 
 				SteamMatchmaking.LeaveLobby(checkLobbyID);
+				lobbyID = 0;
 			}
 			catch (Exception e)
             {
