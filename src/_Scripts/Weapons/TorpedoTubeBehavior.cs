@@ -25,8 +25,11 @@ public class TorpedoTubeBehavior : NetworkBehaviour
 	
 	void Start()
 	{
-		hasTorpedo = false;
-		state = (int)TorpedoState.Locked;
+		if (isServer)
+		{
+			hasTorpedo = false;
+			state = (int)TorpedoState.Locked;
+		}
 		
 		myRenderer = GetComponent<SpriteRenderer>();
 		currentSprite = locked;
