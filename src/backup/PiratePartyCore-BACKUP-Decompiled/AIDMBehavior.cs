@@ -1177,7 +1177,7 @@ public partial class AIDMBehavior : NetworkBehaviour
                 levelStateHolder2.allowedHazards = null;
                 levelStatesInWaterLayer.Add(levelStateHolder2);
             }
-            CheckForTimeTraveler(levelStateHolder2);
+            CheckForTimeTraveler(levelStatesInWaterLayer[levelStatesInWaterLayer.Count - 1]);
         }
     }
 
@@ -1295,8 +1295,8 @@ public partial class AIDMBehavior : NetworkBehaviour
                 if (num2 > 0)
                 {
                     if (levelStateHolder.allowedHazards != null
-                        && levelStateHolder.allowedHazards[0].name.Contains("Bubble")
-                        && levelStateHolder.allowedHazards.Length == 1)
+                        && levelStateHolder.allowedHazards.Length == 1
+                        && levelStateHolder.allowedHazards[0].name.Contains("Bubble"))
                     {
                         Debug.Log("Bubble frenzy!");
                         num2 = Mathf.Max(num2, Mathf.RoundToInt(componentsInChildren.Length / 1.5f));
@@ -1310,7 +1310,7 @@ public partial class AIDMBehavior : NetworkBehaviour
                         hspps[j].spawnPoint = list[index];
                         list.Remove(list[index]);
                     }
-                    if (levelStateHolder.allowedHazards != null)
+                    if (levelStateHolder.allowedHazards != null && levelStateHolder.allowedHazards.Length > 0)
                     {
                         HazardSpawnPointPair[] array2 = hspps;
                         foreach (HazardSpawnPointPair hazardSpawnPointPair2 in array2)
@@ -1333,7 +1333,9 @@ public partial class AIDMBehavior : NetworkBehaviour
                                 hspps[k].hazardToSpawn
                                     = universalHazards[UnityEngine.Random.Range(0, universalHazards.Length)];
                             }
-                            if (UnityEngine.Random.Range(0f, 1f) <= awakenedHazardChance
+                            if (GameControllerBehavior.gameSessionOptions != null
+                                && GameControllerBehavior.gameSessionOptions.awakenedMode
+                                && UnityEngine.Random.Range(0f, 1f) <= awakenedHazardChance
                                 && currentAwakenedHazardSet.Length > 0)
                             {
                                 hspps[k].hazardToSpawn
@@ -1705,7 +1707,7 @@ public partial class AIDMBehavior : NetworkBehaviour
                 }
                 if (gameObject2.GetComponent<NetworkIdentity>() != null)
                 {
-                    result = new Vector2GOPair(result.vec, gameObject2);
+                    result = new Vector2GOPair(vector, gameObject2);
                 }
             }
         }
