@@ -57,7 +57,7 @@ public partial class SkeletonBehavior : NetworkBehaviour {
         interactableTags.Add("Player");
 
         isServerOriginal = isServer;
-        if ((playerId != null && playerId == NetworkManagerBehavior.myLocalPlayer) || (playerId.GetComponent<NPC_Module>() != null && isServer))
+        if (playerId != null && (playerId == NetworkManagerBehavior.myLocalPlayer || (playerId.GetComponent<NPC_Module>() != null && isServer)))
         {   
             //createAlert automatically destroys itself on a countdown, so send this message every so often to make sure an alert is always on screen
             NetworkManagerBehavior.myPlayerNetworking.CallCmdCreateAlert(gameObject, 30f);
