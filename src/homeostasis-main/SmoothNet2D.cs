@@ -32,7 +32,7 @@ namespace Smooth {
             if (!NetworkServer.handlers.ContainsKey(MsgType.SmoothSyncFromOwnerToServer)) {
                 NetworkServer.RegisterHandler(MsgType.SmoothSyncFromOwnerToServer, HandleSyncFromOwnerToServer);
             }
-            if (!NetworkManager.singleton.client.handlers.ContainsKey(MsgType.SmoothSyncFromServerToNonOwners)) {
+            if (NetworkManager.singleton.client != null && !NetworkManager.singleton.client.handlers.ContainsKey(MsgType.SmoothSyncFromServerToNonOwners)) {
                 NetworkManager.singleton.client.RegisterHandler(MsgType.SmoothSyncFromServerToNonOwners, HandleSyncFromServerToNonOwners);
             }
         }
@@ -56,7 +56,7 @@ namespace Smooth {
                     NetworkServer.RegisterHandler(MsgType.SmoothSyncFromOwnerToServer, HandleSyncFromOwnerToServer);
                 }
 
-                if (!NetworkManager.singleton.client.handlers.ContainsKey(MsgType.SmoothSyncFromServerToNonOwners)) {
+                if (NetworkManager.singleton.client != null && !NetworkManager.singleton.client.handlers.ContainsKey(MsgType.SmoothSyncFromServerToNonOwners)) {
                     NetworkManager.singleton.client.RegisterHandler(MsgType.SmoothSyncFromServerToNonOwners, HandleSyncFromServerToNonOwners);
                 }
             }
