@@ -162,7 +162,10 @@ public partial class InteriorEnemyAttackBehavior : MonoBehaviour
                             attachedHC = col.gameObject.GetComponent<HealthController>();
                             attachedNPCHC = col.gameObject.GetComponent<NPC_Module_Health>();
 
-                            NetworkManagerBehavior.myPlayerNetworking.CallCmdAttachEnemyToHead(col.gameObject, walkerBehavior.gameObject);
+                            if (walkerBehavior != null)
+                            {
+                                NetworkManagerBehavior.myPlayerNetworking.CallCmdAttachEnemyToHead(col.gameObject, walkerBehavior.gameObject);
+                            }
                             Invoke("ApplyDamageToAttached", timeBetweenAttachedDamage);
                         }
                     }
