@@ -238,7 +238,7 @@ public partial class CaveGenerationAdvisorBehavior : MonoBehaviour
     {
         seed += 12345; //to keep layer 1 and 2 spawns synced
         random = new Random(seed);
-        randomLayerOneSpawn = random.Next(0, layerOneSpawns.Length - 1);
+        randomLayerOneSpawn = random.Next(0, layerOneSpawns.Length);
 
         chosenLayerOneSpawn = layerOneSpawns[randomLayerOneSpawn];
         if (chosenLayerOneSpawn.name == "ChunkSpawn11")
