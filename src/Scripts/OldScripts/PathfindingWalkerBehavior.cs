@@ -344,11 +344,11 @@ public partial class PathfindingWalkerBehavior : MonoBehaviour
 
         if (touchingWallLeft)
         {
-            newVelocityX += Mathf.Abs(newVelocityX) * 1.01F;
+            newVelocityX += Mathf.Abs(Mathf.Min(newVelocityX, 0f)) * 1.01F;
         }
         else if (touchingWallRight)
         {
-            newVelocityX += -1.01f * Mathf.Abs(newVelocityX);
+            newVelocityX += -1.01f * Mathf.Max(newVelocityX, 0f);
         }
         
 

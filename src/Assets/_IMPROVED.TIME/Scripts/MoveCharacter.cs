@@ -751,11 +751,11 @@ public partial class MoveCharacter : NetworkBehaviour, IMainSceneChange
             }
             if (touchingWallLeft)
             {
-                moveHorizontal += Mathf.Abs(moveHorizontal) * 1.01f;
+                moveHorizontal += Mathf.Abs(Mathf.Min(moveHorizontal, 0f)) * 1.01f;
             }
             else if (touchingWallRight)
             {
-                moveHorizontal += -1.01f * Mathf.Abs(moveHorizontal);
+                moveHorizontal += -1.01f * Mathf.Max(moveHorizontal, 0f);
             }
             rb.velocity = new Vector2(moveHorizontal, rb.velocity.y);
             if (jumping && jumpTimer <= 0f)

@@ -687,11 +687,11 @@ public class NPC_Module_Pathfinding : NPC_Module
 
         if (touchingWallLeft)
         {
-            xModifier += Mathf.Abs(xModifier) * 1.01f;
+            xModifier += Mathf.Abs(Mathf.Min(xModifier, 0f)) * 1.01f;
         }
         else if (touchingWallRight)
         {
-            xModifier += -1.01f * Mathf.Abs(xModifier);
+            xModifier += -1.01f * Mathf.Max(xModifier, 0f);
         }
 
         if (isServer)
