@@ -129,7 +129,7 @@ public partial class PathfindingWalkerBehavior : MonoBehaviour
                 destGridSquare = curGrid.GetSquare(destination);
                 if(destGridSquare != null)
                 {
-                    if (myGridSquare.position.x == destGridSquare.position.x && myGridSquare.position.y == destGridSquare.position.y && continuouslyFollow)
+                    if (myGridSquare != null && myGridSquare.position.x == destGridSquare.position.x && myGridSquare.position.y == destGridSquare.position.y && continuouslyFollow)
                     {
                         MovementUpdate(false, false, false, false);
                         return;
@@ -145,7 +145,7 @@ public partial class PathfindingWalkerBehavior : MonoBehaviour
                     destGridSquare = curGrid.GetSquare(destination);
                 }
                 if (destGridSquare != null &&
-                    (lastFailedAttempt.myGridSquare == null || lastFailedAttempt.destGridSquare == null || curGrid == null ||
+                    (lastFailedAttempt.myGridSquare == null || lastFailedAttempt.destGridSquare == null || curGrid == null || myGridSquare == null ||
                     (lastFailedAttempt.myGridSquare != null && lastFailedAttempt.destGridSquare != null) && (
                      lastFailedAttempt.myGridSquare.xIndex != myGridSquare.xIndex ||
                      lastFailedAttempt.myGridSquare.yIndex != myGridSquare.yIndex ||
@@ -167,7 +167,7 @@ public partial class PathfindingWalkerBehavior : MonoBehaviour
             if (hasPath)
             {
                 AStar.AStarGrid.GridSquare mySquare = curGrid.GetSquare(transform.position);
-                if (noPath == false) {
+                if (noPath == false && mySquare != null) {
                     if (mySquare.GetBlockType() == AStar.AStarGrid.BlockType.ForcedAction)
                     {
                         if (mySquare.ForcedAction != AStar.Action.None)
@@ -278,7 +278,7 @@ public partial class PathfindingWalkerBehavior : MonoBehaviour
             {
                 AStar.AStarGrid.GridSquare myCurSquare = curGrid.GetSquare(transform.position);
                 AStar.AStarGrid.GridSquare destCurSquare = curGrid.GetSquare(destination);
-                if (destCurSquare != null && myCurSquare.xIndex == destCurSquare.xIndex)
+                if (destCurSquare != null && myCurSquare != null && myCurSquare.xIndex == destCurSquare.xIndex)
                 {
                     float yDiff = Mathf.Abs(transform.position.y - destination.y);
                     if (yDiff > duck_jumpThreshold)
