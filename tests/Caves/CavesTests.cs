@@ -219,6 +219,7 @@ public class CavesTests : GameTest
         Assert.True(SubmarineHatchBehavior.caveIsReady);
         Assert.Contains(first, o => o.StartsWith("Enemy"));
         Assert.Contains(first, o => o.StartsWith("Deco"));
+        Assert.Equal(first.Where(o => o.StartsWith("Deco")).Distinct(), first.Where(o => o.StartsWith("Deco")));
         Assert.Contains(first, o => new[] { "Battery", "Potion", "Barrel", "Fuel", "Rubble", "Gold", "Chest" }.Contains(o.Split('(')[0]));
         Assert.Contains(NetworkManagerBehavior.myLocalPlayer, NetworkManager.singleton.GetComponent<NetworkManagerBehavior>().playersLoadedCave);
 

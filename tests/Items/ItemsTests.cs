@@ -247,6 +247,26 @@ public class ItemsTests : GameTest
     }
 
     [Fact]
+    public void AnUpgradeCrateBrokenWhenNoUpgradeIsUsableDropsTheGemPile()
+    {
+        StartGame();
+        PickupManagerBehavior pickups = Scene.Add<PickupManagerBehavior>("PickupManager");
+        pickups.failsafeRubyPile = PlayerLoop.CreatePrefab("GemPile", typeof(NetworkIdentity));
+        UpgradeCrateBehavior crate = Spawn<UpgradeCrateBehavior>("UpgradeCrate");
+        crate.gameObject.AddComponent<Rigidbody2D>();
+        PlayerLoop.Step();
+
+        for (int hit = 0; hit < 3; hit++)
+        {
+            crate.ApplyDamage(1, true, crate.transform.position, null);
+            PlayerLoop.Step(50);
+        }
+
+        Assert.True(crate == null);
+        Assert.NotNull(GameObject.Find("GemPile(Clone)"));
+    }
+
+    [Fact]
     public void ParticleFactoryHandsOutASparkAndTakesItBackWhenSpent()
     {
         string[] names = { "obj_SparkBody", "obj_SparkTail", "obj_BlastRock", "obj_WaterDrop", "obj_GoreBody", "obj_GoreTail", "obj_Bubble", "obj_BubbleInterior", "obj_VentSmoke", "obj_VentEmber", "obj_GoreTailInterior", "obj_GoreProducer" };
@@ -270,5 +290,9 @@ public class ItemsTests : GameTest
 
         Assert.False(spark.gameObject.activeSelf);
         Assert.Same(spark, ParticleFactory.GetParticle(Vector3.zero, ParticleType.SPARK_BODY));
+
+        // The spark goes with its scene and no longer hears the next scene change.
+        PlayerLoop.LoadScene("Empty");
+        Assert.True(spark == null);
     }
 }

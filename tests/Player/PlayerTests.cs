@@ -175,6 +175,17 @@ public class PlayerTests : GameTest
     }
 
     [Fact]
+    public void ACrewmateWithAFakedSteamIdLeavesTheHostConnected()
+    {
+        GameObject player = HostWithPlayer();
+        GameObject crewmate = UnityEngine.Object.Instantiate(NetworkManager.singleton.playerPrefab, new Vector3(4f, 0f, 0f), Quaternion.identity);
+        NetworkServer.Spawn(crewmate);
+        crewmate.GetComponent<PlayerIdentification>().CmdRefreshSteamId("1");
+        PlayerLoop.Step(150);
+        Assert.True(player.GetComponent<NetworkIdentity>().connectionToClient.isReady);
+    }
+
+    [Fact]
     public void AHitLeavesThePlayerBrieflyUnhittableAndHealingStopsAtTheBoostedMaximum()
     {
         GameObject player = HostWithPlayer();

@@ -228,6 +228,8 @@ public class ProgressTests : GameTest
         PlayerLoop.Step(30);
         GameObject player = NetworkManagerBehavior.myLocalPlayer;
         SpriteRenderer shirt = player.transform.Find("Renderers/obj_UpperBody/obj_Torso/obj_Shirt").GetComponent<SpriteRenderer>();
+        string randomName = player.transform.Find("WorldCanvas/PlayerName").GetComponent<Text>().text;
+        Assert.Contains(menu.randomNames, name => !string.IsNullOrEmpty(randomName) && name.StartsWith(randomName));
 
         while (menu.attireName != "PoorSuit")
         {

@@ -409,7 +409,8 @@ public class SubmarineTests : GameTest
         Assert.Equal(WeaponsConsoleBehavior.AmmoType.TORPEDO, console.currentAmmoType);
         PlayerLoop.Step(25);
         Tap(KeyCode.Space);
-        Assert.Single(UnityEngine.Object.FindObjectsOfType<ExternalTorpedoBehavior>());
+        ExternalTorpedoBehavior torpedo = Assert.Single(UnityEngine.Object.FindObjectsOfType<ExternalTorpedoBehavior>());
+        Assert.Equal(cannon.transform.eulerAngles.z, torpedo.zRotation, 1f);
         Assert.Equal(TorpedoTubeBehavior.TorpedoState.Empty, tubes.TBehav1.CurrentState);
         Assert.True(sub.rb.velocity.x < -100f);
 

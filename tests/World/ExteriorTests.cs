@@ -173,6 +173,7 @@ public class ExteriorTests : GameTest, IDisposable
         Assert.Equal(0.5f, bossCanvas.healthScale.x);
         WormBehavior secondEel = Assert.Single(UnityEngine.Object.FindObjectsOfType<WormBehavior>());
         Assert.True(bossCanvas.myAnim.GetBool("showUI"));
+        Assert.True(GameControllerBehavior.currentExteriorBoss != null);
 
         secondEel.myHealth.ApplyDamage(40, true, secondEel.transform.position, null);
         PlayerLoop.Step(60);
