@@ -749,7 +749,7 @@ public partial class LairGuardianBossBehavior : NetworkBehaviour {
 	private void CreateSparks(int damage, Vector3 location){
 		int sparkCount = damage / 3;
 		for (int i = 0; i < sparkCount; i++) {
-			SparkBehavior spark = (object)ParticleFactory.GetParticle(location, ParticleType.SPARK_BODY) as SparkBehavior;
+			SparkBehavior spark = ParticleFactory.GetParticle(location, ParticleType.SPARK_BODY) as SparkBehavior;
 			if (spark != null) {
 				Vector2 randomForce = new Vector2(UnityEngine.Random.Range(-70, 70), UnityEngine.Random.Range(-70, 70));
 				Vector2 offset = location - transform.position;

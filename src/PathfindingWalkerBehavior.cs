@@ -266,7 +266,7 @@ public partial class PathfindingWalkerBehavior : MonoBehaviour
                 {
                     AStar.AStarGrid.GridSquare myCurSquare = curGrid.GetSquare(transform.position);
                     AStar.AStarGrid.GridSquare destCurSquare = curGrid.GetSquare(destination);
-                    if ((object)myCurSquare != (object)destCurSquare)
+                    if (myCurSquare != destCurSquare)
                     {
                         down = true;
                     }

@@ -7,7 +7,7 @@ public partial class PlayerNetworking : NetworkBehaviour
 	{
 		if (!NetworkClient.active)
 		{
-			UnityEngine.Debug.LogError((object)"Command function CmdSetCrouch called on server.");
+			UnityEngine.Debug.LogError("Command function CmdSetCrouch called on server.");
 			return;
 		}
 
@@ -30,7 +30,7 @@ public partial class PlayerNetworking : NetworkBehaviour
 	{
 		if (!NetworkClient.active)
 		{
-			UnityEngine.Debug.LogError((object)"Command function CmdSwitchItem called on server.");
+			UnityEngine.Debug.LogError("Command function CmdSwitchItem called on server.");
 			return;
 		}
 
@@ -53,7 +53,7 @@ public partial class PlayerNetworking : NetworkBehaviour
 	{
 		if (!NetworkClient.active)
 		{
-			UnityEngine.Debug.LogError((object)"Command function CmdShootRevolver called on server.");
+			UnityEngine.Debug.LogError("Command function CmdShootRevolver called on server.");
 			return;
 		}
 		if (base.isServer)
@@ -74,7 +74,7 @@ public partial class PlayerNetworking : NetworkBehaviour
 	{
 		if (!NetworkClient.active)
 		{
-			UnityEngine.Debug.LogError((object)"Command function CmdSetCustomization called on server.");
+			UnityEngine.Debug.LogError("Command function CmdSetCustomization called on server.");
 			return;
 		}
 
@@ -116,7 +116,7 @@ public partial class PlayerNetworking : NetworkBehaviour
 	{
 		if (!NetworkClient.active)
 		{
-			UnityEngine.Debug.LogError((object)"Command function CmdCreateChemistryCloud called on server.");
+			UnityEngine.Debug.LogError("Command function CmdCreateChemistryCloud called on server.");
 			return;
 		}
 
@@ -140,7 +140,7 @@ public partial class PlayerNetworking : NetworkBehaviour
 	{
 		if (!NetworkClient.active)
 		{
-			UnityEngine.Debug.LogError((object)"Command function CmdSendLoadoutItems called on server.");
+			UnityEngine.Debug.LogError("Command function CmdSendLoadoutItems called on server.");
 			return;
 		}
 
@@ -165,7 +165,7 @@ public partial class PlayerNetworking : NetworkBehaviour
 	{
 		if (!NetworkClient.active)
 		{
-			UnityEngine.Debug.LogError((object)"Command function CmdSyncStats called on server.");
+			UnityEngine.Debug.LogError("Command function CmdSyncStats called on server.");
 			return;
 		}
 
@@ -193,7 +193,7 @@ public partial class PlayerNetworking : NetworkBehaviour
 	{
 		if (!NetworkClient.active)
 		{
-			UnityEngine.Debug.LogError((object)"Command function CmdSetLoadoutReady called on server.");
+			UnityEngine.Debug.LogError("Command function CmdSetLoadoutReady called on server.");
 			return;
 		}
 		if (isServer)
@@ -213,7 +213,7 @@ public partial class PlayerNetworking : NetworkBehaviour
 	{
 		if (!NetworkClient.active)
 		{
-			UnityEngine.Debug.LogError((object)"Command function CmdSetLoadoutNotReady called on server.");
+			UnityEngine.Debug.LogError("Command function CmdSetLoadoutNotReady called on server.");
 			return;
 		}
 		if (isServer)
@@ -233,7 +233,7 @@ public partial class PlayerNetworking : NetworkBehaviour
 	{
 		if (!NetworkClient.active)
 		{
-			UnityEngine.Debug.LogError((object)"Command function CmdMakeBreakOrDent called on server.");
+			UnityEngine.Debug.LogError("Command function CmdMakeBreakOrDent called on server.");
 			return;
 		}
 		if (isServer)
@@ -256,7 +256,7 @@ public partial class PlayerNetworking : NetworkBehaviour
 	{
 		if (!NetworkClient.active)
 		{
-			UnityEngine.Debug.LogError((object)"Command function CmdSendGameOver called on server.");
+			UnityEngine.Debug.LogError("Command function CmdSendGameOver called on server.");
 			return;
 		}
 		if (isServer)
@@ -276,7 +276,7 @@ public partial class PlayerNetworking : NetworkBehaviour
 	{
 		if (!NetworkClient.active)
 		{
-			UnityEngine.Debug.LogError((object)"Command function CmdTurnPlayerRed called on server.");
+			UnityEngine.Debug.LogError("Command function CmdTurnPlayerRed called on server.");
 			return;
 		}
 		if (isServer)
@@ -296,7 +296,7 @@ public partial class PlayerNetworking : NetworkBehaviour
 	{
 		if (!NetworkClient.active)
 		{
-			UnityEngine.Debug.LogError((object)"Command function CmdTurnPlayerYellow called on server.");
+			UnityEngine.Debug.LogError("Command function CmdTurnPlayerYellow called on server.");
 			return;
 		}
 		if (isServer)
@@ -316,7 +316,7 @@ public partial class PlayerNetworking : NetworkBehaviour
 	{
 		if (!NetworkClient.active)
 		{
-			UnityEngine.Debug.LogError((object)"Command function CmdHitShields called on server.");
+			UnityEngine.Debug.LogError("Command function CmdHitShields called on server.");
 			return;
 		}
 		if (isServer)
@@ -337,7 +337,7 @@ public partial class PlayerNetworking : NetworkBehaviour
 	{
 		if (!NetworkClient.active)
 		{
-			UnityEngine.Debug.LogError((object)"Command function CmdRequestDestroyCaveSpine called on server.");
+			UnityEngine.Debug.LogError("Command function CmdRequestDestroyCaveSpine called on server.");
 			return;
 		}
 		if (isServer)
@@ -358,7 +358,7 @@ public partial class PlayerNetworking : NetworkBehaviour
 	{
 		if (!NetworkClient.active)
 		{
-			UnityEngine.Debug.LogError((object)"Command function CmdSendStartLoadout called on server.");
+			UnityEngine.Debug.LogError("Command function CmdSendStartLoadout called on server.");
 			return;
 		}
 		if (isServer)
@@ -378,7 +378,7 @@ public partial class PlayerNetworking : NetworkBehaviour
 	{
 		if (!NetworkClient.active)
 		{
-			UnityEngine.Debug.LogError((object)"Command function CmdSetPlayerLoadedGame called on server.");
+			UnityEngine.Debug.LogError("Command function CmdSetPlayerLoadedGame called on server.");
 			return;
 		}
 		if (isServer)
@@ -398,7 +398,7 @@ public partial class PlayerNetworking : NetworkBehaviour
 	{
 		if (!NetworkClient.active)
 		{
-			UnityEngine.Debug.LogError((object)"Command function CmdUnSetPlayerLoadedGame called on server.");
+			UnityEngine.Debug.LogError("Command function CmdUnSetPlayerLoadedGame called on server.");
 			return;
 		}
 		if (isServer)
@@ -418,7 +418,7 @@ public partial class PlayerNetworking : NetworkBehaviour
 	{
 		if (!NetworkClient.active)
 		{
-			UnityEngine.Debug.LogError((object)"Command function CmdDropItem called on server.");
+			UnityEngine.Debug.LogError("Command function CmdDropItem called on server.");
 			return;
 		}
 		if (isServer)
@@ -440,7 +440,7 @@ public partial class PlayerNetworking : NetworkBehaviour
 	{
 		if (!NetworkClient.active)
 		{
-			UnityEngine.Debug.LogError((object)"Command function CmdSwitchLocalItem called on server.");
+			UnityEngine.Debug.LogError("Command function CmdSwitchLocalItem called on server.");
 			return;
 		}
 		if (isServer)
@@ -462,7 +462,7 @@ public partial class PlayerNetworking : NetworkBehaviour
 	{
 		if (!NetworkClient.active)
 		{
-			UnityEngine.Debug.LogError((object)"Command function CmdDoubleSwitchLocalItem called on server.");
+			UnityEngine.Debug.LogError("Command function CmdDoubleSwitchLocalItem called on server.");
 			return;
 		}
 		if (isServer)
@@ -483,7 +483,7 @@ public partial class PlayerNetworking : NetworkBehaviour
 	{
 		if (!NetworkClient.active)
 		{
-			UnityEngine.Debug.LogError((object)"Command function CmdGiveAllPlayersGold called on server.");
+			UnityEngine.Debug.LogError("Command function CmdGiveAllPlayersGold called on server.");
 			return;
 		}
 		if (isServer)
@@ -504,7 +504,7 @@ public partial class PlayerNetworking : NetworkBehaviour
 	{
 		if (!NetworkClient.active)
 		{
-			UnityEngine.Debug.LogError((object)"Command function CmdCreateExplosion called on server.");
+			UnityEngine.Debug.LogError("Command function CmdCreateExplosion called on server.");
 			return;
 		}
 		if (isServer)
@@ -526,7 +526,7 @@ public partial class PlayerNetworking : NetworkBehaviour
 	{
 		if (!NetworkClient.active)
 		{
-			UnityEngine.Debug.LogError((object)"Command function CmdHostHitLobbyStartButton called on server.");
+			UnityEngine.Debug.LogError("Command function CmdHostHitLobbyStartButton called on server.");
 			return;
 		}
 		if (isServer)
@@ -546,7 +546,7 @@ public partial class PlayerNetworking : NetworkBehaviour
 	{
 		if (!NetworkClient.active)
 		{
-			UnityEngine.Debug.LogError((object)"Command function CmdSetLoadedSubInterior called on server.");
+			UnityEngine.Debug.LogError("Command function CmdSetLoadedSubInterior called on server.");
 			return;
 		}
 		if (isServer)
@@ -566,7 +566,7 @@ public partial class PlayerNetworking : NetworkBehaviour
 	{
 		if (!NetworkClient.active)
 		{
-			UnityEngine.Debug.LogError((object)"Command function CmdSetLoadedStableMainScene called on server.");
+			UnityEngine.Debug.LogError("Command function CmdSetLoadedStableMainScene called on server.");
 			return;
 		}
 		if (isServer)
@@ -586,7 +586,7 @@ public partial class PlayerNetworking : NetworkBehaviour
 	{
 		if (!NetworkClient.active)
 		{
-			UnityEngine.Debug.LogError((object)"Command function CmdRequestPowerConsoleSwitchChange called on server.");
+			UnityEngine.Debug.LogError("Command function CmdRequestPowerConsoleSwitchChange called on server.");
 			return;
 		}
 
@@ -609,7 +609,7 @@ public partial class PlayerNetworking : NetworkBehaviour
 	{
 		if (!NetworkClient.active)
 		{
-			UnityEngine.Debug.LogError((object)"Command function CmdCreateStaffProjectile called on server.");
+			UnityEngine.Debug.LogError("Command function CmdCreateStaffProjectile called on server.");
 			return;
 		}
 
@@ -636,7 +636,7 @@ public partial class PlayerNetworking : NetworkBehaviour
 	{
 		if (!NetworkClient.active)
 		{
-			UnityEngine.Debug.LogError((object)"Command function CmdSpawnEldritchHorror called on server.");
+			UnityEngine.Debug.LogError("Command function CmdSpawnEldritchHorror called on server.");
 			return;
 		}
 
@@ -659,7 +659,7 @@ public partial class PlayerNetworking : NetworkBehaviour
 	{
 		if (!NetworkClient.active)
 		{
-			UnityEngine.Debug.LogError((object)"Command function CmdSpawnBanana called on server.");
+			UnityEngine.Debug.LogError("Command function CmdSpawnBanana called on server.");
 			return;
 		}
 
@@ -683,7 +683,7 @@ public partial class PlayerNetworking : NetworkBehaviour
 	{
 		if (!NetworkClient.active)
 		{
-			UnityEngine.Debug.LogError((object)"Command function CmdRequestBotTask called on server.");
+			UnityEngine.Debug.LogError("Command function CmdRequestBotTask called on server.");
 			return;
 		}
 
@@ -706,7 +706,7 @@ public partial class PlayerNetworking : NetworkBehaviour
 	{
 		if (!NetworkClient.active)
 		{
-			UnityEngine.Debug.LogError((object)"Command function CmdRequestAddPotionToXPHandler called on server.");
+			UnityEngine.Debug.LogError("Command function CmdRequestAddPotionToXPHandler called on server.");
 			return;
 		}
 
@@ -728,7 +728,7 @@ public partial class PlayerNetworking : NetworkBehaviour
 	{
 		if (!NetworkClient.active)
 		{
-			UnityEngine.Debug.LogError((object)"Command function CmdRequestAddHealingToXPHandler called on server.");
+			UnityEngine.Debug.LogError("Command function CmdRequestAddHealingToXPHandler called on server.");
 			return;
 		}
 
@@ -751,7 +751,7 @@ public partial class PlayerNetworking : NetworkBehaviour
 	{
 		if (!NetworkClient.active)
 		{
-			UnityEngine.Debug.LogError((object)"Command function CmdSendMyRank called on server.");
+			UnityEngine.Debug.LogError("Command function CmdSendMyRank called on server.");
 			return;
 		}
 
@@ -775,7 +775,7 @@ public partial class PlayerNetworking : NetworkBehaviour
 	{
 		if (!NetworkClient.active)
 		{
-			UnityEngine.Debug.LogError((object)"Command function CmdForceSubToPositionAndStop called on server.");
+			UnityEngine.Debug.LogError("Command function CmdForceSubToPositionAndStop called on server.");
 			return;
 		}
 
@@ -798,7 +798,7 @@ public partial class PlayerNetworking : NetworkBehaviour
 	{
 		if (!NetworkClient.active)
 		{
-			UnityEngine.Debug.LogError((object)"Command function CmdICheated called on server.");
+			UnityEngine.Debug.LogError("Command function CmdICheated called on server.");
 			return;
 		}
 

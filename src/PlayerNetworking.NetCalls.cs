@@ -13,7 +13,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"Command function CmdSendCustomData called on server.");
+            UnityEngine.Debug.LogError("Command function CmdSendCustomData called on server.");
         }
         else if (base.isServer)
         {
@@ -36,7 +36,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC RpcFireMidgameJoinEventForPlayer called on server.");
+            UnityEngine.Debug.LogError("RPC RpcFireMidgameJoinEventForPlayer called on server.");
         }
         else
         {
@@ -49,7 +49,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC RpcSetPlayerScale called on server.");
+            UnityEngine.Debug.LogError("RPC RpcSetPlayerScale called on server.");
         }
         else
         {
@@ -61,7 +61,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC RpcSetEnemyScale called on server.");
+            UnityEngine.Debug.LogError("RPC RpcSetEnemyScale called on server.");
         }
         else
         {
@@ -73,7 +73,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC RpcSetNewConsolePlayer called on server.");
+            UnityEngine.Debug.LogError("RPC RpcSetNewConsolePlayer called on server.");
         }
         else
         {
@@ -85,7 +85,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC RpcReleaseTorpedoFromClient called on server.");
+            UnityEngine.Debug.LogError("RPC RpcReleaseTorpedoFromClient called on server.");
         }
         else
         {
@@ -97,7 +97,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC RpcReleaseTorpedoAndDestroyFromClient called on server.");
+            UnityEngine.Debug.LogError("RPC RpcReleaseTorpedoAndDestroyFromClient called on server.");
         }
         else
         {
@@ -109,7 +109,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC RpcSetAlertParameters called on server.");
+            UnityEngine.Debug.LogError("RPC RpcSetAlertParameters called on server.");
         }
         else
         {
@@ -121,7 +121,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC RpcSetSpeechBubbleParameters called on server.");
+            UnityEngine.Debug.LogError("RPC RpcSetSpeechBubbleParameters called on server.");
         }
         else
         {
@@ -133,7 +133,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC RpcSetMessageParameters called on server.");
+            UnityEngine.Debug.LogError("RPC RpcSetMessageParameters called on server.");
         }
         else
         {
@@ -144,7 +144,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC RpcSetSkeletonParameters called on server.");
+            UnityEngine.Debug.LogError("RPC RpcSetSkeletonParameters called on server.");
         }
         else
         {
@@ -156,7 +156,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC RpcRevivePlayerParameters called on server.");
+            UnityEngine.Debug.LogError("RPC RpcRevivePlayerParameters called on server.");
         }
         else
         {
@@ -168,7 +168,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC RpcSetRevivingPlayer called on server.");
+            UnityEngine.Debug.LogError("RPC RpcSetRevivingPlayer called on server.");
         }
         else
         {
@@ -180,7 +180,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC RpcUpdatePlayerScale called on server.");
+            UnityEngine.Debug.LogError("RPC RpcUpdatePlayerScale called on server.");
         }
         else
         {
@@ -192,7 +192,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC RpcHeavySwing called on server.");
+            UnityEngine.Debug.LogError("RPC RpcHeavySwing called on server.");
         }
         else
         {
@@ -204,7 +204,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC RpcQuickSwing called on server.");
+            UnityEngine.Debug.LogError("RPC RpcQuickSwing called on server.");
         }
         else
         {
@@ -216,7 +216,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC RpcChangeSwinging called on server.");
+            UnityEngine.Debug.LogError("RPC RpcChangeSwinging called on server.");
         }
         else
         {
@@ -228,7 +228,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC RpcSetCrouch called on server.");
+            UnityEngine.Debug.LogError("RPC RpcSetCrouch called on server.");
         }
         else
         {
@@ -240,7 +240,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC RpcSwitchItem called on server.");
+            UnityEngine.Debug.LogError("RPC RpcSwitchItem called on server.");
         }
         else
         {
@@ -252,7 +252,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC RpcProposePlayer called on server.");
+            UnityEngine.Debug.LogError("RPC RpcProposePlayer called on server.");
         }
         else
         {
@@ -264,7 +264,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC RpcRespondProposePlayer called on server.");
+            UnityEngine.Debug.LogError("RPC RpcRespondProposePlayer called on server.");
         }
         else
         {
@@ -276,7 +276,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC RpcRequestApplyDamagePlayer called on server.");
+            UnityEngine.Debug.LogError("RPC RpcRequestApplyDamagePlayer called on server.");
         }
         else
         {
@@ -288,7 +288,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC RpcShootFlintlock called on server.");
+            UnityEngine.Debug.LogError("RPC RpcShootFlintlock called on server.");
         }
         else
         {
@@ -300,7 +300,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC RpcShootRevolver called on server.");
+            UnityEngine.Debug.LogError("RPC RpcShootRevolver called on server.");
         }
         else
         {
@@ -312,7 +312,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC RpcShootRivetGun called on server.");
+            UnityEngine.Debug.LogError("RPC RpcShootRivetGun called on server.");
         }
         else
         {
@@ -324,7 +324,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC RpcSetCustomization called on server.");
+            UnityEngine.Debug.LogError("RPC RpcSetCustomization called on server.");
         }
         else
         {
@@ -336,7 +336,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC RpcSetChemistryKitColor called on server.");
+            UnityEngine.Debug.LogError("RPC RpcSetChemistryKitColor called on server.");
         }
         else
         {
@@ -348,7 +348,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC RpcThrowFlask called on server.");
+            UnityEngine.Debug.LogError("RPC RpcThrowFlask called on server.");
         }
         else
         {
@@ -360,7 +360,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC RpcActionTeslaCrank called on server.");
+            UnityEngine.Debug.LogError("RPC RpcActionTeslaCrank called on server.");
         }
         else
         {
@@ -372,7 +372,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC RpcActionUpTeslaCrank called on server.");
+            UnityEngine.Debug.LogError("RPC RpcActionUpTeslaCrank called on server.");
         }
         else
         {
@@ -384,7 +384,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC RpcActionTeslaAndRay called on server.");
+            UnityEngine.Debug.LogError("RPC RpcActionTeslaAndRay called on server.");
         }
         else
         {
@@ -396,7 +396,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC RpcActionUpTeslaAndRay called on server.");
+            UnityEngine.Debug.LogError("RPC RpcActionUpTeslaAndRay called on server.");
         }
         else
         {
@@ -408,7 +408,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC RpcThrowDynamite called on server.");
+            UnityEngine.Debug.LogError("RPC RpcThrowDynamite called on server.");
         }
         else
         {
@@ -420,7 +420,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC RpcSendLoadoutItems called on server.");
+            UnityEngine.Debug.LogError("RPC RpcSendLoadoutItems called on server.");
         }
         else
         {
@@ -432,7 +432,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC RpcSyncStats called on server.");
+            UnityEngine.Debug.LogError("RPC RpcSyncStats called on server.");
         }
         else
         {
@@ -444,7 +444,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC RpcAddForceToSub called on server.");
+            UnityEngine.Debug.LogError("RPC RpcAddForceToSub called on server.");
         }
         else
         {
@@ -456,7 +456,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC RpcGameOver called on server.");
+            UnityEngine.Debug.LogError("RPC RpcGameOver called on server.");
         }
         else
         {
@@ -468,7 +468,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC RpcTurnPlayerRed called on server.");
+            UnityEngine.Debug.LogError("RPC RpcTurnPlayerRed called on server.");
         }
         else
         {
@@ -480,7 +480,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC RpcTurnPlayerYellow called on server.");
+            UnityEngine.Debug.LogError("RPC RpcTurnPlayerYellow called on server.");
         }
         else
         {
@@ -492,7 +492,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC RpcDestroyCaveSpine called on server.");
+            UnityEngine.Debug.LogError("RPC RpcDestroyCaveSpine called on server.");
         }
         else
         {
@@ -504,7 +504,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC RpcSendStartLoadout called on server.");
+            UnityEngine.Debug.LogError("RPC RpcSendStartLoadout called on server.");
         }
         else
         {
@@ -516,7 +516,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC RpcPickupObject called on server.");
+            UnityEngine.Debug.LogError("RPC RpcPickupObject called on server.");
         }
         else
         {
@@ -528,7 +528,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC RpcSetItemOnAltar called on server.");
+            UnityEngine.Debug.LogError("RPC RpcSetItemOnAltar called on server.");
         }
         else
         {
@@ -540,7 +540,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC RpcSwitchLocalItem called on server.");
+            UnityEngine.Debug.LogError("RPC RpcSwitchLocalItem called on server.");
         }
         else
         {
@@ -552,7 +552,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC RpcDoubleSwitchLocalItem called on server.");
+            UnityEngine.Debug.LogError("RPC RpcDoubleSwitchLocalItem called on server.");
         }
         else
         {
@@ -564,7 +564,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC RpcGiveAllPlayersGold called on server.");
+            UnityEngine.Debug.LogError("RPC RpcGiveAllPlayersGold called on server.");
         }
         else
         {
@@ -576,7 +576,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC RpcHostHitLobbyStartButton called on server.");
+            UnityEngine.Debug.LogError("RPC RpcHostHitLobbyStartButton called on server.");
         }
         else
         {
@@ -588,7 +588,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC RpcForcePlayerToPostition called on server.");
+            UnityEngine.Debug.LogError("RPC RpcForcePlayerToPostition called on server.");
         }
         else
         {
@@ -600,7 +600,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC RpcSetInteriorEnemyScale called on server.");
+            UnityEngine.Debug.LogError("RPC RpcSetInteriorEnemyScale called on server.");
         }
         else
         {
@@ -612,7 +612,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC RpcSetEldritchStaffProjectileTarget called on server.");
+            UnityEngine.Debug.LogError("RPC RpcSetEldritchStaffProjectileTarget called on server.");
         }
         else
         {
@@ -624,7 +624,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC RpcInitializeStaffProjectile called on server.");
+            UnityEngine.Debug.LogError("RPC RpcInitializeStaffProjectile called on server.");
         }
         else
         {
@@ -636,7 +636,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC RpcRequestPlayerToBrig called on server.");
+            UnityEngine.Debug.LogError("RPC RpcRequestPlayerToBrig called on server.");
         }
         else
         {
@@ -648,7 +648,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC RpcAddPlayerToBrig called on server.");
+            UnityEngine.Debug.LogError("RPC RpcAddPlayerToBrig called on server.");
         }
         else
         {
@@ -660,7 +660,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC RpcStartDinnerScene called on server.");
+            UnityEngine.Debug.LogError("RPC RpcStartDinnerScene called on server.");
         }
         else
         {
@@ -672,7 +672,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC RpcStartGoodEnding called on server.");
+            UnityEngine.Debug.LogError("RPC RpcStartGoodEnding called on server.");
         }
         else
         {
@@ -684,7 +684,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC RpcStartBadEnding called on server.");
+            UnityEngine.Debug.LogError("RPC RpcStartBadEnding called on server.");
         }
         else
         {
@@ -696,7 +696,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC RpcMoveToDinner called on server.");
+            UnityEngine.Debug.LogError("RPC RpcMoveToDinner called on server.");
         }
         else
         {
@@ -708,7 +708,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC RpcMoveToAncientOneInteriorTable called on server.");
+            UnityEngine.Debug.LogError("RPC RpcMoveToAncientOneInteriorTable called on server.");
         }
         else
         {
@@ -720,7 +720,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC RpcMoveBackFromDinner called on server.");
+            UnityEngine.Debug.LogError("RPC RpcMoveBackFromDinner called on server.");
         }
         else
         {
@@ -732,7 +732,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC RpcMoveBackFromAncientInteriorScene called on server.");
+            UnityEngine.Debug.LogError("RPC RpcMoveBackFromAncientInteriorScene called on server.");
         }
         else
         {
@@ -744,7 +744,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC RpcRemovePlayerFromBrig called on server.");
+            UnityEngine.Debug.LogError("RPC RpcRemovePlayerFromBrig called on server.");
         }
         else
         {
@@ -756,7 +756,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC RpcAddForceToBanana called on server.");
+            UnityEngine.Debug.LogError("RPC RpcAddForceToBanana called on server.");
         }
         else
         {
@@ -768,7 +768,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC RpcSyncTotalCaveChunkCount called on server.");
+            UnityEngine.Debug.LogError("RPC RpcSyncTotalCaveChunkCount called on server.");
         }
         else
         {
@@ -780,7 +780,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC RpcSetChunkNumber called on server.");
+            UnityEngine.Debug.LogError("RPC RpcSetChunkNumber called on server.");
         }
         else
         {
@@ -978,7 +978,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"Command function CmdActionTeslaAndRay called on server.");
+            UnityEngine.Debug.LogError("Command function CmdActionTeslaAndRay called on server.");
         }
         else if (base.isServer)
         {
@@ -1000,7 +1000,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"Command function CmdActionTeslaCrank called on server.");
+            UnityEngine.Debug.LogError("Command function CmdActionTeslaCrank called on server.");
         }
         else if (base.isServer)
         {
@@ -1022,7 +1022,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"Command function CmdActionUpTeslaAndRay called on server.");
+            UnityEngine.Debug.LogError("Command function CmdActionUpTeslaAndRay called on server.");
         }
         else if (base.isServer)
         {
@@ -1044,7 +1044,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"Command function CmdActionUpTeslaCrank called on server.");
+            UnityEngine.Debug.LogError("Command function CmdActionUpTeslaCrank called on server.");
         }
         else if (base.isServer)
         {
@@ -1066,7 +1066,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"Command function CmdAttachEnemyToHead called on server.");
+            UnityEngine.Debug.LogError("Command function CmdAttachEnemyToHead called on server.");
         }
         else if (base.isServer)
         {
@@ -1089,7 +1089,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"Command function CmdChangeCannonAmmo called on server.");
+            UnityEngine.Debug.LogError("Command function CmdChangeCannonAmmo called on server.");
         }
         else if (base.isServer)
         {
@@ -1112,7 +1112,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"Command function CmdContinueCivChat called on server.");
+            UnityEngine.Debug.LogError("Command function CmdContinueCivChat called on server.");
         }
         else if (base.isServer)
         {
@@ -1134,7 +1134,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"Command function CmdCreateAlert called on server.");
+            UnityEngine.Debug.LogError("Command function CmdCreateAlert called on server.");
         }
         else if (base.isServer)
         {
@@ -1157,7 +1157,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"Command function CmdCreateBarnacleCrab called on server.");
+            UnityEngine.Debug.LogError("Command function CmdCreateBarnacleCrab called on server.");
         }
         else if (base.isServer)
         {
@@ -1179,7 +1179,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"Command function CmdCreateCursedGhost called on server.");
+            UnityEngine.Debug.LogError("Command function CmdCreateCursedGhost called on server.");
         }
         else if (base.isServer)
         {
@@ -1201,7 +1201,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"Command function CmdCreateGem called on server.");
+            UnityEngine.Debug.LogError("Command function CmdCreateGem called on server.");
         }
         else if (base.isServer)
         {
@@ -1223,7 +1223,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"Command function CmdCreateLobbyPlayerButton called on server.");
+            UnityEngine.Debug.LogError("Command function CmdCreateLobbyPlayerButton called on server.");
         }
         else if (base.isServer)
         {
@@ -1246,7 +1246,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"Command function CmdCreateMeat called on server.");
+            UnityEngine.Debug.LogError("Command function CmdCreateMeat called on server.");
         }
         else if (base.isServer)
         {
@@ -1268,7 +1268,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"Command function CmdCreatePhlegm called on server.");
+            UnityEngine.Debug.LogError("Command function CmdCreatePhlegm called on server.");
         }
         else if (base.isServer)
         {
@@ -1290,7 +1290,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"Command function CmdCreatePuke called on server.");
+            UnityEngine.Debug.LogError("Command function CmdCreatePuke called on server.");
         }
         else if (base.isServer)
         {
@@ -1312,7 +1312,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"Command function CmdCreateSkeleton called on server.");
+            UnityEngine.Debug.LogError("Command function CmdCreateSkeleton called on server.");
         }
         else if (base.isServer)
         {
@@ -1335,7 +1335,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"Command function CmdCreateSpeechBubble called on server.");
+            UnityEngine.Debug.LogError("Command function CmdCreateSpeechBubble called on server.");
         }
         else if (base.isServer)
         {
@@ -1358,7 +1358,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"Command function CmdCreateTimeCough called on server.");
+            UnityEngine.Debug.LogError("Command function CmdCreateTimeCough called on server.");
         }
         else if (base.isServer)
         {
@@ -1380,7 +1380,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"Command function CmdDropBattery called on server.");
+            UnityEngine.Debug.LogError("Command function CmdDropBattery called on server.");
         }
         else if (base.isServer)
         {
@@ -1405,7 +1405,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"Command function CmdForceMeToBrig called on server.");
+            UnityEngine.Debug.LogError("Command function CmdForceMeToBrig called on server.");
         }
         else if (base.isServer)
         {
@@ -1428,7 +1428,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"Command function CmdGrabPickup called on server.");
+            UnityEngine.Debug.LogError("Command function CmdGrabPickup called on server.");
         }
         else if (base.isServer)
         {
@@ -1451,7 +1451,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"Command function CmdGrabTorpedo called on server.");
+            UnityEngine.Debug.LogError("Command function CmdGrabTorpedo called on server.");
         }
         else if (base.isServer)
         {
@@ -1474,7 +1474,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"Command function CmdHitUpgradeCrate called on server.");
+            UnityEngine.Debug.LogError("Command function CmdHitUpgradeCrate called on server.");
         }
         else if (base.isServer)
         {
@@ -1496,7 +1496,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"Command function CmdLoadTorpedo called on server.");
+            UnityEngine.Debug.LogError("Command function CmdLoadTorpedo called on server.");
         }
         else if (base.isServer)
         {
@@ -1520,7 +1520,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"Command function CmdLoadedCave called on server.");
+            UnityEngine.Debug.LogError("Command function CmdLoadedCave called on server.");
         }
         else if (base.isServer)
         {
@@ -1542,7 +1542,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"Command function CmdMakeInteriorEnemyProjectile called on server.");
+            UnityEngine.Debug.LogError("Command function CmdMakeInteriorEnemyProjectile called on server.");
         }
         else if (base.isServer)
         {
@@ -1567,7 +1567,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"Command function CmdOpenTreasureChest called on server.");
+            UnityEngine.Debug.LogError("Command function CmdOpenTreasureChest called on server.");
         }
         else if (base.isServer)
         {
@@ -1589,7 +1589,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"Command function CmdPayCase called on server.");
+            UnityEngine.Debug.LogError("Command function CmdPayCase called on server.");
         }
         else if (base.isServer)
         {
@@ -1613,7 +1613,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"Command function CmdProposePlayer called on server.");
+            UnityEngine.Debug.LogError("Command function CmdProposePlayer called on server.");
         }
         else if (base.isServer)
         {
@@ -1636,7 +1636,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"Command function CmdReleaseShopCaseAccess called on server.");
+            UnityEngine.Debug.LogError("Command function CmdReleaseShopCaseAccess called on server.");
         }
         else if (base.isServer)
         {
@@ -1658,7 +1658,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"Command function CmdReleaseTorpedoAndDstroyFromClient called on server.");
+            UnityEngine.Debug.LogError("Command function CmdReleaseTorpedoAndDstroyFromClient called on server.");
         }
         else if (base.isServer)
         {
@@ -1681,7 +1681,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"Command function CmdRequestAggro called on server.");
+            UnityEngine.Debug.LogError("Command function CmdRequestAggro called on server.");
         }
         else if (base.isServer)
         {
@@ -1704,7 +1704,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"Command function CmdRequestApplyDamageInteriorEnemyDamageController called on server.");
+            UnityEngine.Debug.LogError("Command function CmdRequestApplyDamageInteriorEnemyDamageController called on server.");
         }
         else if (base.isServer)
         {
@@ -1727,7 +1727,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"Command function CmdRequestApplyDamageLairGuardian called on server.");
+            UnityEngine.Debug.LogError("Command function CmdRequestApplyDamageLairGuardian called on server.");
         }
         else if (base.isServer)
         {
@@ -1751,7 +1751,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"Command function CmdRequestApplyDamagePlayer called on server.");
+            UnityEngine.Debug.LogError("Command function CmdRequestApplyDamagePlayer called on server.");
         }
         else if (base.isServer)
         {
@@ -1776,7 +1776,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"Command function CmdRequestConsoleAccess called on server.");
+            UnityEngine.Debug.LogError("Command function CmdRequestConsoleAccess called on server.");
         }
         else if (base.isServer)
         {
@@ -1800,7 +1800,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"Command function CmdRequestDestroyObject called on server.");
+            UnityEngine.Debug.LogError("Command function CmdRequestDestroyObject called on server.");
         }
         else if (base.isServer)
         {
@@ -1822,7 +1822,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"Command function CmdRequestHitBotCrate called on server.");
+            UnityEngine.Debug.LogError("Command function CmdRequestHitBotCrate called on server.");
         }
         else if (base.isServer)
         {
@@ -1844,7 +1844,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"Command function CmdRequestLairBossGrabPlayer called on server.");
+            UnityEngine.Debug.LogError("Command function CmdRequestLairBossGrabPlayer called on server.");
         }
         else if (base.isServer)
         {
@@ -1868,7 +1868,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"Command function CmdRequestNewPuddleVolume called on server.");
+            UnityEngine.Debug.LogError("Command function CmdRequestNewPuddleVolume called on server.");
         }
         else if (base.isServer)
         {
@@ -1892,7 +1892,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"Command function CmdRequestPowerChangeConsole called on server.");
+            UnityEngine.Debug.LogError("Command function CmdRequestPowerChangeConsole called on server.");
         }
         else if (base.isServer)
         {
@@ -1915,7 +1915,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"Command function CmdRequestShopCaseAccess called on server.");
+            UnityEngine.Debug.LogError("Command function CmdRequestShopCaseAccess called on server.");
         }
         else if (base.isServer)
         {
@@ -1938,7 +1938,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"Command function CmdRequestWeaponsControl called on server.");
+            UnityEngine.Debug.LogError("Command function CmdRequestWeaponsControl called on server.");
         }
         else if (base.isServer)
         {
@@ -1962,7 +1962,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"Command function CmdRequestZapPowerConsole called on server.");
+            UnityEngine.Debug.LogError("Command function CmdRequestZapPowerConsole called on server.");
         }
         else if (base.isServer)
         {
@@ -1986,7 +1986,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"Command function CmdRespondProposePlayer called on server.");
+            UnityEngine.Debug.LogError("Command function CmdRespondProposePlayer called on server.");
         }
         else if (base.isServer)
         {
@@ -2010,7 +2010,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"Command function CmdRevivePlayer called on server.");
+            UnityEngine.Debug.LogError("Command function CmdRevivePlayer called on server.");
         }
         else if (base.isServer)
         {
@@ -2034,7 +2034,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"Command function CmdSERVERONLYSpawnInstantiatedObject called on server.");
+            UnityEngine.Debug.LogError("Command function CmdSERVERONLYSpawnInstantiatedObject called on server.");
         }
         else if (base.isServer)
         {
@@ -2056,7 +2056,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"Command function CmdSetAltarPickup called on server.");
+            UnityEngine.Debug.LogError("Command function CmdSetAltarPickup called on server.");
         }
         else if (base.isServer)
         {
@@ -2078,7 +2078,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"Command function CmdSetBeingRevived called on server.");
+            UnityEngine.Debug.LogError("Command function CmdSetBeingRevived called on server.");
         }
         else if (base.isServer)
         {
@@ -2102,7 +2102,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"Command function CmdSetChemistryKitColor called on server.");
+            UnityEngine.Debug.LogError("Command function CmdSetChemistryKitColor called on server.");
         }
         else if (base.isServer)
         {
@@ -2125,7 +2125,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"Command function CmdSetEldritchStaffProjectileTarget called on server.");
+            UnityEngine.Debug.LogError("Command function CmdSetEldritchStaffProjectileTarget called on server.");
         }
         else if (base.isServer)
         {
@@ -2148,7 +2148,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"Command function CmdSetItemOnAltar called on server.");
+            UnityEngine.Debug.LogError("Command function CmdSetItemOnAltar called on server.");
         }
         else if (base.isServer)
         {
@@ -2171,7 +2171,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"Command function CmdShootFlintlock called on server.");
+            UnityEngine.Debug.LogError("Command function CmdShootFlintlock called on server.");
         }
         else if (base.isServer)
         {
@@ -2193,7 +2193,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"Command function CmdShootRivetGun called on server.");
+            UnityEngine.Debug.LogError("Command function CmdShootRivetGun called on server.");
         }
         else if (base.isServer)
         {
@@ -2215,7 +2215,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"Command function CmdSpawnObject called on server.");
+            UnityEngine.Debug.LogError("Command function CmdSpawnObject called on server.");
         }
         else if (base.isServer)
         {
@@ -2237,7 +2237,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"Command function CmdSpawnSingleObject called on server.");
+            UnityEngine.Debug.LogError("Command function CmdSpawnSingleObject called on server.");
         }
         else if (base.isServer)
         {
@@ -2259,7 +2259,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"Command function CmdThrowDynamite called on server.");
+            UnityEngine.Debug.LogError("Command function CmdThrowDynamite called on server.");
         }
         else if (base.isServer)
         {
@@ -2282,7 +2282,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"Command function CmdThrowFlask called on server.");
+            UnityEngine.Debug.LogError("Command function CmdThrowFlask called on server.");
         }
         else if (base.isServer)
         {
@@ -2306,7 +2306,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkServer.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC Function RpcAddForceToBanana called on client.");
+            UnityEngine.Debug.LogError("RPC Function RpcAddForceToBanana called on client.");
         }
         else
         {
@@ -2325,7 +2325,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkServer.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC Function RpcAddForceToSub called on client.");
+            UnityEngine.Debug.LogError("RPC Function RpcAddForceToSub called on client.");
         }
         else
         {
@@ -2343,7 +2343,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkServer.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC Function RpcAddPlayerToBrig called on client.");
+            UnityEngine.Debug.LogError("RPC Function RpcAddPlayerToBrig called on client.");
         }
         else
         {
@@ -2362,7 +2362,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkServer.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC Function RpcChangeSwinging called on client.");
+            UnityEngine.Debug.LogError("RPC Function RpcChangeSwinging called on client.");
         }
         else
         {
@@ -2381,7 +2381,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkServer.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC Function RpcDropBattery called on client.");
+            UnityEngine.Debug.LogError("RPC Function RpcDropBattery called on client.");
         }
         else
         {
@@ -2399,7 +2399,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkServer.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC Function RpcFireMidgameJoinEventForPlayer called on client.");
+            UnityEngine.Debug.LogError("RPC Function RpcFireMidgameJoinEventForPlayer called on client.");
         }
         else
         {
@@ -2416,7 +2416,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkServer.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC Function RpcForcePlayerToPostition called on client.");
+            UnityEngine.Debug.LogError("RPC Function RpcForcePlayerToPostition called on client.");
         }
         else
         {
@@ -2434,7 +2434,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkServer.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC Function RpcForceSubToPositionAndStop called on client.");
+            UnityEngine.Debug.LogError("RPC Function RpcForceSubToPositionAndStop called on client.");
         }
         else
         {
@@ -2452,7 +2452,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkServer.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC Function RpcHeavySwing called on client.");
+            UnityEngine.Debug.LogError("RPC Function RpcHeavySwing called on client.");
         }
         else
         {
@@ -2469,7 +2469,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkServer.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC Function RpcICheated called on client.");
+            UnityEngine.Debug.LogError("RPC Function RpcICheated called on client.");
         }
         else
         {
@@ -2486,7 +2486,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkServer.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC Function RpcMoveBackFromAncientInteriorScene called on client.");
+            UnityEngine.Debug.LogError("RPC Function RpcMoveBackFromAncientInteriorScene called on client.");
         }
         else
         {
@@ -2504,7 +2504,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkServer.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC Function RpcMoveBackFromDinner called on client.");
+            UnityEngine.Debug.LogError("RPC Function RpcMoveBackFromDinner called on client.");
         }
         else
         {
@@ -2522,7 +2522,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkServer.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC Function RpcMoveToAncientOneInteriorTable called on client.");
+            UnityEngine.Debug.LogError("RPC Function RpcMoveToAncientOneInteriorTable called on client.");
         }
         else
         {
@@ -2542,7 +2542,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkServer.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC Function RpcMoveToDinner called on client.");
+            UnityEngine.Debug.LogError("RPC Function RpcMoveToDinner called on client.");
         }
         else
         {
@@ -2562,7 +2562,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkServer.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC Function RpcQuickSwing called on client.");
+            UnityEngine.Debug.LogError("RPC Function RpcQuickSwing called on client.");
         }
         else
         {
@@ -2579,7 +2579,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkServer.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC Function RpcReceiveMyRank called on client.");
+            UnityEngine.Debug.LogError("RPC Function RpcReceiveMyRank called on client.");
         }
         else
         {
@@ -2598,7 +2598,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkServer.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC Function RpcReducePlayerMoney called on client.");
+            UnityEngine.Debug.LogError("RPC Function RpcReducePlayerMoney called on client.");
         }
         else
         {
@@ -2617,7 +2617,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkServer.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC Function RpcReleaseTorpedoAndDestroyFromClient called on client.");
+            UnityEngine.Debug.LogError("RPC Function RpcReleaseTorpedoAndDestroyFromClient called on client.");
         }
         else
         {
@@ -2635,7 +2635,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkServer.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC Function RpcReleaseTorpedoFromClient called on client.");
+            UnityEngine.Debug.LogError("RPC Function RpcReleaseTorpedoFromClient called on client.");
         }
         else
         {
@@ -2653,7 +2653,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkServer.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC Function RpcRemovePlayerFromBrig called on client.");
+            UnityEngine.Debug.LogError("RPC Function RpcRemovePlayerFromBrig called on client.");
         }
         else
         {
@@ -2671,7 +2671,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkServer.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC Function RpcRequestPlayerToBrig called on client.");
+            UnityEngine.Debug.LogError("RPC Function RpcRequestPlayerToBrig called on client.");
         }
         else
         {
@@ -2692,7 +2692,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkServer.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC Function RpcRevivePlayerParameters called on client.");
+            UnityEngine.Debug.LogError("RPC Function RpcRevivePlayerParameters called on client.");
         }
         else
         {
@@ -2711,7 +2711,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkServer.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC Function RpcSetAlertParameters called on client.");
+            UnityEngine.Debug.LogError("RPC Function RpcSetAlertParameters called on client.");
         }
         else
         {
@@ -2731,7 +2731,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkServer.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC Function RpcSetCameraForCave called on client.");
+            UnityEngine.Debug.LogError("RPC Function RpcSetCameraForCave called on client.");
         }
         else
         {
@@ -2749,7 +2749,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkServer.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC Function RpcSetChunkNumber called on client.");
+            UnityEngine.Debug.LogError("RPC Function RpcSetChunkNumber called on client.");
         }
         else
         {
@@ -2767,7 +2767,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkServer.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC Function RpcSetCrouch called on client.");
+            UnityEngine.Debug.LogError("RPC Function RpcSetCrouch called on client.");
         }
         else
         {
@@ -2785,7 +2785,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkServer.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC Function RpcSetEnemyScale called on client.");
+            UnityEngine.Debug.LogError("RPC Function RpcSetEnemyScale called on client.");
         }
         else
         {
@@ -2804,7 +2804,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkServer.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC Function RpcSetItemOnAltar called on client.");
+            UnityEngine.Debug.LogError("RPC Function RpcSetItemOnAltar called on client.");
         }
         else
         {
@@ -2823,7 +2823,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkServer.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC Function RpcSetMessageParameters called on client.");
+            UnityEngine.Debug.LogError("RPC Function RpcSetMessageParameters called on client.");
         }
         else
         {
@@ -2843,7 +2843,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkServer.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC Function RpcSetNewConsolePlayer called on client.");
+            UnityEngine.Debug.LogError("RPC Function RpcSetNewConsolePlayer called on client.");
         }
         else
         {
@@ -2863,7 +2863,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkServer.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC Function RpcSetPlayerScale called on client.");
+            UnityEngine.Debug.LogError("RPC Function RpcSetPlayerScale called on client.");
         }
         else
         {
@@ -2883,7 +2883,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkServer.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC Function RpcSetRevivingPlayer called on client.");
+            UnityEngine.Debug.LogError("RPC Function RpcSetRevivingPlayer called on client.");
         }
         else
         {
@@ -2903,7 +2903,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkServer.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC Function RpcSetSkeletonParameters called on client.");
+            UnityEngine.Debug.LogError("RPC Function RpcSetSkeletonParameters called on client.");
         }
         else
         {
@@ -2922,7 +2922,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkServer.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC Function RpcSetSpeechBubbleParameters called on client.");
+            UnityEngine.Debug.LogError("RPC Function RpcSetSpeechBubbleParameters called on client.");
         }
         else
         {
@@ -2942,7 +2942,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkServer.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC Function RpcStartBadEnding called on client.");
+            UnityEngine.Debug.LogError("RPC Function RpcStartBadEnding called on client.");
         }
         else
         {
@@ -2959,7 +2959,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkServer.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC Function RpcStartGoodEnding called on client.");
+            UnityEngine.Debug.LogError("RPC Function RpcStartGoodEnding called on client.");
         }
         else
         {
@@ -2976,7 +2976,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkServer.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC Function RpcSwitchItem called on client.");
+            UnityEngine.Debug.LogError("RPC Function RpcSwitchItem called on client.");
         }
         else
         {
@@ -2994,7 +2994,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkServer.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC Function RpcSyncTotalCaveChunkCount called on client.");
+            UnityEngine.Debug.LogError("RPC Function RpcSyncTotalCaveChunkCount called on client.");
         }
         else
         {
@@ -3012,7 +3012,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkServer.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC Function RpcUpdatePlayerScale called on client.");
+            UnityEngine.Debug.LogError("RPC Function RpcUpdatePlayerScale called on client.");
         }
         else
         {
@@ -3030,7 +3030,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC RpcDropBattery called on server.");
+            UnityEngine.Debug.LogError("RPC RpcDropBattery called on server.");
         }
         else
         {
@@ -3042,7 +3042,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC RpcForceSubToPositionAndStop called on server.");
+            UnityEngine.Debug.LogError("RPC RpcForceSubToPositionAndStop called on server.");
         }
         else
         {
@@ -3054,7 +3054,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC RpcICheated called on server.");
+            UnityEngine.Debug.LogError("RPC RpcICheated called on server.");
         }
         else
         {
@@ -3066,7 +3066,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC RpcReceiveMyRank called on server.");
+            UnityEngine.Debug.LogError("RPC RpcReceiveMyRank called on server.");
         }
         else
         {
@@ -3078,7 +3078,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC RpcReducePlayerMoney called on server.");
+            UnityEngine.Debug.LogError("RPC RpcReducePlayerMoney called on server.");
         }
         else
         {
@@ -3090,7 +3090,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"RPC RpcSetCameraForCave called on server.");
+            UnityEngine.Debug.LogError("RPC RpcSetCameraForCave called on server.");
         }
         else
         {
@@ -3102,7 +3102,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"Command function CmdRequestAddBatteryToConsole called on server.");
+            UnityEngine.Debug.LogError("Command function CmdRequestAddBatteryToConsole called on server.");
         }
         else if (base.isServer)
         {
@@ -3125,7 +3125,7 @@ public partial class PlayerNetworking : NetworkBehaviour
     {
         if (!NetworkClient.active)
         {
-            UnityEngine.Debug.LogError((object)"Command function CmdRequestSubmarineControl called on server.");
+            UnityEngine.Debug.LogError("Command function CmdRequestSubmarineControl called on server.");
         }
         else if (base.isServer)
         {
