@@ -1534,8 +1534,7 @@ public partial class AIDMBehavior : NetworkBehaviour
     void DestroyAllEnemiesAndHazardsNOW()
     {
         ExteriorEnemyNetworking[] array = FindObjectsOfType<ExteriorEnemyNetworking>();
-        ExteriorEnemyNetworking[] array2 = array;
-        foreach (ExteriorEnemyNetworking exteriorEnemyNetworking in array2)
+        foreach (ExteriorEnemyNetworking exteriorEnemyNetworking in array)
         {
             if (exteriorEnemyNetworking.gameObject != null
                 && exteriorEnemyNetworking.gameObject.GetComponent<BossNameBehavior>() == null)
@@ -1652,8 +1651,7 @@ public partial class AIDMBehavior : NetworkBehaviour
             GameObject[] array = GameObject.FindGameObjectsWithTag("BreakZone");
             Vector2 vec = Vector2.zero;
             float num = 1000000f;
-            GameObject[] array2 = array;
-            foreach (GameObject gameObject in array2)
+            foreach (GameObject gameObject in array)
             {
                 float sqrMagnitude = ((Vector2)(victim.transform.position - gameObject.transform.position)).sqrMagnitude;
                 if (sqrMagnitude < num)
@@ -1670,16 +1668,14 @@ public partial class AIDMBehavior : NetworkBehaviour
             InteriorEnemyRagDollBehavior[] array4 = FindObjectsOfType<InteriorEnemyRagDollBehavior>();
             LairGuardianBossBehavior component2 = FindObjectOfType<LairGuardianBossBehavior>();
             List<GameObject> list = new List<GameObject>();
-            InteriorEnemyDamageController[] array5 = array3;
-            foreach (InteriorEnemyDamageController interiorEnemyDamageController in array5)
+            foreach (InteriorEnemyDamageController interiorEnemyDamageController in array3)
             {
                 if (interiorEnemyDamageController.transform.position.y >= 50f)
                 {
                     list.Add(interiorEnemyDamageController.gameObject);
                 }
             }
-            InteriorEnemyRagDollBehavior[] array6 = array4;
-            foreach (InteriorEnemyRagDollBehavior interiorEnemyRagDollBehavior in array6)
+            foreach (InteriorEnemyRagDollBehavior interiorEnemyRagDollBehavior in array4)
             {
                 if (interiorEnemyRagDollBehavior.transform.position.y >= 50f)
                 {

@@ -291,8 +291,7 @@ public partial class CaveBehavior : NetworkBehaviour
 	{
 		Console[] array = UnityEngine.Object.FindObjectsOfType<Console>();
 		EnginePowerConsoleBehavior enginePowerConsoleBehavior = UnityEngine.Object.FindObjectOfType<EnginePowerConsoleBehavior>();
-		Console[] array2 = array;
-		foreach (Console console in array2)
+		foreach (Console console in array)
 		{
 			if (console.gameObject.tag != "Bed" && console.gameObject.tag != "MainPowerConsoleSwitch" && console != enginePowerConsoleBehavior)
 			{
@@ -337,8 +336,7 @@ public partial class CaveBehavior : NetworkBehaviour
 	{
 		Console[] array = UnityEngine.Object.FindObjectsOfType<Console>();
 		EnginePowerConsoleBehavior component = UnityEngine.Object.FindObjectOfType<EnginePowerConsoleBehavior>();
-		Console[] array2 = array;
-		foreach (Console console in array2)
+		foreach (Console console in array)
 		{
 			if (console.gameObject.tag != "Bed" && console.gameObject != component.gameObject)
 			{
@@ -409,8 +407,7 @@ public partial class CaveBehavior : NetworkBehaviour
 		RpcOnLeaveCave();
 		NetworkManagerBehavior.LeaveCave -= OnLeaveCave;
 		GameObject[] array = GameControllerBehavior.AIDM.spawnedHazards.ToArray();
-		GameObject[] array2 = array;
-		foreach (GameObject gameObject in array2)
+		foreach (GameObject gameObject in array)
 		{
 			gameObject.SetActive(true);
 		}
@@ -421,15 +418,13 @@ public partial class CaveBehavior : NetworkBehaviour
 		InteriorTentacleBehavior[] array = UnityEngine.Object.FindObjectsOfType<InteriorTentacleBehavior>();
 		if (array.Length > 0)
 		{
-			InteriorTentacleBehavior[] array2 = array;
-			foreach (InteriorTentacleBehavior interiorTentacleBehavior in array2)
+			foreach (InteriorTentacleBehavior interiorTentacleBehavior in array)
 			{
 				interiorTentacleBehavior.gameObject.GetComponent<InteriorEnemyDamageController>().health = 0;
 			}
 		}
 		GameObject[] array3 = GameControllerBehavior.AIDM.spawnedEnemies.ToArray();
-		GameObject[] array4 = array3;
-		foreach (GameObject gameObject in array4)
+		foreach (GameObject gameObject in array3)
 		{
 			if (gameObject != null)
 			{
@@ -446,8 +441,7 @@ public partial class CaveBehavior : NetworkBehaviour
 			}
 		}
 		GameObject[] array5 = GameControllerBehavior.AIDM.spawnedHazards.ToArray();
-		GameObject[] array6 = array5;
-		foreach (GameObject gameObject2 in array6)
+		foreach (GameObject gameObject2 in array5)
 		{
 			if (gameObject2 != null)
 			{

@@ -47,8 +47,7 @@ public class PunchPlayerBehavior : MonoBehaviour
 			{
 				return;
 			}
-			Collider2D[] array2 = array;
-			foreach (Collider2D collider2D in array2)
+			foreach (Collider2D collider2D in array)
 			{
 				GameObject gameObject = collider2D.gameObject;
 				if (playersHit.Contains(gameObject))

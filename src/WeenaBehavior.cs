@@ -51,8 +51,7 @@ public partial class WeenaBehavior : MonoBehaviour
 		GameObject result = null;
 		float num = float.PositiveInfinity;
 		Vector3 position = base.transform.position;
-		GameObject[] array2 = array;
-		foreach (GameObject gameObject in array2)
+		foreach (GameObject gameObject in array)
 		{
 			Vector3 vector = gameObject.transform.position - position;
 			float sqrMagnitude = vector.sqrMagnitude;
