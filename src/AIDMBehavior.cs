@@ -1688,22 +1688,22 @@ public partial class AIDMBehavior : NetworkBehaviour
             }
             if (list.Count > 0)
             {
-                GameObject gameObject2 = list[0];
-                float num2 = 1000000f;
-                Vector2 vector = default(Vector2);
+                GameObject nearestObject = list[0];
+                float nearestSqrDistance = 1000000f;
+                Vector2 nearestPosition = default(Vector2);
                 foreach (GameObject item in list)
                 {
-                    float sqrMagnitude2 = ((Vector2)(victim.transform.position - item.transform.position)).sqrMagnitude;
-                    if (sqrMagnitude2 < num2)
+                    float sqrDistance = ((Vector2)(victim.transform.position - item.transform.position)).sqrMagnitude;
+                    if (sqrDistance < nearestSqrDistance)
                     {
-                        gameObject2 = item;
-                        num2 = sqrMagnitude2;
-                        vector = item.transform.position;
+                        nearestObject = item;
+                        nearestSqrDistance = sqrDistance;
+                        nearestPosition = item.transform.position;
                     }
                 }
-                if (gameObject2.GetComponent<NetworkIdentity>() != null)
+                if (nearestObject.GetComponent<NetworkIdentity>() != null)
                 {
-                    result = new Vector2GOPair(vector, gameObject2);
+                    result = new Vector2GOPair(nearestPosition, nearestObject);
                 }
             }
         }
