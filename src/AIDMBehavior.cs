@@ -1116,66 +1116,66 @@ public partial class AIDMBehavior : NetworkBehaviour
         }
         else
         {
-            LevelStateHolder levelStateHolder2 = new LevelStateHolder();
+            LevelStateHolder normalLevelState = new LevelStateHolder();
             if (UnityEngine.Random.Range(0f, 1f) <= subBiomeChance)
             {
-                LevelStateHolder[] array = null;
+                LevelStateHolder[] subBiomes = null;
                 switch (currentWaterType)
                 {
                     case 1:
-                        array = atlanticSubBiomes;
+                        subBiomes = atlanticSubBiomes;
                         break;
                     case 2:
-                        array = arcticSubBiomes;
+                        subBiomes = arcticSubBiomes;
                         break;
                     case 3:
-                        array = stormySubBiomes;
+                        subBiomes = stormySubBiomes;
                         break;
                     case 4:
-                        array = darkSubBiomes;
+                        subBiomes = darkSubBiomes;
                         break;
                     case 5:
-                        array = barnacleSubBiomes;
+                        subBiomes = barnacleSubBiomes;
                         break;
                     case 6:
-                        array = volcanicSubBiomes;
+                        subBiomes = volcanicSubBiomes;
                         break;
                     case 7:
-                        array = jellySubBiomes;
+                        subBiomes = jellySubBiomes;
                         break;
                     case 8:
-                        array = gigerSubBiomes;
+                        subBiomes = gigerSubBiomes;
                         break;
                     case 9:
-                        array = prehistoricSubBiomes;
+                        subBiomes = prehistoricSubBiomes;
                         break;
                     case 10:
-                        array = meteorSubBiomes;
+                        subBiomes = meteorSubBiomes;
                         break;
                     default:
-                        array = atlanticSubBiomes;
+                        subBiomes = atlanticSubBiomes;
                         break;
                 }
-                LevelStateHolder levelStateHolder3 = array[UnityEngine.Random.Range(0, array.Length)];
-                levelStatesInWaterLayer.Add(levelStateHolder3);
-                currentLevelEnemyRate = levelStateHolder3.enemyRate;
-                currentAllowedEnemiesFromSubBiome = levelStateHolder3.allowedEnemies;
-                currentLevelHazardRate = levelStateHolder3.hazardRate;
-                currentAllowedHazardsFromSubBiome = levelStateHolder3.allowedHazards;
-                float num2 = UnityEngine.Random.Range(0.1f, 0.2f);
+                LevelStateHolder chosenSubBiome = subBiomes[UnityEngine.Random.Range(0, subBiomes.Length)];
+                levelStatesInWaterLayer.Add(chosenSubBiome);
+                currentLevelEnemyRate = chosenSubBiome.enemyRate;
+                currentAllowedEnemiesFromSubBiome = chosenSubBiome.allowedEnemies;
+                currentLevelHazardRate = chosenSubBiome.hazardRate;
+                currentAllowedHazardsFromSubBiome = chosenSubBiome.allowedHazards;
+                float overlayAlpha = UnityEngine.Random.Range(0.1f, 0.2f);
                 GameControllerBehavior.exteriorLevelGenerator.mostRecentOverlay.GetComponent<ExteriorChunkOverlayBehavior>().Networkalpha
-                    = num2;
+                    = overlayAlpha;
                 GameControllerBehavior.exteriorLevelGenerator.mostRecentOverlay.GetComponent<ExteriorChunkOverlayBehavior>().SetAlpha();
             }
             else
             {
                 currentLevelEnemyRate = LevelEnemyRate.NORMAL;
                 currentLevelHazardRate = LevelHazardRate.NORMAL;
-                levelStateHolder2.enemyRate = currentLevelEnemyRate;
-                levelStateHolder2.hazardRate = currentLevelHazardRate;
-                levelStateHolder2.allowedEnemies = null;
-                levelStateHolder2.allowedHazards = null;
-                levelStatesInWaterLayer.Add(levelStateHolder2);
+                normalLevelState.enemyRate = currentLevelEnemyRate;
+                normalLevelState.hazardRate = currentLevelHazardRate;
+                normalLevelState.allowedEnemies = null;
+                normalLevelState.allowedHazards = null;
+                levelStatesInWaterLayer.Add(normalLevelState);
             }
             CheckForTimeTraveler(levelStatesInWaterLayer[levelStatesInWaterLayer.Count - 1]);
         }
