@@ -341,6 +341,7 @@ public class PublicItemVariables : MonoBehaviour {
 			if (File.Exists(saveLocation_v2))
 			{
 				BinaryFormatter bf = new BinaryFormatter();
+				bf.Binder = new SaveHelper.SaveDataBinder();
 				FileStream file;
 				using (file = File.Open(saveLocation_v2, FileMode.Open))
 				{
@@ -687,6 +688,7 @@ public class PublicItemVariables : MonoBehaviour {
 			PlayerItemData data = new PlayerItemData();
 			if (File.Exists(Application.persistentDataPath + "/playeritems.dat")) {
 				BinaryFormatter bf = new BinaryFormatter();
+				bf.Binder = new SaveHelper.SaveDataBinder();
 				FileStream file = File.Open (Application.persistentDataPath + "/playeritems.dat", FileMode.Open);
 				data = (PlayerItemData)bf.Deserialize (file);
 				file.Close ();

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using Steamworks;
 using UnityEngine;
@@ -97,6 +98,7 @@ public static class SaveHelper
 			lock(_lock)
 			{
 				BinaryFormatter formatter = new BinaryFormatter();
+				formatter.Binder = new SaveDataBinder();
 				object info;
 				using (FileStream stream = File.Open(fullFilePath, FileMode.Open))
 				{
@@ -158,6 +160,41 @@ public static class SaveHelper
 		{
 			Debug.LogError("Error saving file with filename: "+filename+", error: "+e.Message);
 			return false; 
+		}
+	}
+
+	// Lets a save file hold only what the game saves (its own types, plain values and their lists and tables), so a replaced file can build no other type.
+	public sealed class SaveDataBinder : SerializationBinder
+	{
+		static readonly string[] allowedGenericNames = { "List`1", "Dictionary`2", "KeyValuePair`2", "EqualityComparer`1", "GenericEqualityComparer`1", "ObjectEqualityComparer`1" };
+
+		public override System.Type BindToType(string assemblyName, string typeName)
+		{
+			System.Type type = System.Type.GetType(typeName + ", " + assemblyName, false);
+			if(type == null || !IsAllowed(type)){
+				throw new SerializationException("Unexpected type in save data: " + typeName);
+			}
+			return type;
+		}
+
+		static bool IsAllowed(System.Type type)
+		{
+			if(type.IsArray){
+				return IsAllowed(type.GetElementType());
+			}
+			if(type.IsGenericType){
+				System.Type definition = type.GetGenericTypeDefinition();
+				if(definition.Namespace != "System.Collections.Generic" || System.Array.IndexOf(allowedGenericNames, definition.Name) < 0){
+					return false;
+				}
+				foreach(System.Type argument in type.GetGenericArguments()){
+					if(!IsAllowed(argument)){
+						return false;
+					}
+				}
+				return true;
+			}
+			return type.IsPrimitive || type.IsEnum || type == typeof(string) || type == typeof(object) || type.Assembly == typeof(SaveHelper).Assembly;
 		}
 	}
 }

@@ -37,6 +37,10 @@ public class SaveAndTextTests : GameTest
 
         Assert.True(SaveHelper.LoadData("options.dat", out object loaded));
         Assert.Equal("second", loaded);
+        SaveHelper.SaveData("rank.dat", "kept");
+        SaveHelper.SaveData("rank.dat", new System.Collections.Hashtable { { "rank", 3 } });
+        Assert.True(SaveHelper.LoadData("rank.dat", out object notASaveType));
+        Assert.Equal("kept", notASaveType);
         Assert.False(SaveHelper.LoadData("missing.dat", out object none));
         Assert.Null(none);
     }
