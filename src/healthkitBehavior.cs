@@ -56,12 +56,12 @@ public class healthkitBehavior : WeaponParent {
 						if (isMyPlayer) {
 							NetworkManagerBehavior.myPlayerNetworking.CallCmdRequestApplyDamagePlayer (col.gameObject, 
 								(int)(GetChargeMultiplier() * -1 * healing), false, false);
-							canHeal = false;
-							Invoke ("ResetCanHeal", 0.5f);
 							if (!healSound1.isPlaying) {
 								healSound1.Play ();
 							}
 						}
+						canHeal = false;
+						Invoke ("ResetCanHeal", 0.5f);
 						if (Random.Range (0f, 100f) <= chanceToCure) {
 							GameObject player = col.gameObject;
 							DrownBehavior playerDrownScript = player.GetComponentInChildren<DrownBehavior> ();

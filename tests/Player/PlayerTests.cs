@@ -87,6 +87,26 @@ public class PlayerTests : GameTest
 
         Assert.False(wall.gameObject.activeSelf);
         Assert.Equal(1, untagged.health);
+
+        // A crewmate's healthkit seen on this client rolls its cure once a heal, not again each frame of the swing.
+        RegisterItem<healthkitBehavior>("obj_healthkit");
+        healthkitBehavior kit = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("obj_healthkit")).GetComponent<healthkitBehavior>();
+        kit.gameObject.SetActive(true);
+        kit.myPlayer = new GameObject("Crewmate");
+        kit.chanceToCure = 100f;
+        new GameObject("AfflictionHeart", typeof(Image));
+        Scene.Add<ActivityLogBehavior>("ActivityLog").activityTextPrefab = PlayerLoop.CreatePrefab("ActivityText", typeof(Text));
+        GameObject patient = new GameObject("Patient", typeof(NetworkIdentity), typeof(BoxCollider2D));
+        patient.tag = "Player";
+        patient.transform.position = kit.transform.position = new Vector3(30f, 0f, 0f);
+        MouthBehavior mouth = Scene.Add<MouthBehavior>("Mouth", patient.transform);
+        Scene.Add<DrownBehavior>("Drown", patient.transform);
+        mouth.afflicted = true;
+        PlayerLoop.Step(2);
+        Assert.False(mouth.afflicted);
+        mouth.afflicted = true;
+        PlayerLoop.Step(2);
+        Assert.True(mouth.afflicted);
     }
 
     [Fact]
