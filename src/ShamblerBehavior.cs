@@ -176,8 +176,8 @@ public partial class ShamblerBehavior : NetworkBehaviour
         }
         else
         {
-            playerHolding = null;
             LetGo();
+            playerHolding = null;
         }
     }
 

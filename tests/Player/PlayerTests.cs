@@ -156,6 +156,23 @@ public class PlayerTests : GameTest
         Assert.False(player.transform.Find("Renderers").gameObject.activeSelf);
         Assert.Equal(GameControllerBehavior.naughtyBox.transform.position, player.transform.position);
         Assert.Equal(1, NetworkManagerBehavior.numPlayersDead);
+
+        // A shambler that grabs the fallen player lets them go again.
+        GameControllerBehavior.shamblerDimensionSpawnPoint = new GameObject("ShamblerDimensionSpawnPoint");
+        GameObject shamblerPrefab = PlayerLoop.CreatePrefab("Shambler", typeof(NetworkIdentity), typeof(Animator), typeof(InteriorEnemySwimBehavior), typeof(ShamblerBehavior));
+        ShamblerBehavior shambler = shamblerPrefab.GetComponent<ShamblerBehavior>();
+        shambler.anim = shamblerPrefab.GetComponent<Animator>();
+        shambler.swimBehavior = shamblerPrefab.GetComponent<InteriorEnemySwimBehavior>();
+        shambler.swimBehavior.enabled = false;
+        shambler.holdPlayerPoint = shamblerPrefab.transform;
+        shambler.shamblerDimensions = new[] { PlayerLoop.CreatePrefab("ShamblerDimension", typeof(NetworkIdentity)) };
+        shambler = UnityEngine.Object.Instantiate(shamblerPrefab).GetComponent<ShamblerBehavior>();
+        NetworkServer.Spawn(shambler.gameObject);
+        NetworkManagerBehavior.myPlayerNetworking.CmdRequestGrabbedByShambler(player, shambler.gameObject, false);
+        Assert.True(player.GetComponent<MoveCharacter>().incapacitatedByEnemy);
+        PlayerLoop.Step(2);
+        Assert.Null(shambler.playerHolding);
+        Assert.False(player.GetComponent<MoveCharacter>().incapacitatedByEnemy);
     }
 
     [Fact]
