@@ -14,10 +14,10 @@ public partial class WaterEmitterBehavior : MonoBehaviour {
     // Update is called once per frame
     void Update () {
 
-        timeSinceLastDrop += Time.deltaTime;
-
         if (!pause)
         {
+            timeSinceLastDrop += Time.deltaTime;
+
             if (timeSinceLastDrop - flowTime >= 0.0f)
             {
                 EmitWaterDrop();

@@ -44,6 +44,21 @@ public class StandaloneJobsTests : GameTest
     }
 
     [Fact]
+    public void AWaterEmitterKeepsItsFlowWhenUnpaused()
+    {
+        WaterEmitterBehavior emitter = Scene.Add<WaterEmitterBehavior>("WaterEmitter");
+        emitter.WaterDropPrefab = PlayerLoop.CreatePrefab("WaterDrop", typeof(Rigidbody2D));
+        emitter.flowTime = 0.1f;
+        emitter.pause = true;
+        PlayerLoop.Step(50);
+        Assert.Equal(0, emitter.transform.childCount);
+
+        emitter.pause = false;
+        PlayerLoop.Step(7);
+        Assert.Equal(1, emitter.transform.childCount);
+    }
+
+    [Fact]
     public void TheTechLogShowsAMessageForItsFramesThenHidesIt()
     {
         TechLogCanvasBehavior log = Scene.Add<TechLogCanvasBehavior>("TechLogCanvas");
