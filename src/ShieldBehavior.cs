@@ -195,7 +195,7 @@ public partial class ShieldBehavior : NetworkBehaviour {
                 GameControllerBehavior.subStats.MakeBreakOrDent(1, true, dentsToSpawn);
                 shieldRemaining = 0;
             }
-            syncShieldRemaining = shieldRemaining;
+            NetworksyncShieldRemaining = shieldRemaining;
 
             //Don't show static or play sounds if Shields are completely drained
             if (GameControllerBehavior.subStats.subShieldsPower > 0) {

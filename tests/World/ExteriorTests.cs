@@ -136,6 +136,17 @@ public class ExteriorTests : GameTest, IDisposable
         Assert.Equal(15, Assert.Single(UnityEngine.Object.FindObjectsOfType<BreakBehavior>()).health);
         Assert.Contains(enemy, aidm.spawnedEnemies);
 
+        // A bite that the shield holds sends the shield's new strength to the clients.
+        GameControllerBehavior.shieldBehavior.shieldRemaining = 40f;
+        PlayerLoop.Step(11);
+        enemy.transform.Find("Mouth").SendMessage("OnTriggerEnter2D", sub.GetComponent<Collider2D>());
+        NetworkWriter update = new NetworkWriter();
+        Assert.True(GameControllerBehavior.shieldBehavior.OnSerialize(update, false));
+        ShieldBehavior clientShield = new GameObject("ClientShield").AddComponent<ShieldBehavior>();
+        clientShield.enabled = false;
+        clientShield.OnDeserialize(new NetworkReader(update.ToArray()), false);
+        Assert.Equal(15f, clientShield.shieldRemaining);
+
         GameObject torpedoPrefab = PlayerLoop.CreatePrefab("Torpedo", typeof(NetworkIdentity), typeof(Rigidbody2D), typeof(ExternalTorpedoBehavior));
         ExternalTorpedoBehavior torpedo = torpedoPrefab.GetComponent<ExternalTorpedoBehavior>();
         torpedo.rb = torpedoPrefab.GetComponent<Rigidbody2D>();
