@@ -166,7 +166,7 @@ public static class SaveHelper
 	// Lets a save file hold only what the game saves (its own types, plain values and their lists and tables), so a replaced file can build no other type.
 	public sealed class SaveDataBinder : SerializationBinder
 	{
-		static readonly string[] allowedGenericNames = { "List`1", "Dictionary`2", "KeyValuePair`2", "EqualityComparer`1", "GenericEqualityComparer`1", "ObjectEqualityComparer`1" };
+		static readonly string[] allowedGenericNames = { "List`1", "Dictionary`2", "KeyValuePair`2", "GenericEqualityComparer`1" };
 
 		public override System.Type BindToType(string assemblyName, string typeName)
 		{
